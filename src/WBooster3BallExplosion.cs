@@ -1,0 +1,83 @@
+using UnityEngine;
+
+public class WBooster3BallExplosion : MonoBehaviour
+{
+    public GameObject ballTexture;
+    public WBallType _ballType;
+    public WBooster3BallExplosion()
+    {
+    }
+
+    private void SetParticleColor(Color32 _color)
+    {
+        // Particle system path is fixed to child 0, then child 1; it differs from the booster 2
+        // prefab.
+        this.gameObject.transform.GetChild(0).GetChild(1).GetComponent<ParticleSystem>().startColor = _color;
+    }
+
+    public void OnEnabled3()
+    {
+
+        // Same colour mapping as the booster 2 explosion. The special power-up types and "any"
+        // keep the prefab's texture.
+        if (_ballType == WBallType.any)
+        {
+
+        }
+        else if (_ballType == WBallType.red || _ballType == WBallType.red_reverse ||
+            _ballType == WBallType.red_slow || _ballType == WBallType.red_stop
+            || _ballType == WBallType.red_plus5)
+        {
+            ballTexture.GetComponent<MeshRenderer>().material.SetTexture("_MainTex", WTextureResources.instance.redBallTexture);
+            SetParticleColor(new Color32(255, 0, 0, 128));
+        }
+
+        else if (_ballType == WBallType.blue || _ballType == WBallType.blue_reverse ||
+           _ballType == WBallType.blue_slow || _ballType == WBallType.blue_stop ||
+           _ballType == WBallType.blue_plus5)
+        {
+            ballTexture.GetComponent<MeshRenderer>().material.SetTexture("_MainTex", WTextureResources.instance.blueBallTexture);
+            SetParticleColor(new Color32(15, 112, 185, 128));
+        }
+
+        else if (_ballType == WBallType.green || _ballType == WBallType.green_reverse ||
+            _ballType == WBallType.green_slow || _ballType == WBallType.green_stop ||
+            _ballType == WBallType.green_plus5)
+        {
+            ballTexture.GetComponent<MeshRenderer>().material.SetTexture("_MainTex", WTextureResources.instance.greenBallTexture);
+            SetParticleColor(new Color32(58, 149, 0, 128));
+        }
+        else if (_ballType == WBallType.yellow || _ballType == WBallType.yellow_reverse ||
+            _ballType == WBallType.yellow_slow || _ballType == WBallType.yellow_stop ||
+            _ballType == WBallType.yellow_plus5)
+        {
+            ballTexture.GetComponent<MeshRenderer>().material.SetTexture("_MainTex", WTextureResources.instance.yellowBallTexture);
+            SetParticleColor(new Color32(247, 183, 24, 128));
+        }
+        else if (_ballType == WBallType.purple || _ballType == WBallType.purple_reverse ||
+            _ballType == WBallType.purple_slow || _ballType == WBallType.purple_stop ||
+            _ballType == WBallType.purple_plus5)
+        {
+            ballTexture.GetComponent<MeshRenderer>().material.SetTexture("_MainTex", WTextureResources.instance.purpleBallTexture);
+            SetParticleColor(new Color32(95, 7, 196, 128));
+        }
+        else if (_ballType == WBallType.orange || _ballType == WBallType.orange_reverse ||
+            _ballType == WBallType.orange_slow || _ballType == WBallType.orange_stop ||
+            _ballType == WBallType.orange_plus5)
+        {
+            ballTexture.GetComponent<MeshRenderer>().material.SetTexture("_MainTex", WTextureResources.instance.orangeBallTexture);
+            // Orange reuses the purple particle tint.
+            SetParticleColor(new Color32(95, 7, 196, 128));
+        }
+        else if (_ballType == WBallType.fire_ball || _ballType == WBallType.thunder_ball || _ballType == WBallType.light_ball
+            || _ballType == WBallType.firechakra_ball || _ballType == WBallType.rewind_ball)
+        {
+
+        }
+        else
+        {
+            //for random power ups
+            ballTexture.GetComponent<MeshRenderer>().material.SetTexture("_MainTex", WTextureResources.instance.blueBallTexture);
+        }
+    }
+}

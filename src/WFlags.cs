@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class WFlags
+{
+    public static bool playMovingPlayerAnimation = false;
+}
