@@ -43,14 +43,14 @@ public class WBoosterLightningFlash : MonoBehaviour
 
         switch (sState)
         {
-            case WSceneController.ScreenOrientationState.Normal:
+            case WSceneController.ScreenOrientationState.PORTRAIT:
                 Corners[0].transform.position = mainCamera.ViewportToWorldPoint(new Vector3(1f, 1, 1));
                 Corners[1].transform.position = mainCamera.ViewportToWorldPoint(new Vector3(1f, 0f, 1));
                 Corners[2].transform.position = mainCamera.ViewportToWorldPoint(new Vector3(0, 1, 1));
                 Corners[3].transform.position = mainCamera.ViewportToWorldPoint(new Vector3(0, 0f, 1));
                 break;
-            case WSceneController.ScreenOrientationState.LeftRightRotated:
-            case WSceneController.ScreenOrientationState.RightLeftRotated:
+            case WSceneController.ScreenOrientationState.LANDSCAPE:
+            case WSceneController.ScreenOrientationState.NONE:
             default:
                 Corners[0].transform.position = mainCamera.ViewportToWorldPoint(new Vector3(0, 1, 1));
                 Corners[1].transform.position = mainCamera.ViewportToWorldPoint(new Vector3(1f, 1f, 1));

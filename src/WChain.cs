@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 public class WChain : WLinkedList<WBall> {
-	public enum CauseOfMovement {NOMOVEMENT = 0,FORWARD = 1 , SLOW = 1<<1, BACKWARD = 1<<2, BALLINSERTING = 1<<3, BACKAFTERNOCOMBO = 1<<4, COMBOBACKWARD = 1<<5, BALLINSERTED = 1 <<6, FORDESTROYING = 1<<7} ;
+	public enum CauseOfMovement {NOMOVEMENT = 0,FORWARD = 1 , SLOW = 1<<1, BACKWARD = 1<<2, BALLINSERTING = 1<<3, BACKAFTERNOCOMBO = 1<<4, COMBOBACKWARD = 1<<5, BALLINSERTED = 1 <<6, FORDESTROYING = 1<<7, BOOSTERACTIVATED = FORWARD | SLOW | BACKWARD} ; // BOOSTERACTIVATED: above it a chain moves for more than plain movement
 
 	public delegate void UpdateDelegate();
 	public WChainOfChains myChainOfChains;

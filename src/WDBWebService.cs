@@ -6,7 +6,7 @@ using UnityEngine.Purchasing;
 
 public class WDBWebService : MonoBehaviour
 {
-	const string webServiceUrl = "http://webservice.example/";
+	static string webServiceUrl = Environment.GetEnvironmentVariable("WEBSERVICE_URL") ?? "http://webservice.example/";
 
 	static WDBWebService instance;
 	static object _lock = new object();

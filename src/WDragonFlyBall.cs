@@ -178,7 +178,7 @@ public class WDragonFlyBall : MonoBehaviour
 
                 // The level scene flips and rotates the graphic by 180 degrees from its current
                 // angle; other scenes only mirror it.
-                if (WSceneController.Instance.GetState() == WSCeneState.SCENE_LEVEL)
+                if (WSceneController.Instance.GetState() == WSceneController.ScreenOrientationState.PORTRAIT)
                 {
                     noRotationRoot.transform.GetChild(0).transform.localEulerAngles = new Vector3(0, 0, 90);
                     noRotationRoot.transform.localScale = new Vector3(-1, 1, 1);

@@ -6,6 +6,8 @@ using System.Collections;
 
 public class WHUD : MonoBehaviour
 {
+	// Booster indexes for BoosterCountersFix: the lightning booster (WBooster1Ball) is 1, the bomb (WBooster3Bomb) 3.
+	public static class BoosterType { public const int Thunder = 1, Kapur = 3; }
 	public static bool isBoosterUnlockedTutorialActive = false;
 	public GameObject HUDInGame;
 

@@ -53,6 +53,20 @@ public class WMetaData : WScene {
         return allLevels;
     }
 
+    // Mends one fault per call and says so, for a caller that repeats until none is left: star scores out of order are swapped.
+    public static bool CheckLevelForErrors(LevelData level) {
+        for (int i = 1; i < level.scoreStars.Length; i++) {
+            if (level.scoreStars[i] < level.scoreStars[i - 1]) {
+                WDebug.LogWarning("level star scores out of order: " + level.scoreStars[i - 1] + " > " + level.scoreStars[i]);
+                int score = level.scoreStars[i];
+                level.scoreStars[i] = level.scoreStars[i - 1];
+                level.scoreStars[i - 1] = score;
+                return true;
+            }
+        }
+        return false;
+    }
+
     public static void SetAllLevelsData(Dictionary<int, LevelData> data) {
         if (data != null)
             allLevels = data;

@@ -59,7 +59,7 @@ public class WPopupInviteFriends : WPopup
             popupRoot.GetComponent<RectTransform>().sizeDelta = new Vector2(861, 662);                              // change of popup Size
             popupRoot.transform.localScale = new Vector3(1, 1, 1);
         }
-        if (currState == WSceneController.ScreenOrientationState.POTRAIT)
+        if (currState == WSceneController.ScreenOrientationState.PORTRAIT)
         {
             friendsLayoutGroupComponent.cellSize = new Vector2(360, 80);                                    // change of cell size
             popupRoot.GetComponent<RectTransform>().sizeDelta = new Vector2(861, 1120);                              // change of popup Size

@@ -121,7 +121,7 @@ public class WQuestPrefab : MonoBehaviour
 
         SetFields(true);
 
-        StartCoroutine(WSaveLoad.Instance.SavePlayerData("save new quest activated"));
+        StartCoroutine(WSaveLoad.Instance.SavePlayerData("save new quest activated", null));
     }
 
     /// <summary>

@@ -19,7 +19,7 @@ public class WSceneLoading : WScene
     {
         if (WUtil.CheckInternetConnectivity())
         {
-            WDBWebService.Instance.SyncPlayerGold();
+            WDBWebService.Instance.SyncPlayerGold(0, "");
 
             if (!WSaveLoad.Instance.isUserLoadedFromDB)
             {

@@ -254,7 +254,7 @@ public class WShooter : MonoBehaviour
         Vector3 diff = targetPosition - Camera.main.WorldToScreenPoint(this.transform.position);
 
         // In the LEVEL state the angle gets 90 degrees added.
-        float angle = Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg + ((int)WSceneController.Instance.GetState() == (int)WState.LEVEL ? 90 : 0);
+        float angle = Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg + ((int)WSceneController.Instance.GetState() == (int)WSceneController.ScreenOrientationState.PORTRAIT ? 90 : 0);
         this.transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
 
         // The base stays upright while the shooter turns.

@@ -246,7 +246,7 @@ public class WSingletonePopupController : MonoBehaviour
         return null;
     }
 
-    public void ShowPopup(PopupType popupType, object[] param = null)
+    public void ShowPopup(PopupType popupType, params object[] param)
     {
         // This sound plays on every call, and a newly created dialog plays it a second time below.
         WSingletoneAudioController.Instance.PlaySound("popupOpen");

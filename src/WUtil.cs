@@ -5,6 +5,7 @@ using UnityEngine;
 
 public class WUtil
 {
+	public const int SECONDS_IN_30MIN = 30 * 60;
 	public WUtil()
 	{
 		

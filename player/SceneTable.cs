@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// The scenes of the game as the code infers them: which game scripts each scene holds (one GameObject per
+/// script, or several on one object where the code takes one from the other), the popup prefabs of
+/// WSingletonePopupController, and the inspector values without which a job cannot run.
+/// </summary>
+public static class SceneTable
+{
+    public static readonly Dictionary<string, Type[][]> Scenes = new Dictionary<string, Type[][]>
+    {
+        ["SceneLoadGame"] = new[]
+        {
+            new[] { typeof(WSceneLoadGame) }, new[] { typeof(SplashScreenOrientation) },
+            new[] { typeof(WSingletonePopupController) }, new[] { typeof(WFadeController) },
+            new[] { typeof(WSingletoneAudioController) }, new[] { typeof(WAudioSound) },
+            new[] { typeof(WAudioMusic) }, new[] { typeof(WAudioVoiceOver) }, new[] { typeof(WDialogueManager) },
+            new[] { typeof(WQuests) }, new[] { typeof(WSingletoneNotifications) }, new[] { typeof(WSingletoneFocusChange) },
+        },
+        ["ScenePlay"] = new[] { new[] { typeof(WScenePlay) } },
+        ["SceneMap"] = new[]
+        {
+            new[] { typeof(WSceneMap) }, new[] { typeof(WSceneControllerMap) }, new[] { typeof(WPlayerAvatar) },
+            new[] { typeof(WScrollViewOnDrag) }, new[] { typeof(WPointerListener) },
+        },
+        ["SceneGame"] = new[]
+        {
+            new[] { typeof(WSceneGame) }, new[] { typeof(WSceneControllerGame) }, new[] { typeof(WMain), typeof(WLevelTimer) },
+            new[] { typeof(WMetaData) }, new[] { typeof(WHUD) }, new[] { typeof(WShooter) }, new[] { typeof(WShooterInput) },
+            new[] { typeof(WShooterTouchReplace) }, new[] { typeof(WTextureResources) }, new[] { typeof(WTutorialManager) },
+            new[] { typeof(WCamera) }, new[] { typeof(WScreenOrientation) }, new[] { typeof(WHighlighterLineShooter) },
+        },
+        ["SceneGarden"] = new[]
+        {
+            new[] { typeof(WSceneGarden) }, new[] { typeof(WGardenSceneZoom) }, new[] { typeof(WGardenScroll) },
+            new[] { typeof(WGardenUpgradeFX) }, new[] { typeof(WGardenTutorial) },
+        },
+    };
+
+    public static void Register()
+    {
+        foreach (var scene in Scenes)
+            Host.RegisterScene(scene.Key, () => Build(scene.Value));
+    }
+
+    static void Build(Type[][] objects)
+    {
+        foreach (Type[] scripts in objects)
+        {
+            GameObject go = new GameObject(scripts[0].Name);
+            foreach (Type script in scripts)
+                if (go.AddComponent(script) is WSingletonePopupController controller)
+                    SetPopupPrefabs(controller);
+        }
+    }
+
+    /// <summary>Each popupX field gets a prefab holding its WPopupX class.</summary>
+    static void SetPopupPrefabs(WSingletonePopupController controller)
+    {
+        foreach (var field in typeof(WSingletonePopupController).GetFields().Where(f => f.FieldType == typeof(GameObject) && f.Name.StartsWith("popup")))
+        {
+            string name = char.ToUpper(field.Name[0]) + field.Name.Substring(1);
+            field.SetValue(controller, Host.Prefab(name, typeof(WPopup).Assembly.GetType("W" + name)));
+        }
+    }
+}

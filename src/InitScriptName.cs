@@ -1,0 +1,4 @@
+// WMain imports this namespace; nothing of it is used.
+namespace InitScriptName
+{
+}

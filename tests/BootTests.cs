@@ -1,0 +1,16 @@
+using Xunit;
+
+public class BootTests
+{
+    [Fact]
+    public void StartsThroughTheLoaderToTheTitleScene()
+    {
+        var player = new PlayerRun();
+        string log = player.Run();
+        Assert.Contains("StartLoadMobile", log);
+        Assert.Contains("EndLoadingAnroid", log);
+        Assert.Contains("EndLoadMobile", log);
+        Assert.Contains("ScenePlay", log);
+        Assert.Equal(5, (int)player.UserData["lives"]);
+    }
+}
