@@ -20,8 +20,8 @@ public static class Program
         SceneTable.Register();
         Host.Start("SceneLoadGame");
         // The boot runs on its own, as on a device, until the game leaves its first scene.
-        for (float t = 0; t < BootSeconds && Host.CurrentScene == "SceneLoadGame" && !Host.QuitRequested; t += Time.deltaTime)
-            Host.Frame();
+        for (int frames = 0; frames < BootSeconds * 60 && Host.CurrentScene == "SceneLoadGame" && !Host.QuitRequested; frames++)
+            Frame();
         string line;
         while (!Host.QuitRequested && (line = Console.In.ReadLine()) != null)
         {
@@ -44,12 +44,23 @@ public static class Program
         return 0;
     }
 
+    static string shownScene;
+
+    /// <summary>Runs one frame and says when a new scene has loaded.</summary>
+    static void Frame()
+    {
+        Host.Frame();
+        if (Host.CurrentScene != shownScene)
+            Console.WriteLine("scene " + (shownScene = Host.CurrentScene));
+    }
+
     static void Run(string[] words)
     {
         switch (words[0])
         {
             case "wait":
-                Host.Run(Number(words[1]));
+                for (int frames = (int)Math.Round(Number(words[1]) * 60); frames > 0; frames--)
+                    Frame();
                 return;
             case "press":
                 Press(words[1], words.Skip(2).ToArray());
@@ -57,7 +68,7 @@ public static class Program
             case "tap":
                 Host.SetPointer(Number(words[1]), Number(words[2]));
                 Host.PointerDown();
-                Host.Frame();
+                Frame();
                 Host.PointerUp();
                 break;
             case "down":
@@ -83,7 +94,7 @@ public static class Program
             default:
                 throw new ArgumentException("unknown command " + words[0]);
         }
-        Host.Frame();
+        Frame();
     }
 
     /// <summary>Calls a public method on the live object of a game type, as a Button's listener does.</summary>

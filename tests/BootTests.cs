@@ -10,7 +10,7 @@ public class BootTests
         Assert.Contains("StartLoadMobile", log);
         Assert.Contains("EndLoadingAnroid", log);
         Assert.Contains("EndLoadMobile", log);
-        Assert.Contains("ScenePlay", log);
+        Assert.Contains("scene ScenePlay", log);
         Assert.Equal(5, (int)player.UserData["lives"]);
     }
 }

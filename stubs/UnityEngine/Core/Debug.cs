@@ -22,7 +22,11 @@ namespace UnityEngine
 
         public static void LogException(Exception exception)
         {
-            Write(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "", LogType.Exception);
+            // the game's frames only, without the engine's reflection call that ran them
+            string stackTrace = exception.StackTrace ?? "";
+            int cut = stackTrace.IndexOf("   at System.Reflection.");
+            if (cut > 0) stackTrace = stackTrace.Substring(0, cut).TrimEnd();
+            Write(exception.GetType().Name + ": " + exception.Message, stackTrace, LogType.Exception);
         }
 
         static string Text(object message) { return message == null ? "Null" : message.ToString(); }
