@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The start program: does the Unity player's part. It sets the data folder, registers the scenes, loads
@@ -44,14 +45,45 @@ public static class Program
         return 0;
     }
 
-    static string shownScene;
+    static string shownScene, shownPopups = "";
 
-    /// <summary>Runs one frame and says when a new scene has loaded.</summary>
+    /// <summary>Runs one frame and says when a new scene has loaded or the open popups or their texts change.</summary>
     static void Frame()
     {
         Host.Frame();
         if (Host.CurrentScene != shownScene)
             Console.WriteLine("scene " + (shownScene = Host.CurrentScene));
+        string popups = Popups();
+        if (popups != shownPopups)
+            Console.WriteLine("popups: " + (shownPopups = popups));
+        string music = Music();
+        if (music != shownMusic)
+            Console.WriteLine("music: " + (shownMusic = music));
+    }
+
+    static string shownMusic = "";
+
+    /// <summary>The music a player hears: the clip of the playing music source, nothing when it is stopped or muted.</summary>
+    static string Music()
+    {
+        AudioSource source = Host.LiveScripts().OfType<WAudioMusic>().FirstOrDefault()?.loopSource;
+        return source != null && source.isPlaying && source.volume > 0 ? source.clip.name : "";
+    }
+
+    /// <summary>The open popups, the top one last, each with the texts of its Text fields and of the Texts inside it.</summary>
+    static string Popups()
+    {
+        var controller = Host.LiveScripts().OfType<WSingletonePopupController>().FirstOrDefault();
+        if (controller == null)
+            return "";
+        return string.Join(", ", controller.openedPopups.Select(p =>
+        {
+            WPopup popup = p.Value.GetComponent<WPopup>();
+            var texts = popup.GetType().GetFields().Where(f => f.FieldType == typeof(Text)).Select(f => (Text)f.GetValue(popup))
+                .Concat(UnityEngine.Object.FindObjectsOfType<Text>().Where(t => Under(t.transform, p.Value.transform))).Distinct()
+                .Where(t => t != null && t.text != "").Select(t => "\"" + t.text + "\"");
+            return p.Key + (texts.Any() ? " (" + string.Join(", ", texts) + ")" : "");
+        }));
     }
 
     static void Run(string[] words)
@@ -97,24 +129,72 @@ public static class Program
         Frame();
     }
 
-    /// <summary>Calls a public method on the live object of a game type, as a Button's listener does.</summary>
+    static bool Under(Transform t, Transform root) => t != null && (t == root || Under(t.parent, root));
+
+    /// <summary>Calls a public method on the live object of a game type, as a Button's listener does, or taps its Button field.</summary>
     static void Press(string target, string[] args)
     {
         int dot = target.LastIndexOf('.');
         string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
         MonoBehaviour script = Host.LiveScripts().FirstOrDefault(s => s.GetType().Name == typeName)
             ?? throw new ArgumentException("no live " + typeName);
+        object field = script.GetType().GetField(methodName)?.GetValue(script);
+        // one of the Buttons in an array, list or dictionary field is named by its index or key
+        if (field is System.Collections.IDictionary buttons && args.Length == 1)
+            field = buttons[Value(args[0], buttons.GetType().GetGenericArguments()[0])];
+        else if (field is System.Collections.IList list && args.Length == 1)
+            field = list[int.Parse(args[0])];
+        if (field is Selectable control)
+        {
+            Click(control);
+            return;
+        }
         MethodInfo method = script.GetType().GetMethods().FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length)
+            ?? script.GetType().GetMethods().FirstOrDefault(m => m.Name == methodName && Fits(m, args.Length))
             ?? throw new ArgumentException("no method " + target + " with " + args.Length + " arguments");
         ParameterInfo[] parameters = method.GetParameters();
-        object[] values = new object[args.Length];
-        for (int i = 0; i < args.Length; i++)
+        object[] values = new object[parameters.Length];
+        for (int i = 0; i < parameters.Length; i++)
         {
             Type type = parameters[i].ParameterType;
-            values[i] = type.IsEnum ? Enum.Parse(type, args[i], true) : Convert.ChangeType(args[i], type, CultureInfo.InvariantCulture);
+            if (i >= args.Length && parameters[i].IsOptional)
+                values[i] = parameters[i].DefaultValue;
+            else if (IsParams(method) && i == parameters.Length - 1)
+            {
+                // a params array (as ShowPopup's) takes the remaining words; for object, a whole number is an int
+                Array rest = Array.CreateInstance(type.GetElementType(), args.Length - i);
+                for (int j = 0; j < rest.Length; j++)
+                    rest.SetValue(Value(args[i + j], type.GetElementType()), j);
+                values[i] = rest;
+            }
+            else
+                values[i] = Value(args[i], type);
         }
         method.Invoke(script, values);
     }
+
+    /// <summary>A tap on the Button or Toggle that a public field holds: as in Unity, only an active, interactable one answers.</summary>
+    static void Click(Selectable control)
+    {
+        if (!control.gameObject.activeInHierarchy || !control.interactable)
+            throw new ArgumentException(control.name + " is not active");
+        if (control is Button button)
+            button.onClick.Invoke();
+        else if (control is Toggle toggle)
+            toggle.isOn = !toggle.isOn;
+    }
+
+    // optional parameters left out take their defaults; a params array takes any number of words
+    static bool Fits(MethodInfo m, int count) =>
+        m.GetParameters().Count(p => !p.IsOptional && !p.IsDefined(typeof(ParamArrayAttribute), false)) <= count
+        && (count <= m.GetParameters().Length || IsParams(m));
+
+    static bool IsParams(MethodInfo m) => m.GetParameters().LastOrDefault()?.IsDefined(typeof(ParamArrayAttribute), false) == true;
+
+    static object Value(string word, Type type) =>
+        type.IsEnum ? Enum.Parse(type, word, true)
+        : type == typeof(object) ? (int.TryParse(word, out int n) ? n : word)
+        : Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
 
     static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
 }

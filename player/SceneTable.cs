@@ -17,22 +17,23 @@ public static class SceneTable
         {
             new[] { typeof(EventSystem) }, new[] { typeof(WSceneLoadGame) }, new[] { typeof(SplashScreenOrientation) },
             new[] { typeof(WSingletonePopupController) }, new[] { typeof(WFadeController) },
-            new[] { typeof(WSingletoneAudioController) }, new[] { typeof(WAudioSound) },
-            new[] { typeof(WAudioMusic) }, new[] { typeof(WAudioVoiceOver) }, new[] { typeof(WDialogueManager) },
+            new[] { typeof(WSingletoneAudioController), typeof(WAudioSound), typeof(WAudioMusic), typeof(WAudioVoiceOver) }, new[] { typeof(WDialogueManager) },
             new[] { typeof(WQuests) }, new[] { typeof(WSingletoneNotifications) }, new[] { typeof(WSingletoneFocusChange) },
         },
         ["ScenePlay"] = new[] { new[] { typeof(EventSystem) }, new[] { typeof(WScenePlay) } },
         ["SceneMap"] = new[]
         {
-            new[] { typeof(EventSystem) }, new[] { typeof(WSceneMap) }, new[] { typeof(WSceneControllerMap) }, new[] { typeof(WPlayerAvatar) },
+            new[] { typeof(EventSystem) }, new[] { typeof(WPlayerAvatar) }, new[] { typeof(WSceneMap) }, new[] { typeof(WSceneControllerMap) },
             new[] { typeof(WScrollViewOnDrag) }, new[] { typeof(WPointerListener) },
         },
         ["SceneGame"] = new[]
         {
             new[] { typeof(EventSystem) }, new[] { typeof(WSceneGame) }, new[] { typeof(WSceneControllerGame) }, new[] { typeof(WMain), typeof(WLevelTimer) },
-            new[] { typeof(WMetaData) }, new[] { typeof(WHUD) }, new[] { typeof(WShooter) }, new[] { typeof(WShooterInput) },
+            new[] { typeof(WHUD) }, new[] { typeof(WShooter) }, new[] { typeof(WShooterInput) },
             new[] { typeof(WShooterTouchReplace) }, new[] { typeof(WTextureResources) }, new[] { typeof(WTutorialManager) },
             new[] { typeof(WCamera) }, new[] { typeof(WScreenOrientation) }, new[] { typeof(WHighlighterLineShooter) },
+            // WMetaData's Awake loads the level into the HUD, the shooter and WMain, so it wakes after them
+            new[] { typeof(WMetaData) },
         },
         ["SceneGarden"] = new[]
         {
@@ -44,6 +45,69 @@ public static class SceneTable
     /// <summary>Inspector values without which a job cannot run (art is blank).</summary>
     static readonly Dictionary<Type, Action<Component>> Inspector = new Dictionary<Type, Action<Component>>
     {
+        // the popups open under it, in the scene
+        [typeof(WSingletonePopupController)] = c => ((WSingletonePopupController)c).rootEl = Child(c, "Popups"),
+        // the player's potion counter sits in a row of the popup, which all causes but QUESTS hide
+        [typeof(WPopupGetPotion)] = c => ((WPopupGetPotion)c).potionPlayerAmount =
+            Child(Child(c, "PotionCounter").transform, "PotionPlayerAmount").GetComponent<UnityEngine.UI.Text>(),
+        // a button per gold package, inside the popup
+        [typeof(WPopupBuyGold)] = c => ((WPopupBuyGold)c).goldPackageButtons =
+            Enumerable.Range(1, 5).Select(i => Child(c, "GoldPackage" + i)).ToList(),
+        // the map's scroll content (the part prefabs go under it), the avatar's box, the two HUD animators, the pin sprites
+        [typeof(WSceneMap)] = c =>
+        {
+            var map = (WSceneMap)c;
+            map.backgroundRect = (RectTransform)new GameObject("Background").transform;
+            map.playerBox = UnityEngine.Object.FindObjectOfType<WPlayerAvatar>().gameObject;
+            map.hudAnimators = new[] { new GameObject("TopHUD").AddComponent<Animator>(), new GameObject("BottomHUD").AddComponent<Animator>() };
+            map.mapIconsButtons = Sprites(15);
+        },
+        // the portraits of Viola, Otus, Kyra and Desmond
+        [typeof(WDialogueManager)] = c => ((WDialogueManager)c).allSprites = Sprites(4),
+        // an icon per LevelType; the ranking inside the popup and its entries (a friend's, the player's) with name, score and four medals
+        [typeof(WPopupLevelPlay)] = c =>
+        {
+            var popup = (WPopupLevelPlay)c;
+            popup.levelTypeSprites = Sprites(5);
+            popup.friendsRoot = Child(popup, "Friends");
+            popup.friendPrefab = HighScore("FriendHighScore");
+            popup.mePrefab = HighScore("MeHighScore");
+        },
+        // the player's potion count, in a row of the popup that it hides
+        [typeof(WPopupGetPotion)] = c => ((WPopupGetPotion)c).potionPlayerAmount =
+            Child(Child(c, "PlayerPotions").transform, "Amount").GetComponent<UnityEngine.UI.Text>(),
+        // the booster buttons (three in each of the two HUD layouts), their stock indicators and the score stars
+        [typeof(WHUD)] = c =>
+        {
+            var hud = (WHUD)c;
+            hud.boosterBtns = Enumerable.Range(0, 6).Select(i => new GameObject("Booster" + i).AddComponent<UnityEngine.UI.Button>()).ToArray();
+            hud.boosterIndicators1 = Enumerable.Range(0, 3).Select(i => new GameObject("BoosterIndicator1" + i)).ToArray();
+            hud.boosterIndicators2 = Enumerable.Range(0, 3).Select(i => new GameObject("BoosterIndicator2" + i)).ToArray();
+            // each empty score star sits under the object whose animation plays when the star is reached
+            GameObject Star(string n) => Child(Child(c, "ScoreStar" + n).transform, "ScoreStarEmpty" + n);
+            hud.ScoreStarEmpty10 = Star("10"); hud.ScoreStarEmpty11 = Star("11"); hud.ScoreStarEmpty12 = Star("12");
+            hud.ScoreStarEmpty20 = Star("20"); hud.ScoreStarEmpty21 = Star("21"); hud.ScoreStarEmpty22 = Star("22");
+        },
+        // the path prefab, with its line material for each of the five map parts
+        [typeof(WMetaData)] = c =>
+        {
+            GameObject path = Host.Prefab("LevelPath", typeof(WLevelPath));
+            path.GetComponent<WLevelPath>().pathMaterials = Assets<Material>("path", 5);
+            ((WMetaData)c).prefabLevelPath = path;
+        },
+        // the shooter's ball holders turn with it; the current ball's holder sits under the object that animates it
+        [typeof(WShooter)] = c =>
+        {
+            var shooter = (WShooter)c;
+            shooter.currentBallToShootRoot = Child(Child(c, "CurrentBall").transform, "CurrentBallRoot").transform;
+            shooter.nextBallToShootRoot = Child(c, "NextBallRoot").transform;
+        },
+        // the ball prefab, and the scene object that the balls go under
+        [typeof(WMain)] = c =>
+        {
+            ((WMain)c).ballPrefab = Ball();
+            ((WMain)c).BallsRoot = new GameObject("BallsRoot");
+        },
         [typeof(WQuests)] = c =>
         {
             var quests = (WQuests)c;
@@ -59,6 +123,49 @@ public static class SceneTable
         },
     };
 
+    static GameObject Child(Component parent, string name)
+    {
+        GameObject child = Host.Prefab(name);
+        child.transform.SetParent(parent.transform);
+        return child;
+    }
+
+    static GameObject HighScore(string name)
+    {
+        GameObject entry = Host.Prefab(name, typeof(WFriendHighScore));
+        var score = entry.GetComponent<WFriendHighScore>();
+        score.medals = Enumerable.Range(1, 4).Select(i => Child(score, "Medal" + i)).ToArray();
+        score.playerName = Child(score, "Name").AddComponent<UnityEngine.UI.Text>();
+        score.score = Child(score, "Score").AddComponent<UnityEngine.UI.Text>();
+        return entry;
+    }
+
+    /// <summary>
+    /// The ball prefab, whole (special effects are added to a ball as children at run time, and the pool looks for
+    /// them): its texture, shadow and effect sprites; the dragonfly, firefly and mine sprites start hidden.
+    /// </summary>
+    static GameObject Ball()
+    {
+        GameObject ball = Host.CompletePrefab("Ball", typeof(WBall));
+        var b = ball.GetComponent<WBall>();
+        GameObject Part(string name, bool active, params Type[] components)
+        {
+            GameObject part = Host.CompletePrefab(name, components);
+            part.transform.SetParent(ball.transform);
+            part.SetActive(active);
+            return part;
+        }
+        b.ballRollTexture = Part("RollTexture", true, typeof(MeshRenderer));
+        b.ballShadowTexture = Part("Shadow", true, typeof(SpriteRenderer));
+        b.powerUpSprite = Part("PowerUp", true, typeof(SpriteRenderer));
+        b.specialBallSprite = Part("Special", true, typeof(SpriteRenderer));
+        b.dragonflySprite = Part("Dragonfly", false);
+        b.fireflySprite = Part("Firefly", false);
+        b.mineSpritesRoot = Part("MineSprites", false);
+        b.defaultActive = new GameObject[0];
+        return ball;
+    }
+
     static Sprite[] Sprites(int count) => Assets<Sprite>("sprite", count);
 
     static T[] Assets<T>(string name, int count) where T : UnityEngine.Object, new() =>
@@ -68,6 +175,34 @@ public static class SceneTable
     {
         foreach (var scene in Scenes)
             Host.RegisterScene(scene.Key, () => Build(scene.Value));
+        RegisterMapParts();
+    }
+
+    /// <summary>
+    /// The five map-part prefabs (Resources MapParts/Addons/MapAddons1-5) hold what WSceneMap finds by tag: a pin
+    /// per level of the part ("LevelButton", a 9-letter prefix and the level) and the switches to the parts before
+    /// and after ("SwitchButton", a 7-letter prefix and the part it loads).
+    /// </summary>
+    static void RegisterMapParts()
+    {
+        for (int part = 1; part <= 5; part++)
+        {
+            GameObject addons = Host.Prefab("MapAddons" + part);
+            for (int level = WGameSettings.mapLevelParts[part - 1] + 1; level <= WGameSettings.mapLevelParts[part]; level++)
+                AddButton(addons, "LevelBtn_" + level, "LevelButton").interactable = false; // locked until the map opens it
+            if (part > 1)
+                AddButton(addons, "Switch_" + (part - 1), "SwitchButton");
+            AddButton(addons, "Switch_" + (part + 1), "SwitchButton");
+            Host.RegisterResource("MapParts/Addons/MapAddons" + part, addons);
+        }
+    }
+
+    static UnityEngine.UI.Button AddButton(GameObject parent, string name, string tag)
+    {
+        GameObject button = Host.Prefab(name, typeof(UnityEngine.UI.Button));
+        button.tag = tag;
+        button.transform.SetParent(parent.transform);
+        return button.GetComponent<UnityEngine.UI.Button>();
     }
 
     static void Build(Type[][] objects)
@@ -92,7 +227,11 @@ public static class SceneTable
         foreach (var field in typeof(WSingletonePopupController).GetFields().Where(f => f.FieldType == typeof(GameObject) && f.Name.StartsWith("popup")))
         {
             string name = char.ToUpper(field.Name[0]) + field.Name.Substring(1);
-            field.SetValue(controller, Host.Prefab(name, typeof(WPopup).Assembly.GetType("W" + name)));
+            Type popup = typeof(WPopup).Assembly.GetType("W" + name);
+            GameObject prefab = Host.Prefab(name, popup);
+            if (Inspector.TryGetValue(popup, out Action<Component> set))
+                set(prefab.GetComponent<WPopup>());
+            field.SetValue(controller, prefab);
         }
     }
 }

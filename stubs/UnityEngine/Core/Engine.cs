@@ -29,6 +29,7 @@ namespace UnityEngine
         internal static string currentScene = "";
         internal static string pendingScene;
         internal static bool building;
+        static bool sceneDefaults;
         internal static int frameCount;
         static double fixedTime;
         static Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
@@ -390,9 +391,11 @@ namespace UnityEngine
             building = false;
             List<GameObject> built = objects.GetRange(first, objects.Count - first);
             foreach (GameObject go in built) go.placeholder = true;
+            sceneDefaults = true;
             foreach (GameObject go in built)
                 foreach (Component c in go.components.ToArray())
                     ApplyDefaults(c, 0);
+            sceneDefaults = false;
             foreach (GameObject go in built)
                 if (!go.destroyed) RefreshOne(go);
         }
@@ -444,7 +447,7 @@ namespace UnityEngine
         static object DefaultFor(Type ft, string name, int depth)
         {
             if (ft == typeof(string)) return "";
-            if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
+            if (ft.IsArray) return ft.GetArrayRank() == 1 ? Array.CreateInstance(ft.GetElementType(), 0) : null;
             if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
             if (typeof(Object).IsAssignableFrom(ft)) return BlankFor(ft, name, depth);
             if (IsSerializableClass(ft))
@@ -465,6 +468,8 @@ namespace UnityEngine
                         Component live = go.Find(ft);
                         if (live != null) return live;
                     }
+            // a scene script's field of a script type that the scene does not hold is None there (run-time state)
+            if (IsGameScript(ft) && sceneDefaults && depth == 0) return null;
             if (ft.IsAbstract) return null;
             if (ft == typeof(GameObject)) return NewAsset(name);
             if (typeof(Component).IsAssignableFrom(ft))

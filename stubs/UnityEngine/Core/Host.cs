@@ -60,6 +60,21 @@ namespace UnityEngine
             return go;
         }
 
+        // a prefab that the host builds whole: unlike a placeholder it gets no blank component or child when asked for
+        // one it does not hold, and its scripts' fields keep what the host sets
+        public static GameObject CompletePrefab(string name, params Type[] components)
+        {
+            GameObject go = Prefab(name, components);
+            go.placeholder = false;
+            return go;
+        }
+
+        // prefab content that the game loads from Resources and that is not in the project (as Prefab makes it)
+        public static void RegisterResource(string path, Object asset)
+        {
+            Resources.Register(path, asset);
+        }
+
         // forgets every object, scene, the time, input, screen, loaded resources and PlayerPrefs' values in memory
         public static void Reset()
         {

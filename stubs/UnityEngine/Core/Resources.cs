@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's Resources folder (UnityEngine.Resources, TextAsset): a TextAsset is the file under
 // Host.ResourcesPath whatever its extension (null when there is none); the art is not in the project, so any other
-// asset is a blank placeholder named after its path, the same one each time.
+// asset is a blank placeholder named after its path, the same one each time, unless the host has put prefab content
+// at that path (Host.RegisterResource).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -65,6 +66,8 @@ namespace UnityEngine
             asset.name = name;
             return asset;
         }
+
+        internal static void Register(string path, Object asset) { loaded[asset.GetType().FullName + ":" + path] = asset; }
 
         internal static void Reset() { loaded.Clear(); }
     }

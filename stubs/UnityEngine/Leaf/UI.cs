@@ -70,7 +70,8 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable
     {
-        bool m_IsOn;
+        // on until set, as a new Toggle in Unity
+        bool m_IsOn = true;
 
         public ToggleEvent onValueChanged = new ToggleEvent();
 

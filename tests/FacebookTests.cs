@@ -1,0 +1,55 @@
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+/// <summary>Players on their own devices, each signed in as a user of stubs/Facebook/fbusers.json, one game server.</summary>
+public class FacebookTests
+{
+    const string SignIn = "press WScenePlay.ConnectToFacebook", ToMap = "press WScenePlay.GoToMapScene";
+
+    static PlayerRun Player(GameServerRun server, string device, string fbUser)
+    {
+        var player = server.Player();
+        player.Env["DEVICE_ID"] = device;
+        player.Env["FB_USER"] = fbUser;
+        return player;
+    }
+
+    static string[] Ids(PlayerRun player, string list) => ((JArray)player.UserData[list]).Select(id => (string)id).ToArray();
+
+    [Fact]
+    public void SignInCreatesTheServerUserAndRanksAFriendWhoPlays()
+    {
+        using var server = new GameServerRun();
+        var lena = Player(server, "devL", "100003");
+        lena.Run();
+        lena.SetUserData(u => u["levelScores"] = JObject.Parse("{\"1\":{\"pointsCollected\":5000,\"starsCollected\":3}}"));
+        lena.Run(SignIn, "wait 3");
+
+        var ana = Player(server, "devA", "100001");
+        string log = ana.Run(SignIn, "wait 3", ToMap, "wait 3", "press WSceneMap.LoadLevel 1", "wait 1");
+        Assert.Contains("PopupInfo (\"Success\", \"You are connected to Facebook.\")", log);
+        Assert.Equal("100001", (string)ana.UserData["fbID"]);
+        Assert.Equal("devL", (string)JObject.Parse(System.IO.File.ReadAllText(server.DataFile))["Facebook"]["100003"]["DeviceID"]);
+        Assert.Contains("\"Lena\", \"5000\"", log);
+    }
+
+    [Fact]
+    public void LifeSentAndAskedReachTheFriendWhoAnswersTheAsk()
+    {
+        using var server = new GameServerRun();
+        var ana = Player(server, "devA", "100001");
+        string log = ana.Run(SignIn, "wait 3", ToMap, "wait 3", "press WSceneMap.BtnSendLivesPopup", "wait 1", "press WPopupSendLives.SendLives",
+            "wait 1", "press WSceneMap.BtnSendLivesPopup", "wait 1", "press WPopupSendLives.sendButton",
+            "press WSceneMap.BtnShowMoreLivesPopup", "wait 1", "press WPopupMoreLives.askFriendsButton", "wait 1", "press WPopupSendLives.SendLives", "wait 1");
+        Assert.Contains("sendButton is not active", log); // the friends who got a life are held back for 60 s
+
+        var marko = Player(server, "devM", "100002");
+        marko.Run(SignIn, "wait 3", ToMap, "wait 3", "press WSceneMap.BtnSendLivesPopup", "wait 1", "press WPopupSendLives.SendLives", "wait 1");
+        Assert.Equal(new[] { "100001" }, Ids(marko, "listFBLivesFromFriends"));
+        Assert.Equal(new[] { "100001" }, Ids(marko, "listFBAsksFromFriends"));
+
+        ana.Run(ToMap, "wait 3");
+        Assert.Equal(new[] { "100002" }, Ids(ana, "listFBLivesFromFriends"));
+    }
+}

@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using UnityEngine.Purchasing;
+using Xunit;
+
+public class StoreTests
+{
+    const string OpenStore = "press WSingletonePopupController.ShowPopup PopupBuyGold Map";
+
+    [Fact]
+    public void UnpaidPurchaseShowsTheFailureAndAddsNoGold()
+    {
+        using var server = new GameServerRun();
+        var player = server.Player();
+        string log = player.Run(OpenStore, "wait 1", "press WStoreController.BuyProduct goldpackage_2 Map", "wait 2");
+        Assert.Contains("popups: PopupBuyGold (\"10\", \"$0.01\", \"55\", \"$0.01\", \"120\", \"$0.01\", \"260\", \"$0.01\", \"550\", \"$0.01\")", log);
+        Assert.Contains("PopupInfo (\"Purchase failed\", \"The payment was declined.\")", log);
+        Assert.Equal(0, (int)player.UserData["gold"]);
+    }
+
+    /// <summary>
+    /// The billing stand-in pays only when a test's own call sets it, so this one run is the start program run in this
+    /// test's process (the only such run here: the engine and the game keep static state).
+    /// </summary>
+    [Fact]
+    public void PaidPurchaseIsCreditedThroughTheServerAndConfirmed()
+    {
+        using var server = new GameServerRun();
+        var player = server.Player();
+        TextWriter console = Console.Out;
+        var output = new StringWriter();
+        Environment.SetEnvironmentVariable("PLAYER_DATA", player.DataDir);
+        Environment.SetEnvironmentVariable("WEBSERVICE_URL", server.Url);
+        UnityPurchasing.TestPaysPurchases = true;
+        Console.SetIn(new StringReader(OpenStore + "\nwait 1\npress WStoreController.BuyProduct goldpackage_2 Map\nwait 2\n"));
+        Console.SetOut(output);
+        try
+        {
+            Program.Main(new string[0]);
+        }
+        finally
+        {
+            Console.SetOut(console);
+            UnityPurchasing.TestPaysPurchases = false;
+        }
+        string log = output.ToString();
+        Assert.Contains("goldsync success", log);
+        Assert.Contains("PopupInfo (\"Purchase complete\"", log);
+        Assert.Contains("confirmed", log);
+        Assert.Equal(55, (int)player.UserData["gold"]);
+        Assert.Contains("\"Gold\": 55", File.ReadAllText(server.DataFile));
+    }
+}
