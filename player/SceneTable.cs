@@ -73,6 +73,16 @@ public static class SceneTable
             popup.friendPrefab = HighScore("FriendHighScore");
             popup.mePrefab = HighScore("MeHighScore");
         },
+        // the chapter pictures (0: locked), the panel the cards go in, and the cards (completed, in progress, locked)
+        [typeof(WPopupChapters)] = c =>
+        {
+            var popup = (WPopupChapters)c;
+            popup.chapterImages = Sprites(6);
+            popup.ChaptersScrollingPanel = (RectTransform)Child(popup, "Chapters").transform;
+            popup.chapterCompleted = ChapterCard("ChapterCompleted");
+            popup.chapterInProgress = ChapterCard("ChapterInProgress");
+            popup.chapterLocked = ChapterCard("ChapterLocked");
+        },
         // the player's potion count, in a row of the popup that it hides
         [typeof(WPopupGetPotion)] = c => ((WPopupGetPotion)c).potionPlayerAmount =
             Child(Child(c, "PlayerPotions").transform, "Amount").GetComponent<UnityEngine.UI.Text>(),
@@ -102,6 +112,14 @@ public static class SceneTable
             shooter.currentBallToShootRoot = Child(Child(c, "CurrentBall").transform, "CurrentBallRoot").transform;
             shooter.nextBallToShootRoot = Child(c, "NextBallRoot").transform;
         },
+        // prefabs whose script the game expects in them: the combo colour bomb and fire ball, the Desmond boss level's addon
+        [typeof(WTextureResources)] = c =>
+        {
+            var textures = (WTextureResources)c;
+            textures.colorBomb = Host.Prefab("ColorBomb", typeof(WColorBomb));
+            textures.fireBallAnimation = Host.Prefab("FireBall", typeof(WMegaCylevexFireBall));
+            textures.DesmondPrefab = Host.Prefab("Desmond", typeof(WDesmond));
+        },
         // the ball prefab, and the scene object that the balls go under
         [typeof(WMain)] = c =>
         {
@@ -128,6 +146,18 @@ public static class SceneTable
         GameObject child = Host.Prefab(name);
         child.transform.SetParent(parent.transform);
         return child;
+    }
+
+    /// <summary>A chapter card: its name, levels and progress, and the button that enters it.</summary>
+    static GameObject ChapterCard(string name)
+    {
+        GameObject card = Host.Prefab(name, typeof(WChapter));
+        var chapter = card.GetComponent<WChapter>();
+        chapter.chapterName = Child(chapter, "Name").AddComponent<UnityEngine.UI.Text>();
+        chapter.chapterLevels = Child(chapter, "Levels").AddComponent<UnityEngine.UI.Text>();
+        chapter.chapterProgress = Child(chapter, "Progress").AddComponent<UnityEngine.UI.Text>();
+        chapter.chapterenterButton = Child(chapter, "Enter").AddComponent<UnityEngine.UI.Button>();
+        return card;
     }
 
     static GameObject HighScore(string name)
