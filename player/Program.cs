@@ -59,9 +59,13 @@ public static class Program
         string music = Music();
         if (music != shownMusic)
             Console.WriteLine("music: " + (shownMusic = music));
+        string dialogue = Host.LiveScripts().OfType<WDialogueManager>().FirstOrDefault() is WDialogueManager d && d.isInDialogue ? d.dialogueText.text : "";
+        if (dialogue != shownDialogue)
+            Console.WriteLine("dialogue: " + (shownDialogue = dialogue));
     }
 
-    static string shownMusic = "";
+    // the music and the line of the story dialogue on screen, as last shown
+    static string shownMusic = "", shownDialogue = "";
 
     /// <summary>The music a player hears: the clip of the playing music source, nothing when it is stopped or muted.</summary>
     static string Music()

@@ -38,7 +38,6 @@ public static class SceneTable
         ["SceneGarden"] = new[]
         {
             new[] { typeof(EventSystem) }, new[] { typeof(WSceneGarden) }, new[] { typeof(WGardenSceneZoom) }, new[] { typeof(WGardenScroll) },
-            new[] { typeof(WGardenUpgradeFX) }, new[] { typeof(WGardenTutorial) },
         },
     };
 
@@ -47,9 +46,6 @@ public static class SceneTable
     {
         // the popups open under it, in the scene
         [typeof(WSingletonePopupController)] = c => ((WSingletonePopupController)c).rootEl = Child(c, "Popups"),
-        // the player's potion counter sits in a row of the popup, which all causes but QUESTS hide
-        [typeof(WPopupGetPotion)] = c => ((WPopupGetPotion)c).potionPlayerAmount =
-            Child(Child(c, "PotionCounter").transform, "PotionPlayerAmount").GetComponent<UnityEngine.UI.Text>(),
         // a button per gold package, inside the popup
         [typeof(WPopupBuyGold)] = c => ((WPopupBuyGold)c).goldPackageButtons =
             Enumerable.Range(1, 5).Select(i => Child(c, "GoldPackage" + i)).ToList(),
@@ -97,6 +93,8 @@ public static class SceneTable
             GameObject Star(string n) => Child(Child(c, "ScoreStar" + n).transform, "ScoreStarEmpty" + n);
             hud.ScoreStarEmpty10 = Star("10"); hud.ScoreStarEmpty11 = Star("11"); hud.ScoreStarEmpty12 = Star("12");
             hud.ScoreStarEmpty20 = Star("20"); hud.ScoreStarEmpty21 = Star("21"); hud.ScoreStarEmpty22 = Star("22");
+            // the Thunderbolt booster's cone (the shooter finds it by name)
+            hud.thunderBallPrefab = Host.Prefab("ThunderBallRoot", typeof(WThunderBallBooster));
         },
         // the path prefab, with its line material for each of the five map parts
         [typeof(WMetaData)] = c =>
@@ -111,6 +109,8 @@ public static class SceneTable
             var shooter = (WShooter)c;
             shooter.currentBallToShootRoot = Child(Child(c, "CurrentBall").transform, "CurrentBallRoot").transform;
             shooter.nextBallToShootRoot = Child(c, "NextBallRoot").transform;
+            // the current ball sits in the shooter's mouth, ahead of its pivot (the Thunderbolt's cone opens from it)
+            shooter.currentBallToShootRoot.parent.localPosition = new Vector3(0.5f, 0f, 0f);
         },
         // prefabs whose script the game expects in them: the combo colour bomb and fire ball, the Desmond boss level's addon
         [typeof(WTextureResources)] = c =>
@@ -119,6 +119,9 @@ public static class SceneTable
             textures.colorBomb = Host.Prefab("ColorBomb", typeof(WColorBomb));
             textures.fireBallAnimation = Host.Prefab("FireBall", typeof(WMegaCylevexFireBall));
             textures.DesmondPrefab = Host.Prefab("Desmond", typeof(WDesmond));
+            // the Shockwave and Superstorm booster balls
+            textures.booster3BallPrefab = Host.Prefab("BombBall", typeof(WBooster3Bomb));
+            textures.LightningBall = Host.Prefab("LightningBall", typeof(WBooster1Ball));
         },
         // the ball prefab, and the scene object that the balls go under
         [typeof(WMain)] = c =>
@@ -133,6 +136,60 @@ public static class SceneTable
             quests.spriteRewards = Sprites(6).ToList();
             quests.avatarImages = Sprites(4);
         },
+        // the garden: the looks of each element (blocks of 21), five reward pins, the upgrade effect (it flies to the pin), the
+        // three tutorials (hidden until started) and the ten elements, each with its name; the portal tutorial points at
+        // element 0 (the portal) and the first-stars tutorial at element 7 (the path, which the first-stars potions build)
+        [typeof(WSceneGarden)] = c =>
+        {
+            var garden = (WSceneGarden)c;
+            garden.upgradeObjects = Enumerable.Range(0, 210).Select(i => Host.Prefab("Upgrade" + i)).ToList();
+            garden.rewardPins = Enumerable.Range(0, 5).Select(i => Child(garden, "RewardPin" + i)).ToArray();
+            garden.upgradeFX = Host.Prefab("UpgradeFX", typeof(WGardenUpgradeFX));
+            GameObject Tutorial(string name)
+            {
+                GameObject tutorial = Child(garden, name);
+                tutorial.AddComponent<WGardenTutorial>();
+                tutorial.SetActive(false);
+                return tutorial;
+            }
+            garden.tutorialObject = Tutorial("PortalTutorial");
+            garden.tutorialObject2 = Tutorial("RewardTutorial");
+            garden.tutorialObject3 = Tutorial("UpgradeTutorial");
+            GameObject content = Child(garden, "GardenContent");
+            garden.gardenElements = new[] { "portal", "rock", "baloon", "mushroom", "tree", "lamp", "fountain", "path", "flower", "house" }.Select(name =>
+            {
+                var element = new GameObject(name).AddComponent<WGardenElement>();
+                element.transform.SetParent(content.transform);
+                element.elementName = name;
+                // the upgrade, timer (quick finish) and finish buttons show with the element's start root; the last two
+                // only once an upgrade runs or is done
+                element.startRoot = Child(element, "StartRoot");
+                element.upgrade = Child(element.startRoot.transform, "Upgrade").AddComponent<UnityEngine.UI.Button>();
+                element.timerRoot = Child(element.startRoot.transform, "Timer").AddComponent<UnityEngine.UI.Button>();
+                element.finishRoot = Child(element.startRoot.transform, "Finish").AddComponent<UnityEngine.UI.Button>();
+                element.timerRoot.gameObject.SetActive(false);
+                element.finishRoot.gameObject.SetActive(false);
+                return element;
+            }).ToList();
+        },
+        // a picture of each look of each garden element (blocks of 21)
+        [typeof(WPopupGardenUpgrade)] = c => ((WPopupGardenUpgrade)c).upgradeImages = Sprites(210).ToList(),
+        // three quest cards in the popup: the quest (title, progress, reward, Go and Swap) or the countdown to its start
+        [typeof(WPopupQuests)] = c => ((WPopupQuests)c).questsFields = Enumerable.Range(0, 3).Select(i =>
+        {
+            GameObject card = Child(c, "Quest" + i);
+            var quest = card.AddComponent<WQuestPrefab>();
+            quest.questRoot = Child(quest, "QuestRoot");
+            quest.timerRoot = Child(quest, "TimerRoot");
+            UnityEngine.UI.Text Text(GameObject root, string name) => Child(root.transform, name).AddComponent<UnityEngine.UI.Text>();
+            quest.title = Text(quest.questRoot, "Title");
+            quest.completedCount = Text(quest.questRoot, "CompletedCount");
+            quest.rewardAmount = Text(quest.questRoot, "RewardAmount");
+            quest.go = Child(quest.questRoot.transform, "Go").AddComponent<UnityEngine.UI.Button>();
+            quest.swap = Child(quest.questRoot.transform, "Swap").AddComponent<UnityEngine.UI.Button>();
+            quest.timer = Text(quest.timerRoot, "Timer");
+            return card;
+        }).ToArray(),
         [typeof(WAudioMusic)] = c =>
         {
             var music = (WAudioMusic)c;

@@ -44,7 +44,7 @@ public class LevelTests
     [Fact]
     public void LosingFocusPausesTheBallsUntilTheSettingsClose()
     {
-        string log = Play(new PlayerRun(), "focus off", "wait 120", "# still paused", "press WPopupSettings.Hide", "wait 120");
+        string log = Play(new PlayerRun(), "focus off", "wait 120", "press WPopupSettings.Hide", "wait 120");
         int resumed = log.IndexOf("> press WPopupSettings.Hide");
         Assert.True(log.IndexOf("popups: PopupSettings") < resumed);
         Assert.True(log.IndexOf("popups: PopupLevelRewind") > resumed);

@@ -12,10 +12,27 @@ public class StoreTests
     {
         using var server = new GameServerRun();
         var player = server.Player();
-        string log = player.Run(OpenStore, "wait 1", "press WStoreController.BuyProduct goldpackage_2 Map", "wait 2");
+        string log = player.Run("wait 1", "press WScenePlay.GoToMapScene", "wait 3", "press WSceneMap.buyGoldButton", "wait 1",
+            "press WStoreController.BuyProduct goldpackage_2 Map", "wait 2");
         Assert.Contains("popups: PopupBuyGold (\"10\", \"$0.01\", \"55\", \"$0.01\", \"120\", \"$0.01\", \"260\", \"$0.01\", \"550\", \"$0.01\")", log);
         Assert.Contains("PopupInfo (\"Purchase failed\", \"The payment was declined.\")", log);
         Assert.Equal(0, (int)player.UserData["gold"]);
+    }
+
+    [Fact]
+    public void AtNoLivesTwelveGoldBuyFiveLives()
+    {
+        using var server = new GameServerRun();
+        var player = server.Player();
+        player.Run();
+        player.SetUserData(user => user["lives"] = 0);
+        // the gold to pay with: a claimed reward, credited through the server
+        string log = player.Run("wait 1", "press WSingletonePopupController.ShowPopup PopupClaimReward gold 20", "press WPopupClaimReward.AnimationAction",
+            "wait 1", "press WScenePlay.GoToMapScene", "wait 3", "press WSceneMap.buyLivesButton", "wait 1", "press WPopupMoreLives.payButton", "wait 2");
+        Assert.Matches("popups: PopupMoreLives \\(\"0\", \"20\", \"12\", \"\\d\\d:\\d\\d\"\\)", log);
+        Assert.Equal(5, (int)player.UserData["lives"]);
+        Assert.Equal(8, (int)player.UserData["gold"]);
+        Assert.Contains("\"Gold\": 8", File.ReadAllText(server.DataFile));
     }
 
     /// <summary>
