@@ -23,6 +23,7 @@ public static class Program
         // The boot runs on its own, as on a device, until the game leaves its first scene.
         for (int frames = 0; frames < BootSeconds * 60 && Host.CurrentScene == "SceneLoadGame" && !Host.QuitRequested; frames++)
             Frame();
+        Frame(); // the first scene's Start runs before the first command
         string line;
         while (!Host.QuitRequested && (line = Console.In.ReadLine()) != null)
         {
@@ -62,10 +63,13 @@ public static class Program
         string dialogue = Host.LiveScripts().OfType<WDialogueManager>().FirstOrDefault() is WDialogueManager d && d.isInDialogue ? d.dialogueText.text : "";
         if (dialogue != shownDialogue)
             Console.WriteLine("dialogue: " + (shownDialogue = dialogue));
+        string score = Host.LiveScripts().OfType<WHUD>().FirstOrDefault()?.newScoreText1.text ?? "";
+        if (score != shownScore)
+            Console.WriteLine("score: " + (shownScore = score));
     }
 
-    // the music and the line of the story dialogue on screen, as last shown
-    static string shownMusic = "", shownDialogue = "";
+    // the music, the line of the story dialogue and the level's score (as it counts up in the HUD) on screen, as last shown
+    static string shownMusic = "", shownDialogue = "", shownScore = "";
 
     /// <summary>The music a player hears: the clip of the playing music source, nothing when it is stopped or muted.</summary>
     static string Music()

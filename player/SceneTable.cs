@@ -69,6 +69,8 @@ public static class SceneTable
             popup.friendPrefab = HighScore("FriendHighScore");
             popup.mePrefab = HighScore("MeHighScore");
         },
+        // the result's three stars, inside the popup (the ones not earned are hidden)
+        [typeof(WPopupLevelComplete)] = c => ((WPopupLevelComplete)c).fullLevelStars = Enumerable.Range(1, 3).Select(i => Child(c, "FullLevelStar" + i)).ToArray(),
         // the chapter pictures (0: locked), the panel the cards go in, and the cards (completed, in progress, locked)
         [typeof(WPopupChapters)] = c =>
         {
@@ -95,6 +97,10 @@ public static class SceneTable
             hud.ScoreStarEmpty20 = Star("20"); hud.ScoreStarEmpty21 = Star("21"); hud.ScoreStarEmpty22 = Star("22");
             // the Thunderbolt booster's cone (the shooter finds it by name)
             hud.thunderBallPrefab = Host.Prefab("ThunderBallRoot", typeof(WThunderBallBooster));
+            // the combo tutorials of levels 31 and 34 (their confirm button shoots), in the HUD
+            hud.HUDInGame = Child(c, "HUDInGame");
+            hud.ColorBombTutorialRootPrefab = Host.Prefab("ColorBombTutorialRoot", typeof(WColorBombTutorial));
+            hud.FireBombTutorialRootPrefab = Host.Prefab("FireBombTutorialRoot", typeof(WFireBombTutorial));
         },
         // the path prefab, with its line material for each of the five map parts
         [typeof(WMetaData)] = c =>
@@ -128,6 +134,8 @@ public static class SceneTable
         {
             ((WMain)c).ballPrefab = Ball();
             ((WMain)c).BallsRoot = new GameObject("BallsRoot");
+            // the level's background in the scene (the Shockwave's blast stays on it)
+            ((WMain)c).Background = new GameObject("Background");
         },
         [typeof(WQuests)] = c =>
         {
@@ -174,6 +182,8 @@ public static class SceneTable
         },
         // a picture of each look of each garden element (blocks of 21)
         [typeof(WPopupGardenUpgrade)] = c => ((WPopupGardenUpgrade)c).upgradeImages = Sprites(210).ToList(),
+        // the chest's rewards show inside the popup
+        [typeof(WPopupGardenReward)] = c => ((WPopupGardenReward)c).rootRewards = Child(c, "Rewards"),
         // three quest cards in the popup: the quest (title, progress, reward, Go and Swap) or the countdown to its start
         [typeof(WPopupQuests)] = c => ((WPopupQuests)c).questsFields = Enumerable.Range(0, 3).Select(i =>
         {

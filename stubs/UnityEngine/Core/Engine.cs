@@ -387,7 +387,8 @@ namespace UnityEngine
             GameObject cam = new GameObject("Main Camera");
             cam.tag = "MainCamera";
             cam.AddComponent<Camera>();
-            cam.transform.position = new Vector3(0f, 0f, -10f);
+            // behind everything the game puts in front (a shot ball at z -7 carries the Shockwave bomb 4 nearer still)
+            cam.transform.position = new Vector3(0f, 0f, -20f);
             building = false;
             List<GameObject> built = objects.GetRange(first, objects.Count - first);
             foreach (GameObject go in built) go.placeholder = true;

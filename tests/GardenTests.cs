@@ -1,0 +1,124 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+/// <summary>
+/// The garden, its popups and the dialogues, played as a player does. An upgrade's time is real time
+/// (DateTime.Now), which a run's simulated waits do not pass: where it must be over, the save says the
+/// player comes back after it.
+/// </summary>
+public class GardenTests
+{
+    static readonly string[] ToGarden = { "press WScenePlay.GoToMapScene", "wait 3", "press WSceneMap.gardenButton", "wait 2" };
+    static readonly string[] Upgrade = { "press WGardenElement.upgrade", "wait 1", "press WPopupGardenUpgrade.startUpgrade", "press WPopupGardenUpgrade.Hide", "wait 1" };
+
+    /// <summary>A player with this many levels cleared (3 stars each) and potions.</summary>
+    public static PlayerRun Player(int levels, int potions = 0, PlayerRun player = null)
+    {
+        player ??= new PlayerRun();
+        player.Run();
+        player.SetUserData(u =>
+        {
+            u["levelScores"] = new JObject(Enumerable.Range(1, levels).Select(i => new JProperty(i.ToString(), new JObject { ["pointsCollected"] = 5000, ["starsCollected"] = 3 })));
+            u["potions"] = potions;
+        });
+        return player;
+    }
+
+    /// <summary>Every element built once (the first row of WGarden's order), so the portal is open again, at this level.</summary>
+    static void PortalOpen(JObject user, int portalLevel, int totalUpgrades)
+    {
+        foreach (JToken element in user["garden"]["gardenElements"].Values())
+        {
+            element["level"] = 1;
+            element["state"] = 4; // UNAVAILABLE
+        }
+        user["garden"]["gardenElements"]["portal"]["level"] = portalLevel;
+        user["garden"]["gardenElements"]["portal"]["state"] = 1; // UNLOCKED
+        user["garden"]["totalUpgrades"] = totalUpgrades;
+    }
+
+    static JToken Element(PlayerRun player, string name) => player.UserData["garden"]["gardenElements"][name];
+
+    [Fact]
+    public void AnUpgradeSpendsPotionsRunsItsTimeAndFinishingItOpensTheNextElementsInOrder()
+    {
+        var player = Player(12, 5000);
+        player.SetUserData(u =>
+        {
+            PortalOpen(u, 1, 10);
+            u["quests"] = new JArray(new JObject { ["title"] = "garden", ["requiredCount"] = 1, ["questType"] = 2, ["isActive"] = true });
+        });
+        Assert.Contains("PopupGardenUpgrade (\"1500\", \"Portal: upgrade to level 2\")", player.Run(ToGarden.Concat(Upgrade).ToArray()));
+        Assert.Equal(3500, (int)player.UserData["potions"]);
+        Assert.Equal(2, (int)Element(player, "portal")["upgrades"][1]["state"]); // INPROGRESS
+        // the player comes back after the upgrade's hour
+        player.SetUserData(u => u["garden"]["gardenElements"]["portal"]["upgrades"][1]["endTime"] = "2020-01-01T00:00:00");
+        player.Run(ToGarden.Concat(new[] { "press WGardenElement.finishRoot", "wait 3" }).ToArray());
+        JObject user = player.UserData;
+        Assert.Equal(2, (int)Element(player, "portal")["level"]);
+        Assert.Equal(11, (int)user["garden"]["totalUpgrades"]);
+        Assert.Equal(new[] { "rock", "mushroom", "lamp" }, ((JObject)user["garden"]["gardenElements"]).Properties().Where(p => (int)p.Value["state"] == 1).Select(p => p.Name));
+        Assert.True((bool)user["quests"][0]["isCompleted"]);
+    }
+
+    [Fact]
+    public void QuickFinishSpendsGoldThroughTheServerAndTheChestThenGivesItsReward()
+    {
+        using var server = new GameServerRun();
+        var player = server.Player();
+        player.Env["DEVICE_ID"] = "garden-device";
+        Player(12, 5000, player).SetUserData(u => PortalOpen(u, 2, 12));
+        using var client = new HttpClient();
+        client.PostAsync(server.Url + "SyncPlayerGold", new StringContent("{'fbid':'0','deviceID':'garden-device','playerData':[{'Key':'Gold','Value':'20'}]}")).Result.EnsureSuccessStatusCode();
+        string log = player.Run(ToGarden.Concat(Upgrade).Concat(new[]
+        {
+            "press WGardenElement.timerRoot", "wait 2", "press WGardenElement.finishRoot", "wait 3",
+            "press WPopupGardenReward.openChest", "press WPopupGardenReward.OpenChest", "wait 1",
+        }).ToArray());
+        Assert.Contains("PopupGardenReward (\"Thunderbolt\")", log); // the 13th upgrade's reward
+        JObject user = player.UserData;
+        Assert.Equal(3, (int)Element(player, "portal")["level"]);
+        Assert.Equal(10, (int)user["gold"]);
+        Assert.Contains("\"Gold\": 10", File.ReadAllText(server.DataFile));
+        Assert.Equal(1, (int)user["boosters"][0]);
+    }
+
+    [Fact]
+    public void BeforeLevel12TheGardenButtonShowsItsInfoWhichCloses()
+    {
+        string log = Player(11).Run("press WScenePlay.GoToMapScene", "wait 3", "press WSceneMap.gardenButton", "wait 1",
+            "press WPopupGardenButtonInfo.closeButton", "press WPopupGardenButtonInfo.ClosePopup", "wait 1");
+        Assert.Contains("popups: PopupGardenButtonInfo (\"The garden is unlocked!\")", log);
+        Assert.Equal("popups: ", log.Split('\n').Last(line => line.StartsWith("popups:")));
+        Assert.DoesNotContain("scene SceneGarden", log);
+    }
+
+    [Fact]
+    public void TheStartDialogueAdvancesOnOkOrAfterItsTimeThenOffersTheFirstLevel()
+    {
+        string log = new PlayerRun().Run("press WScenePlay.GoToMapScene", "wait 3", "press WDialogueManager.OkButtonClicked", "wait 4.6",
+            "press WDialogueManager.OkButtonClicked", "wait 1");
+        // three lines: the second on OK, the third after 4.5 s, and OK ends the dialogue
+        Assert.Contains("PopupLevelPlay (\"Level 1\"", log.Substring(log.LastIndexOf("OkButtonClicked")));
+        Assert.DoesNotContain("PopupLevelPlay", log.Substring(0, log.LastIndexOf("OkButtonClicked")));
+    }
+
+    [Fact]
+    public void TheFirstGardenDialogueGivesPotionsForThePortalUpgrade()
+    {
+        var player = Player(12);
+        string log = player.Run("press WScenePlay.GoToMapScene", "wait 3", "press WDialogueManager.ConfirmButtonClicked", "wait 2",
+            "press WDialogueManager.OkButtonClicked", "press WDialogueManager.OkButtonClicked", "press WDialogueManager.OkButtonClicked", "wait 1",
+            "press WPopupGetPotion.SlidePotionIntoTarget", "wait 1", "press WGardenTutorial.ConfirmButton", "wait 1",
+            "press WPopupGardenUpgrade.startUpgrade", "wait 1");
+        Assert.Contains("scene SceneGarden", log);
+        Assert.Contains("popups: PopupGetPotion (\"1000\")", log);
+        Assert.Contains("popups: PopupGardenUpgrade (\"900\", \"Portal: upgrade to level 1\")", log);
+        Assert.Equal(100, (int)player.UserData["potions"]);
+        Assert.Equal(2, (int)Element(player, "portal")["state"]); // INPROGRESS
+    }
+}
