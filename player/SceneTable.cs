@@ -69,8 +69,15 @@ public static class SceneTable
             popup.friendPrefab = HighScore("FriendHighScore");
             popup.mePrefab = HighScore("MeHighScore");
         },
-        // the result's three stars, inside the popup (the ones not earned are hidden)
-        [typeof(WPopupLevelComplete)] = c => ((WPopupLevelComplete)c).fullLevelStars = Enumerable.Range(1, 3).Select(i => Child(c, "FullLevelStar" + i)).ToArray(),
+        // the result's three stars (the ones not earned are hidden) and the friends' ranking, inside the popup, as in PopupLevelPlay
+        [typeof(WPopupLevelComplete)] = c =>
+        {
+            var popup = (WPopupLevelComplete)c;
+            popup.fullLevelStars = Enumerable.Range(1, 3).Select(i => Child(popup, "FullLevelStar" + i)).ToArray();
+            popup.friendsRoot = Child(popup, "Friends");
+            popup.friendPrefab = HighScore("FriendHighScore");
+            popup.mePrefab = HighScore("MeHighScore");
+        },
         // the chapter pictures (0: locked), the panel the cards go in, and the cards (completed, in progress, locked)
         [typeof(WPopupChapters)] = c =>
         {
@@ -101,6 +108,10 @@ public static class SceneTable
             hud.HUDInGame = Child(c, "HUDInGame");
             hud.ColorBombTutorialRootPrefab = Host.Prefab("ColorBombTutorialRoot", typeof(WColorBombTutorial));
             hud.FireBombTutorialRootPrefab = Host.Prefab("FireBombTutorialRoot", typeof(WFireBombTutorial));
+            // the chakra meter (levels with chakraSpeedIncrease) and where it sits in each HUD layout
+            hud.chakraPrefab = Host.Prefab("Chakra", typeof(WChakraNew));
+            hud.chakraParentLandscape = Child(c, "ChakraLandscape").transform;
+            hud.chakraParentPortrait = Child(c, "ChakraPortrait").transform;
         },
         // the path prefab, with its line material for each of the five map parts
         [typeof(WMetaData)] = c =>
@@ -124,6 +135,7 @@ public static class SceneTable
             var textures = (WTextureResources)c;
             textures.colorBomb = Host.Prefab("ColorBomb", typeof(WColorBomb));
             textures.fireBallAnimation = Host.Prefab("FireBall", typeof(WMegaCylevexFireBall));
+            textures.fireBallChakraAnimation = Host.Prefab("ChakraFireBall", typeof(WChakraBallHandlerl));
             textures.DesmondPrefab = Host.Prefab("Desmond", typeof(WDesmond));
             // the Shockwave and Superstorm booster balls
             textures.booster3BallPrefab = Host.Prefab("BombBall", typeof(WBooster3Bomb));
