@@ -137,6 +137,8 @@ public static class SceneTable
             textures.fireBallAnimation = Host.Prefab("FireBall", typeof(WMegaCylevexFireBall));
             textures.fireBallChakraAnimation = Host.Prefab("ChakraFireBall", typeof(WChakraBallHandlerl));
             textures.DesmondPrefab = Host.Prefab("Desmond", typeof(WDesmond));
+            // the boss on its stands (its animations' events land on it)
+            textures.DesmondPrefab.GetComponent<WDesmond>().instanceDesmondCharacter = Host.Prefab("DesmondCharacter", typeof(WDesmondCahracter));
             // the Shockwave and Superstorm booster balls
             textures.booster3BallPrefab = Host.Prefab("BombBall", typeof(WBooster3Bomb));
             textures.LightningBall = Host.Prefab("LightningBall", typeof(WBooster1Ball));
