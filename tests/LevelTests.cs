@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>Playing a level: a new player takes level 1 from the map, where the opening dialogue offers it.</summary>
@@ -69,5 +70,90 @@ public class LevelTests
             "press WPopupDragonflyLevelCleared.Hide", "wait 6");
         Assert.True(log.IndexOf("popups: PopupDragonflyLevelCleared") < log.IndexOf("popups: PopupLevelComplete"));
         Assert.NotNull(player.UserData["levelScores"]["5"]);
+    }
+
+    /// <summary>A player who has played the levels before it takes the level from the map.</summary>
+    static string PlayFromMap(PlayerRun player, int level, params string[] commands)
+    {
+        player.Run();
+        MapTests.Score(player, level - 1);
+        return player.Run(new[] { "press WScenePlay.GoToMapScene", "wait 3", $"press WSceneMap.buttonsMap {level}", "press WPopupLevelPlay.okPopupButton",
+            "press WPopupLevelPlay.OnEndAnimation", "wait 5" }.Concat(commands).ToArray());
+    }
+
+    /// <summary>The HUD score as last shown before the command (or at the end).</summary>
+    static int ScoreBefore(string log, string command = null) =>
+        int.Parse(Regex.Matches(command == null ? log : log.Substring(0, log.IndexOf(command)), @"^score: (\d+)$", RegexOptions.Multiline).Last().Groups[1].Value);
+
+    [Theory]
+    [InlineData(31, "WColorBombTutorial", 3, 3650)] // 3 x 50 for the shot, then 500, 1000, 1500 bonus and 3 x 50 for each combo
+    [InlineData(34, "WFireBombTutorial", 4, 6750)] // and 3000 for the fourth
+    public void ACascadeOfCombosScoresBonusesAndArmsABombThatBlastsTheChain(int level, string tutorial, int combos, int bonusScore)
+    {
+        // the opening balls: the tutorial's button shoots into the middle pair, and each join behind matches again
+        string log = PlayFromMap(new PlayerRun(), level, "press WPopupLevelTutorial.Hide", "tap 741 625", $"press {tutorial}.ConfirmButtonClicked",
+            "wait 5", "tap 310 539", "press WShooterInput.MouseUp", "wait 3");
+        Assert.Contains("HandleComboConunter: comboCounter = " + combos, log);
+        int armed = ScoreBefore(log, "> tap 310 539");
+        Assert.True(armed >= bonusScore, "score " + armed); // a random ball behind may join the last combo
+        // the bomb's blast scores 1000 and 100 a ball
+        Assert.True(ScoreBefore(log) >= armed + 1100, "score " + ScoreBefore(log));
+    }
+
+    [Fact]
+    public void AFullChakraPutsTheFireChakraBallInTheShooterThatBlastsWhereItLands()
+    {
+        // level 10 is of one colour: a shot clears the chain (24 balls) and the chakra meter fills; the event of its
+        // charged animation brings the fire-chakra ball into the shooter, shot at the chain that has rolled in again
+        string log = PlayFromMap(new PlayerRun(), 10, "press WPopupLevelTutorial.Hide", "tap 445 607", "press WShooterInput.MouseUp", "wait 2",
+            "press WChakraNew.CreateChakraBall", "wait 1", "tap 251 452", "press WShooterInput.MouseUp", "wait 2");
+        Assert.Equal(1200, ScoreBefore(log, "> press WChakraNew.CreateChakraBall"));
+        Assert.Equal(1200 + 1000 + 6 * 100, ScoreBefore(log)); // the six balls within its radius, 100 each, and 1000
+    }
+
+    [Fact]
+    public void ANewChainRollsInFastAfterAClearingShotThenSlowsBack()
+    {
+        // level 11 is of one colour: a shot clears the chain; while the new one speeds in the shooter waits
+        string log = PlayFromMap(new PlayerRun(), 11, "press WPopupLevelTutorial.Hide", "tap 445 607", "press WShooterInput.MouseUp", "wait 0.5",
+            "tap 445 607", "press WShooterInput.MouseUp", "wait 3", "tap 445 607", "press WShooterInput.MouseUp");
+        int fast = log.IndexOf("> wait 0.5"), slow = log.LastIndexOf("> wait 3");
+        Assert.Contains("startuj speedUp", log.Substring(fast));
+        Assert.DoesNotContain("PEW", log.Substring(fast, slow - fast));
+        Assert.Contains("PEW", log.Substring(slow));
+    }
+
+    [Theory]
+    [InlineData("PopupLevelComplete", "tap 445 607", "press WShooterInput.MouseUp")] // the shot clears the one-colour chain: 1350 points, past star 1
+    [InlineData("PopupLevelRewind")]
+    public void WhenTheTimeOfATimedLevelRunsOutEnoughPointsComplete(string end, params string[] shot)
+    {
+        // level 11 gives 20 s
+        string log = PlayFromMap(new PlayerRun(), 11, new[] { "press WPopupLevelTutorial.Hide" }.Concat(shot)
+            .Concat(new[] { "wait 25", "press WPopupTimeIsUp.Hide", "wait 10" }).ToArray());
+        int up = log.IndexOf("popups: PopupTimeIsUp");
+        Assert.True(up > 0 && up < log.IndexOf("popups: " + end));
+    }
+
+    [Fact]
+    public void DestroyingTheLastDesmondStandCompletesTheLevel()
+    {
+        // level 15 has one stand of one hit; the boss's teleport event puts him on it, his lose animation's event ends
+        var player = new PlayerRun();
+        string log = PlayFromMap(player, 15, "press WDesmondCahracter.TPin", "wait 1", "tap 389 249", "press WShooterInput.MouseUp", "wait 60",
+            "press WDesmondCahracter.ShowWinPopup", "wait 2");
+        Assert.DoesNotContain("PopupLevelRewind", log); // the chain no longer counts once he is beaten
+        Assert.Contains("popups: PopupLevelComplete", log);
+        Assert.Equal(2000, (int)player.UserData["levelScores"]["15"]["pointsCollected"]); // the stand's bonus
+    }
+
+    [Fact]
+    public void AMissLeavesTheScreenAndTheShooterCanShootAgain()
+    {
+        // shot at the empty corner: a second shot waits until the first ball has left the screen
+        string log = Play(new PlayerRun(), "tap 1300 60", "press WShooterInput.MouseUp", "tap 1300 60", "press WShooterInput.MouseUp", "wait 1",
+            "tap 1300 60", "press WShooterInput.MouseUp");
+        Assert.Equal(2, Regex.Matches(log, "^PEW$", RegexOptions.Multiline).Count);
+        Assert.Contains("> wait 1\n> tap 1300 60\n> press WShooterInput.MouseUp\nPEW", log);
     }
 }
