@@ -112,12 +112,19 @@ public static class SceneTable
             hud.chakraPrefab = Host.Prefab("Chakra", typeof(WChakraNew));
             hud.chakraParentLandscape = Child(c, "ChakraLandscape").transform;
             hud.chakraParentPortrait = Child(c, "ChakraPortrait").transform;
+            // where a released dragonfly flies to (found by name; its first child's particles play as it lands)
+            Child(c, "DragonflyTarget");
         },
         // the path prefab, with its line material for each of the five map parts
         [typeof(WMetaData)] = c =>
         {
             GameObject path = Host.Prefab("LevelPath", typeof(WLevelPath));
             path.GetComponent<WLevelPath>().pathMaterials = Assets<Material>("path", 5);
+            // the hole at the path's end, in the path; it turns on its snow or gummy thrower when the level has one
+            GameObject hole = Host.Prefab("PathHole", typeof(WPathHole), typeof(WSnowBallHole), typeof(WGummyHole));
+            hole.transform.SetParent(path.transform);
+            hole.GetComponent<WSnowBallHole>().enabled = hole.GetComponent<WGummyHole>().enabled = false;
+            path.GetComponent<WLevelPath>().pathHole = hole.GetComponent<WPathHole>();
             ((WMetaData)c).prefabLevelPath = path;
         },
         // the shooter's ball holders turn with it; the current ball's holder sits under the object that animates it
@@ -142,6 +149,8 @@ public static class SceneTable
             // the Shockwave and Superstorm booster balls
             textures.booster3BallPrefab = Host.Prefab("BombBall", typeof(WBooster3Bomb));
             textures.LightningBall = Host.Prefab("LightningBall", typeof(WBooster1Ball));
+            // a frozen ball's ice, one look per layer (1 to 4)
+            textures.frozenBallSprites = Sprites(4);
         },
         // the ball prefab, and the scene object that the balls go under
         [typeof(WMain)] = c =>
