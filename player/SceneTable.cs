@@ -108,6 +108,8 @@ public static class SceneTable
             hud.HUDInGame = Child(c, "HUDInGame");
             hud.ColorBombTutorialRootPrefab = Host.Prefab("ColorBombTutorialRoot", typeof(WColorBombTutorial));
             hud.FireBombTutorialRootPrefab = Host.Prefab("FireBombTutorialRoot", typeof(WFireBombTutorial));
+            // the booster-unlocked tutorial of levels 19, 28 and 37 (its confirm button arms the booster), in the HUD
+            hud.BoosterUnlockedTutorialRootPrefab = Host.Prefab("BoosterUnlockedTutorialRoot", typeof(WBoosterUnlockedTutorial));
             // the chakra meter (levels with chakraSpeedIncrease) and where it sits in each HUD layout
             hud.chakraPrefab = Host.Prefab("Chakra", typeof(WChakraNew));
             hud.chakraParentLandscape = Child(c, "ChakraLandscape").transform;
