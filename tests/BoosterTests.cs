@@ -3,7 +3,11 @@ using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
-/// <summary>Boosters on level 46 (all three unlocked): using one, and buying one with gold when none are left.</summary>
+/// <summary>
+/// Boosters on level 46 (all three unlocked): using one, and buying one with gold when none are left. Its balls are of
+/// one colour, so a run is certain: random colours made a combo now and then roll balls off the path's start, and
+/// those come back in after the instant pass, so the level never ended.
+/// </summary>
 public class BoosterTests
 {
     /// <summary>A player who has cleared levels 1-45, with these boosters and gold, on level 46 once its chain has rolled in.</summary>

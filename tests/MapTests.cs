@@ -56,6 +56,22 @@ public class MapTests
     }
 
     [Fact]
+    public void AFirstClearOfLevel19LeadsToTheClaimRewardAndItsBoosters()
+    {
+        var player = new PlayerRun();
+        player.Run();
+        Score(player, 18);
+        string log = player.Run("press WScenePlay.GoToMapScene", "wait 1", "press WSceneMap.buttonsMap 19", "press WPopupLevelPlay.okPopupButton",
+            "press WPopupLevelPlay.OnEndAnimation", "wait 5", "press WPopupLevelTutorial.Hide", "wait 1", "press WBoosterUnlockedTutorial.ConfirmButtonClicked",
+            "press WPopupLevelTutorial.Hide", "key Space", "wait 8", "press WPopupLevelComplete.okPopupButton", "wait 8",
+            "press WPopupClaimReward.okPopupButton", "press WPopupClaimReward.AnimationAction", "wait 1");
+        string map = log.Substring(log.IndexOf("> press WPopupLevelComplete.okPopupButton"));
+        Assert.Contains("popups: PopupClaimReward (\"Strikes the marbles in a line.\", \"Thunderbolt x 3\")\n", map);
+        Assert.Contains("popups: PopupLevelPlay (\"Level 20\"", map.Substring(map.IndexOf("> press WPopupClaimReward.AnimationAction")));
+        Assert.Equal(3, (int)player.UserData["boosters"][1]);
+    }
+
+    [Fact]
     public void APinShowsTheLevelsGoalAndRankingAndPlayStartsIt()
     {
         var player = new PlayerRun();

@@ -4,17 +4,6 @@ using Xunit;
 public class PopupTests
 {
     [Fact]
-    public void ClaimedBoostersAreSavedAndTheNextLevelIsOffered()
-    {
-        var player = new PlayerRun();
-        string log = player.Run("wait 1", "press WSingletonePopupController.ShowPopup PopupClaimReward booster2 3", "wait 1",
-            "press WPopupClaimReward.okPopupButton", "press WPopupClaimReward.AnimationAction", "wait 1");
-        Assert.Contains("popups: PopupClaimReward (\"Strikes the marbles in a line.\", \"Thunderbolt x 3\")", log);
-        Assert.Contains("popups: PopupLevelPlay (\"Level 1\"", log);
-        Assert.Equal(3, (int)player.UserData["boosters"][1]);
-    }
-
-    [Fact]
     public void FirstFifteenStarsShowThePotionsAndGoOnToTheGarden()
     {
         var player = new PlayerRun();

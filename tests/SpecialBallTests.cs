@@ -100,6 +100,16 @@ public class SpecialBallTests
         Assert.Contains("PEW", log);
         Assert.Equal(0, Score(log));
     }
+
+    [Fact]
+    public void AFlowerBehindTheChainGivesFiveHundredToTheShotThatReachesIt()
+    {
+        // 20 s in, a flower opens at the left edge behind the left chain's head: the first shot clears that chain, the
+        // second reaches the flower
+        string log = Play(22, new[] { "wait 13" }.Concat(Shot(25, 318)).Concat(new[] { "wait 1" }).Concat(Shot(25, 318)).Concat(new[] { "wait 3" }).ToArray());
+        Assert.Equal(16 * 50, Score(log.Substring(0, log.LastIndexOf("> tap"))));
+        Assert.Equal(16 * 50 + 500, Score(log));
+    }
 }
 
 /// <summary>Boosters: cancelling one, and the free one on its unlock level.</summary>
