@@ -110,6 +110,31 @@ public class SpecialBallTests
         Assert.Equal(16 * 50, Score(log.Substring(0, log.LastIndexOf("> tap"))));
         Assert.Equal(16 * 50 + 500, Score(log));
     }
+
+    [Fact]
+    public void AShotTakesTheGummyCoatsOffAndTheNextClearsTheBareChain()
+    {
+        // every ball is coated: the shot at the chain's head only takes the coats off (no clear, so no new chain
+        // speeds in); the second shot clears the bare chain
+        string log = Play(68, Shot(530, 118).Concat(new[] { "wait 2" }).Concat(Shot(680, 150)).Concat(new[] { "wait 2" }).ToArray());
+        string first = log.Substring(0, log.LastIndexOf("> tap"));
+        Assert.DoesNotContain("startuj speedUp", first);
+        Assert.Contains("startuj speedUp", log.Substring(first.Length));
+        Assert.True(Score(log) > Score(first));
+    }
+
+    [Fact]
+    public void ADesmondStandOfTwoHitPointsStandsAfterOneHitAndFallsAtTheSecond()
+    {
+        // level 25 has one stand of two hits, 1000 points each; the boss's teleport event puts him on it
+        var player = new PlayerRun();
+        string log = Play(player, 25, new[] { "press WDesmondCahracter.TPin", "wait 1" }.Concat(Shot(389, 249)).Concat(new[] { "wait 3" })
+            .Concat(Shot(389, 249)).Concat(new[] { "wait 3", "press WDesmondCahracter.ShowWinPopup", "wait 2" }).ToArray());
+        string first = log.Substring(0, log.LastIndexOf("> tap"));
+        Assert.Equal(1000, Score(first));
+        Assert.DoesNotContain("PopupLevelComplete", first);
+        Assert.Equal(2000, (int)player.UserData["levelScores"]["25"]["pointsCollected"]);
+    }
 }
 
 /// <summary>Boosters: cancelling one, and the free one on its unlock level.</summary>

@@ -81,11 +81,5 @@ namespace UnityEngine
                 dispatching = false;
             }
         }
-
-        internal static void Reset()
-        {
-            logMessageReceived = null;
-            dispatching = false;
-        }
     }
 }

@@ -34,26 +34,6 @@ namespace UnityEngine
         static double fixedTime;
         static Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 
-        internal static void Reset()
-        {
-            foreach (GameObject go in objects)
-            {
-                go.destroyed = true;
-                foreach (Component c in go.components) c.destroyed = true;
-            }
-            objects.Clear();
-            scripts.Clear();
-            coroutines.Clear();
-            invokes.Clear();
-            destroys.Clear();
-            scenes.Clear();
-            currentScene = "";
-            pendingScene = null;
-            building = false;
-            frameCount = 0;
-            fixedTime = 0;
-        }
-
         // ---- the frame ----
 
         internal static void Frame()

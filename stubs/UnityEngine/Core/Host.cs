@@ -75,19 +75,6 @@ namespace UnityEngine
             Resources.Register(path, asset);
         }
 
-        // forgets every object, scene, the time, input, screen, loaded resources and PlayerPrefs' values in memory
-        public static void Reset()
-        {
-            Engine.Reset();
-            Time.Reset();
-            Input.Reset();
-            Screen.Reset();
-            Application.Reset();
-            Resources.Reset();
-            PlayerPrefs.Reset();
-            QuitRequested = false;
-        }
-
         // loads the first scene now
         public static void Start(string firstScene)
         {
@@ -97,14 +84,6 @@ namespace UnityEngine
         public static void Frame()
         {
             Engine.Frame();
-        }
-
-        // frames for that many seconds, 60 a second (game time, unless Time.timeScale is not 1)
-        public static void Run(float seconds)
-        {
-            int frames = (int)Math.Ceiling(seconds * 60f - 0.001f);
-            for (int i = 0; i < frames; i++)
-                Engine.Frame();
         }
 
         // screen point in pixels, origin bottom left

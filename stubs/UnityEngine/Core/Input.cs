@@ -51,17 +51,6 @@ namespace UnityEngine
         static bool up;
         static HashSet<KeyCode> keys = new HashSet<KeyCode>();
 
-        internal static void Reset()
-        {
-            pendingPosition = new Vector3();
-            pendingDown = pendingUp = false;
-            pendingKeys.Clear();
-            orientation = DeviceOrientation.LandscapeLeft;
-            position = lastPosition = new Vector3();
-            held = down = up = false;
-            keys.Clear();
-        }
-
         // what the host did since the last frame becomes this frame's input
         internal static void BeginFrame()
         {

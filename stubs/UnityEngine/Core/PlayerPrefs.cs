@@ -51,7 +51,5 @@ namespace UnityEngine
             Directory.CreateDirectory(Host.DataPath);
             File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values, Formatting.Indented));
         }
-
-        internal static void Reset() { values = null; }
     }
 }

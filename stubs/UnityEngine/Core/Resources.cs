@@ -68,7 +68,5 @@ namespace UnityEngine
         }
 
         internal static void Register(string path, Object asset) { loaded[asset.GetType().FullName + ":" + path] = asset; }
-
-        internal static void Reset() { loaded.Clear(); }
     }
 }

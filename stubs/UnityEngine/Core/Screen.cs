@@ -22,13 +22,5 @@ namespace UnityEngine
         public static bool autorotateToPortrait { get; set; } = true;
         public static bool autorotateToLandscapeLeft { get; set; } = true;
         public static bool autorotateToLandscapeRight { get; set; } = true;
-
-        internal static void Reset()
-        {
-            w = 1366;
-            h = 768;
-            orientation = ScreenOrientation.AutoRotation;
-            autorotateToPortrait = autorotateToLandscapeLeft = autorotateToLandscapeRight = true;
-        }
     }
 }

@@ -12,14 +12,5 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float time { get { return (float)now; } }
         public static float timeScale { get; set; } = 1f;
-
-        internal static void Reset()
-        {
-            now = 0;
-            frameDelta = 0f;
-            inFixed = false;
-            fixedDeltaTime = 0.02f;
-            timeScale = 1f;
-        }
     }
 }

@@ -74,18 +74,16 @@ namespace UnityEngine
     public sealed class ParticleSystem : Component
     {
         float m_Duration = 1f;
-        bool playing;
         Particle[] particles = new Particle[0];
 
         public Color startColor { get; set; } = new Color(1f, 1f, 1f, 1f);
         public bool enableEmission { get; set; } = true;
         public int maxParticles { get; set; } = 1000;
         public float duration { get { return m_Duration; } }
-        public bool isPlaying { get { return playing; } }
         public MainModule main { get { return new MainModule(this); } }
 
-        public void Play() { playing = true; }
-        public void Stop() { playing = false; }
+        public void Play() { }
+        public void Stop() { }
 
         public void Emit(int count)
         {

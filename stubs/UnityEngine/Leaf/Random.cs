@@ -6,9 +6,6 @@ namespace UnityEngine
         const int Seed = 12345;
         static System.Random rng = new System.Random(Seed);
 
-        // The host starts each run from the same seed.
-        internal static void Reset() { rng = new System.Random(Seed); }
-
         // 0..1, both ends included
         public static float value { get { return rng.Next(0, (1 << 24) + 1) / (float)(1 << 24); } }
 
