@@ -8,7 +8,7 @@ using Xunit;
 public class MapTests
 {
     /// <summary>Saves levels 1 to count as played, one star each.</summary>
-    public static void Score(PlayerRun player, int count) => player.SetUserData(user => user["levelScores"] =
+    internal static void Score(PlayerRun player, int count) => player.SetUserData(user => user["levelScores"] =
         JObject.FromObject(Enumerable.Range(1, count).ToDictionary(i => i.ToString(), i => new { pointsCollected = 2500, starsCollected = 1 })));
 
     [Fact]
