@@ -17,7 +17,8 @@ public static class SceneTable
         {
             new[] { typeof(EventSystem) }, new[] { typeof(WSceneLoadGame) }, new[] { typeof(SplashScreenOrientation) },
             new[] { typeof(WSingletonePopupController) }, new[] { typeof(WFadeController) },
-            new[] { typeof(WSingletoneAudioController), typeof(WAudioSound), typeof(WAudioMusic), typeof(WAudioVoiceOver) }, new[] { typeof(WDialogueManager) },
+            // the voice-over comes before the sound effects, which extend it, so that each of the controller's fields finds its own
+            new[] { typeof(WSingletoneAudioController), typeof(WAudioVoiceOver), typeof(WAudioSound), typeof(WAudioMusic) }, new[] { typeof(WDialogueManager) },
             new[] { typeof(WQuests) }, new[] { typeof(WSingletoneNotifications) }, new[] { typeof(WSingletoneFocusChange) },
         },
         ["ScenePlay"] = new[] { new[] { typeof(EventSystem) }, new[] { typeof(WScenePlay) } },

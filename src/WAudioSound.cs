@@ -1,49 +1,14 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Sound effects by clip name: one-shots on audioSource, one looping effect at a time on loopSource.
+/// Sound effects by clip name: one-shots on audioSource as the voice-over plays them, and one looping effect at a
+/// time on loopSource.
 /// </summary>
-public class WAudioSound : MonoBehaviour
+public class WAudioSound : WAudioVoiceOver
 {
-    public AudioSource audioSource;
     public AudioSource loopSource;
-    public Dictionary<string, AudioClip> soundClips;
-    public float maxSoundVolume = 1.0f;
-    public float soundVolumeMultiplier = 1.0f;
-
-    /// <summary>
-    /// Must run before the other methods, which read soundClips.
-    /// </summary>
-    public void InitLoad()
-    {
-        AudioClip[] clips = Resources.LoadAll<AudioClip>("FX/Sounds/");
-        soundClips = new Dictionary<string, AudioClip>();
-
-        for (int i = 0; i < clips.Length; ++i)
-        {
-            soundClips.Add(clips[i].name, clips[i]);
-        }
-    }
 
     #region Sound
-
-    public void PlaySound(string audioSound)
-    {
-        AudioClip clip;
-        if (soundClips.TryGetValue(audioSound, out clip))
-        {
-            audioSource.PlayOneShot(clip);
-        }
-    }
-
-    public void StopSound(string audioSound)
-    {
-        if (soundClips.ContainsKey(audioSound))
-        {
-            audioSource.Stop();
-        }
-    }
 
     public void PlaySoundLoop(string audioSound)
     {
@@ -67,9 +32,9 @@ public class WAudioSound : MonoBehaviour
         }
     }
 
-    public void SetVolume()
+    public new void SetVolume()
     {
-        audioSource.volume = soundVolumeMultiplier * maxSoundVolume;
+        base.SetVolume();
         loopSource.volume = soundVolumeMultiplier * maxSoundVolume;
     }
 
