@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -49,8 +48,7 @@ public class BoosterTests
         using var server = new GameServerRun();
         var player = server.Player();
         player.Env["DEVICE_ID"] = "booster-buyer";
-        using (var client = new HttpClient()) // 30 gold bought before
-            client.PostAsync(server.Url + "SyncPlayerGold", new StringContent("{\"fbid\":\"0\",\"deviceID\":\"booster-buyer\",\"playerData\":[{\"Key\":\"Gold\",\"Value\":\"30\"}]}")).Result.EnsureSuccessStatusCode();
+        server.Post("SyncPlayerGold", "0", "booster-buyer", "playerData", "Gold", "30"); // 30 gold bought before
         AtLevel46(player, new[] { 0, 0, 0 }, 30);
         string log = player.Run(Level46.Concat(new[] { "press WHUD.BoosterButtonClicked 2", "wait 1", "press WPopupBuyBoosters.okPopupButton", "wait 2" }).ToArray());
         Assert.Contains("popups: PopupBuyBoosters (\"Destroys all the marbles in its way!\", \"THUNDERBOLT\", \"25\")", log);

@@ -2,7 +2,9 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
+using Newtonsoft.Json.Linq;
 
 /// <summary>Starts the game server stand-in on a free loopback port, with its own data file.</summary>
 public sealed class GameServerRun : IDisposable
@@ -37,6 +39,16 @@ public sealed class GameServerRun : IDisposable
         var player = new PlayerRun();
         player.Env["WEBSERVICE_URL"] = Url;
         return player;
+    }
+
+    /// <summary>Posts to the server as the game does: a Key/Value list of fields under `list`.</summary>
+    public void Post(string method, string fbid, string deviceID, string list, params string[] keyValues)
+    {
+        var fields = new JArray();
+        for (int i = 0; i < keyValues.Length; i += 2)
+            fields.Add(new JObject { ["Key"] = keyValues[i], ["Value"] = keyValues[i + 1] });
+        using var client = new HttpClient();
+        client.PostAsync(Url + method, new StringContent(new JObject { ["fbid"] = fbid, ["deviceID"] = deviceID, [list] = fields }.ToString())).Result.EnsureSuccessStatusCode();
     }
 
     public void Dispose()

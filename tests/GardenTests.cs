@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -72,8 +71,7 @@ public class GardenTests
         var player = server.Player();
         player.Env["DEVICE_ID"] = "garden-device";
         Player(12, 5000, player).SetUserData(u => PortalOpen(u, 2, 12));
-        using var client = new HttpClient();
-        client.PostAsync(server.Url + "SyncPlayerGold", new StringContent("{'fbid':'0','deviceID':'garden-device','playerData':[{'Key':'Gold','Value':'20'}]}")).Result.EnsureSuccessStatusCode();
+        server.Post("SyncPlayerGold", "0", "garden-device", "playerData", "Gold", "20");
         string log = player.Run(ToGarden.Concat(Upgrade).Concat(new[]
         {
             "press WGardenElement.timerRoot", "wait 2", "press WGardenElement.finishRoot", "wait 3",

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -83,8 +82,7 @@ public class LevelEndTests
         using var server = new GameServerRun();
         var player = server.Player();
         player.Env["DEVICE_ID"] = "rewind-device";
-        using (var client = new HttpClient()) // 30 gold bought before
-            client.PostAsync(server.Url + "SyncPlayerGold", new StringContent(JObject.Parse("{fbid:'0',deviceID:'rewind-device',playerData:[{Key:'Gold',Value:'30'}]}").ToString())).Result.EnsureSuccessStatusCode();
+        server.Post("SyncPlayerGold", "0", "rewind-device", "playerData", "Gold", "30"); // 30 gold bought before
         string[] pay = { "wait 120", "press WPopupLevelRewind.payPopupButton", "wait 1", "press WPopupLevelRewind.ClosePopup" };
         string log = player.Run(Level1(pay.Concat(pay).ToArray()));
         // 9, then 12: the chain went back and came to the hole again

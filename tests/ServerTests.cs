@@ -1,5 +1,4 @@
 using System.IO;
-using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -10,15 +9,6 @@ public class ServerTests
     static readonly string[] Pay = { "press WScenePlay.GoToMapScene", "wait 3", "press WSceneMap.BtnShowMoreLivesPopup", "wait 1" };
 
     /// <summary>Posts to the server as WDBWebService does: the player's ids and a list of Key/Value fields.</summary>
-    static void Post(GameServerRun server, string method, string fbid, string deviceID, string list, params string[] keyValues)
-    {
-        var fields = new JArray();
-        for (int i = 0; i < keyValues.Length; i += 2)
-            fields.Add(new JObject { ["Key"] = keyValues[i], ["Value"] = keyValues[i + 1] });
-        using var client = new HttpClient();
-        client.PostAsync(server.Url + method, new StringContent(new JObject { ["fbid"] = fbid, ["deviceID"] = deviceID, [list] = fields }.ToString())).Result.EnsureSuccessStatusCode();
-    }
-
     /// <summary>A player once signed in to Facebook: two levels, a booster, 3 lives since long ago (on the map one comes back and the game saves).</summary>
     static void ReturningPlayer(PlayerRun player, string lastSaveTime)
     {
@@ -43,7 +33,7 @@ public class ServerTests
         var player = server.Player();
         ReturningPlayer(player, deviceSaveTime);
         Assert.Contains((string)player.UserData["deviceID"], File.ReadAllText(server.DataFile)); // the new player reached the server
-        Post(server, "SaveUserData", "100001", "", "dataToUpdate", "Levels", "{\"1\":{\"pointsCollected\":3000,\"starsCollected\":3}}", "Booster1", "2", "LastSaveTime", "01/01/2025 00:00:00");
+        server.Post("SaveUserData", "100001", "", "dataToUpdate", "Levels", "{\"1\":{\"pointsCollected\":3000,\"starsCollected\":3}}", "Booster1", "2", "LastSaveTime", "01/01/2025 00:00:00");
         player.Run("press WScenePlay.GoToMapScene", "wait 3");
         JObject user = player.UserData;
         Assert.Equal(3000, (int)user["levelScores"]["1"]["pointsCollected"]);
@@ -57,7 +47,7 @@ public class ServerTests
         using var server = new GameServerRun();
         var player = server.Player();
         player.Env["DEVICE_ID"] = "gold-device";
-        Post(server, "SyncPlayerGold", "0", "gold-device", "playerData", "Gold", "20"); // 20 gold bought before
+        server.Post("SyncPlayerGold", "0", "gold-device", "playerData", "Gold", "20"); // 20 gold bought before
         // shown twice, the lives popup charges 12 twice for one tap: 20 - 12 = 8, then 8 - 12 is refused
         string log = player.Run(Pay[0], Pay[1], Pay[2], Pay[3], Pay[2], Pay[3], "press WPopupMoreLives.payButton", "wait 2");
         Assert.Contains("PopupBuyGold", log);
