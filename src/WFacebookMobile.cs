@@ -29,7 +29,7 @@ public class WFacebookMobile : WAFacebook {
 				FB.GetAppLink(GetDeferredAppAppLinkData);
 			}
 			// The profile request fetches at most 100 friends.
-			FB.API("/me?fields=id,first_name,email,picture.type(square),friends.limit(100).fields(first_name,id,picture.type(square))", HttpMethod.GET, SetProfileNameAndFriendData);
+			FB.API("/me?fields=id,first_name,email,picture.type(square),friends.limit(100).fields(first_name,id,picture.type(square)),invitable_friends.limit(100).fields(first_name,id,picture.type(square))", HttpMethod.GET, SetProfileNameAndFriendData);
 		} else {
 			// Only a login the player started shows the error; an automatic one quietly falls back
 			// to fake friends.
@@ -59,7 +59,7 @@ public class WFacebookMobile : WAFacebook {
 			// back to fake friends.
 			if (WUtil.CheckInternetConnectivity()) {
 				WDebug.LogError(result.Error);
-				FB.API("/me?fields=id,first_name,email,picture.type(square),friends.limit(100).fields(first_name,id,picture.type(square))", HttpMethod.GET, SetProfileNameAndFriendData);
+				FB.API("/me?fields=id,first_name,email,picture.type(square),friends.limit(100).fields(first_name,id,picture.type(square)),invitable_friends.limit(100).fields(first_name,id,picture.type(square))", HttpMethod.GET, SetProfileNameAndFriendData);
 			} else {
 				if (!automaticLogin) {
 					ShowErrorConnectingToFacebook();

@@ -478,7 +478,7 @@ public class WPopupMoreLives : WPopup
 
         WAnalyticsController.Instance.EvAdWatched("refill", 0);
 
-        WAnalyticsController.Instance.EvRefill("gold");
+        WAnalyticsController.Instance.EvRefill("ad");
 
         // Records the ad time; WAdController then decides when IsRefillAdReady becomes true again.
         WAdController.Instance.SetRefillAdTime();

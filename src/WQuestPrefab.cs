@@ -219,11 +219,11 @@ public class WQuestPrefab : MonoBehaviour
     private void SetGoButtonAction() {
         UnityEngine.Events.UnityAction goToLevel = () =>
         {
-            // The garden load does not return, so the level handling below still runs for garden
-            // quests.
             if (quest.questType == WQuests.QuestType.GARDEN)
             {
+                WSingletonePopupController.Instance.HidePopup(WSingletonePopupController.PopupType.PopupQuests);
                 WSceneLoading.LoadScene("SceneGarden");
+                return;
             }
             // The next level is the count of scored levels plus one. If its map part is already
             // loaded the play dialog opens directly; otherwise the part loads first.

@@ -12,8 +12,8 @@ public class WSceneLoading : WScene
     }
 
     /// <summary>
-    /// When online, gold is synced and player data is loaded if not yet done, both before the scene
-    /// switch.
+    /// When online, gold is synced and, once a Facebook id is known, player data is loaded from the
+    /// server if not yet done, both before the scene switch.
     /// </summary>
     public static void LoadScene(string scene, Action actionToDo = null)
     {
@@ -21,7 +21,7 @@ public class WSceneLoading : WScene
         {
             WDBWebService.Instance.SyncPlayerGold(0, "");
 
-            if (!WSaveLoad.Instance.isUserLoadedFromDB)
+            if (!WSaveLoad.Instance.isUserLoadedFromDB && !WPlayer.myFBUser.fbID.Equals("0"))
             {
                 WSaveLoad.Instance.LoadPlayerDataFromStaticMethod();
             }

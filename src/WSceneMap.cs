@@ -311,13 +311,16 @@ public class WSceneMap:WScene {
         // Stars toward the next garden reward cycle every 15. Example: 37 stars shows "7/15".
         gardenStarsText.GetComponent<Text>().text = (WPlayer.starsCollected % 15).ToString() + "/" + 15.ToString();
 
-        // The first-time 15 star reward applies only while the garden path is at level 0 and it
-        // has not been given before. givePotion forces a potion popup for other reasons.
-        if ((WPlayer.starsCollected >= 15 && WPlayer.starsCollected < 20 && WPlayer.garden.gardenElements["path"].level == 0 && !WSceneGarden.isFirstStarsCollected) ||givePotion)
+        // The first-time 15 star reward builds the garden path, which follows the portal's first
+        // level (WGarden.elementUpgradeOrder), so it waits for that. It applies only while the path
+        // is at level 0 and it has not been given before. givePotion forces a potion popup for
+        // other reasons.
+        bool firstStarsReward = WPlayer.starsCollected >= 15 && WPlayer.starsCollected < 20 && WPlayer.garden.gardenElements["portal"].level > 0;
+        if ((firstStarsReward && WPlayer.garden.gardenElements["path"].level == 0 && !WSceneGarden.isFirstStarsCollected) ||givePotion)
         {
             Action action=null;
 
-            if (WPlayer.starsCollected >= 15 && WPlayer.starsCollected < 20)
+            if (firstStarsReward)
             {
                 WGameSettings.addedPotions = 1000;
                 WSceneGarden.isFirstStarsCollected = true;

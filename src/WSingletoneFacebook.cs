@@ -158,9 +158,8 @@ public class WSingletoneFacebook : MonoBehaviour
                     // if not empty, user can be logged in this profile or on another
 			if (!WPlayer.myFBUser.fbID.Equals(fbid) && !WPlayer.myFBUser.fbID.Equals("0") && !WPlayer.myFBUser.fbID.Equals(string.Empty))
 			{
-				// Clearing the user to "0" first stops the old account's id from leaking into the
-				// DB fetch that follows.
-				WPlayer.myFBUser = new WFBUser("0", string.Empty, string.Empty,false, null, null, 0);
+				// The DB fetch that follows asks for the account that signed in, not the old one.
+				WPlayer.myFBUser = new WFBUser(fbid, string.Empty, string.Empty,false, null, null, 0);
 				var playerFromDb = default(Player);
 				yield return StartCoroutine (WDBWebService.Instance.WGetPlayerData((returnPlayer) =>
 					{

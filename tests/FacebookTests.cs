@@ -35,6 +35,34 @@ public class FacebookTests
     }
 
     [Fact]
+    public void AnotherAccountSigningInOnTheDeviceLoadsThatAccount()
+    {
+        using var server = new GameServerRun();
+        server.Post("SaveUserData", "100002", "devM", "dataToUpdate", "Levels", "{\"1\":{\"pointsCollected\":7000,\"starsCollected\":3}}", "LastSaveTime", "01/01/2025 00:00:00");
+        var ana = Player(server, "devA", "100001");
+        ana.Run();
+        ana.SetUserData(u => u["levelScores"] = JObject.Parse("{\"1\":{\"pointsCollected\":6000,\"starsCollected\":3}}"));
+        ana.Run(SignIn, "wait 3", "press WScenePlay.LogOutFromFB", "wait 1");
+        ana.Env["FB_USER"] = "100002";
+        string log = ana.Run(SignIn, "wait 3", ToMap, "wait 3", "press WSceneMap.LoadLevel 1", "wait 1");
+        Assert.Contains("\"Marko\", \"7000\", \"Ana\", \"6000\"", log);
+        Assert.Equal("100002", (string)ana.UserData["fbID"]);
+        Assert.Equal(7000, (int)ana.UserData["levelScores"]["1"]["pointsCollected"]);
+    }
+
+    [Fact]
+    public void InviteListsTheFriendsWhoDontPlayAndSendsTheRequestToThem()
+    {
+        var ana = new PlayerRun();
+        ana.Env["FB_USER"] = "100001";
+        string log = ana.Run(SignIn, "wait 3", ToMap, "wait 3", "press WSceneMap.InviteFriends", "wait 2", "press WPopupInviteFriends.inviteButton", "wait 1");
+        Assert.Contains("invitable friends - true - 1", log);
+        Assert.Contains("friend = Petra isImageLoaded", log);
+        Assert.Contains("FB.AppRequest 1 from 100001 to [200001]", log);
+        Assert.DoesNotContain("Exception", log);
+    }
+
+    [Fact]
     public void LifeSentAndAskedReachTheFriendWhoAnswersTheAsk()
     {
         using var server = new GameServerRun();

@@ -1,17 +1,34 @@
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 public class PopupTests
 {
     [Fact]
-    public void FirstFifteenStarsShowThePotionsAndGoOnToTheGarden()
+    public void FirstFifteenStarsWaitForThePortalThenShowThePotionsForThePathInTheGarden()
     {
-        var player = new PlayerRun();
-        player.Run();
+        var player = GardenTests.Player(5);
         player.SetUserData(user => user["starsCollected"] = 15);
-        string log = player.Run("wait 1", "press WScenePlay.GoToMapScene", "wait 3", "press WPopupGetPotion.SlidePotionIntoTarget", "wait 2");
+        Assert.DoesNotContain("PopupGetPotion", player.Run("wait 1", "press WScenePlay.GoToMapScene", "wait 3"));
+        // the portal's first level is built, which opens the path; the path's first upgrade takes no time here
+        player.SetUserData(user =>
+        {
+            JToken garden = user["garden"], elements = garden["gardenElements"];
+            elements["portal"]["level"] = 1;
+            elements["portal"]["state"] = 4; // UNAVAILABLE
+            elements["portal"]["upgrades"][0]["state"] = 3; // COMPLETED
+            foreach (string name in new[] { "path", "baloon", "flower" })
+                elements[name]["state"] = 1; // UNLOCKED
+            elements["path"]["upgrades"][0]["upgradeTime"] = "00:00:00";
+            garden["totalUpgrades"] = 1;
+        });
+        string log = player.Run("wait 1", "press WScenePlay.GoToMapScene", "wait 3", "press WPopupGetPotion.SlidePotionIntoTarget", "wait 2",
+            "press WGardenTutorial.ConfirmButton", "wait 1", "press WPopupGardenUpgrade.startUpgrade", "wait 1", "press WGardenTutorial.ConfirmButton", "wait 3");
         Assert.Contains("popups: PopupGetPotion (\"1000\")", log);
         Assert.Contains("scene SceneGarden", log.Substring(log.IndexOf("> press WPopupGetPotion")));
+        Assert.Contains("PopupGardenUpgrade (\"500\", \"Path: upgrade to level 1\")", log);
+        Assert.DoesNotContain("Exception", log);
+        Assert.Equal(1, (int)player.UserData["garden"]["gardenElements"]["path"]["level"]);
     }
 
     [Fact]

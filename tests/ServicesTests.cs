@@ -24,7 +24,7 @@ public class ServicesTests
         player.SetUserData(u => { u["lives"] = 0; u["last5LivesTime"] = DateTime.Now.ToString(); });
         string log = player.Run("press WScenePlay.GoToMapScene", "wait 3", "press WSceneMap.BtnShowMoreLivesPopup", "wait 1",
             "press WPopupMoreLives.watchAdButton", "wait 1", "press WPopupMoreLives.watchAdButton");
-        Assert.Contains("FB.LogAppEvent EvAdWatched 0 {opendFrom=refill, lvlPlayed=0, lvl=0}", log);
+        Assert.Contains("FB.LogAppEvent EvAdWatched 0 {opendFrom=refill, lvlPlayed=0, lvl=0}\nFB.LogAppEvent EvRefill 0 {type=ad,", log);
         Assert.Contains("watchAdButton is not active", log);
         Assert.Equal(1, (int)player.UserData["lives"]);
         Assert.True(DateTime.Now - DateTime.Parse((string)player.Prefs["pref_adRefillAd"]) < TimeSpan.FromMinutes(1));

@@ -26,6 +26,23 @@ public class ShellTests
     }
 
     [Fact]
+    public void ASceneChangeKeepsWhatAReturningPlayerChangedAndLoadsTheAccountOnceSignedIn()
+    {
+        using var server = new GameServerRun();
+        var player = server.Player();
+        player.Env["FB_USER"] = "100001";
+        player.Run();
+        MapTests.Score(player, 1);
+        string log = player.Run("wait 1", "press WScenePlay.landscapeSettings", "press WPopupSettings.musicPopupButton", "press WPopupSettings.Hide",
+            "press WScenePlay.GoToMapScene", "wait 3", "key Escape", "wait 1", "press WScenePlay.ConnectToFacebook", "wait 3", "press WScenePlay.GoToMapScene", "wait 1");
+        int muted = log.IndexOf("> press WPopupSettings.musicPopupButton"), signIn = log.IndexOf("> press WScenePlay.ConnectToFacebook");
+        Assert.Contains("scene ScenePlay", log.Substring(muted, signIn - muted));
+        Assert.DoesNotContain("music: loop", log.Substring(muted, signIn - muted));
+        Assert.DoesNotContain("LoadUserFromDevice", log.Substring(muted, signIn - muted));
+        Assert.Contains("www data from user", log.Substring(log.LastIndexOf("> press WScenePlay.GoToMapScene")));
+    }
+
+    [Fact]
     public void BackKeyClosesThePopupThenGoesBackFromGardenToMapToTitleThenAsksToExit()
     {
         var player = new PlayerRun();

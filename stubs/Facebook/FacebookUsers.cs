@@ -1,6 +1,6 @@
-// Stands in for Facebook's servers: the people who can sign in, their profiles and friendships (read from
-// stubs/Facebook/fbusers.json, or the file named by env FB_USERS_FILE), the app requests sent between them while
-// this program runs, and the Graph API paths the game asks (/me?fields=..., /me/apprequests, /{id}).
+// Stands in for Facebook's servers: the people who can sign in and their friends who don't play, their profiles and
+// friendships (read from stubs/Facebook/fbusers.json, or the file named by env FB_USERS_FILE), the app requests sent
+// between them while this program runs, and the Graph API paths the game asks (/me?fields=..., /me/apprequests, /{id}).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,6 +16,7 @@ namespace Facebook.Unity
 		public string email;
 		public string picture;
 		public List<string> friends = new List<string>();
+		public bool plays = true; // false: a friend who doesn't play the game
 	}
 
 	internal static class FacebookUsers
@@ -149,12 +150,14 @@ namespace Facebook.Unity
 					};
 					break;
 				case "friends":
+				case "invitable_friends":
+					// the friends who play the game, or those who don't and can be invited
 					string limit = Modifier(field, "limit");
 					string friendFields = Modifier(field, "fields") ?? "id,name";
 					List<object> data = new List<object>();
-					foreach (FacebookUser friend in FriendsOf(user, users).Take(limit != null ? int.Parse(limit) : int.MaxValue))
+					foreach (FacebookUser friend in FriendsOf(user, users).Where(f => f.plays == (name == "friends")).Take(limit != null ? int.Parse(limit) : int.MaxValue))
 						data.Add(Fields(friend, friendFields, users));
-					result["friends"] = new Dictionary<string, object> { { "data", data } };
+					result[name] = new Dictionary<string, object> { { "data", data } };
 					break;
 				}
 			}
