@@ -19,6 +19,7 @@ public class DataTests
         var metaData = (WMetaData)RuntimeHelpers.GetUninitializedObject(typeof(WMetaData));
         MethodInfo pathPoints = typeof(WMetaData).GetMethod("GetPathCordinatesArray", BindingFlags.NonPublic | BindingFlags.Instance);
         var types = new HashSet<LevelType>();
+        var desmondLevels = new List<int>();
         foreach (var entry in all)
         {
             WLevel level = WLevel.LoadLevel(entry.Key);
@@ -28,7 +29,16 @@ public class DataTests
             var elements = JsonConvert.DeserializeObject<LevelElements>(Resources.Load<TextAsset>("Game/PathsJSON/extractedpath" + level.pathIndex).ToString());
             for (int i = 0; i < elements.paths.Length; i++)
                 Assert.True(((float[][])pathPoints.Invoke(metaData, new object[] { elements.paths[i], i })).Length > 1);
+            if (entry.Value.levelType == LevelType.DESMOND)
+            {
+                // a stand for each of the path's places: its health and whether it is used
+                desmondLevels.Add(entry.Key);
+                Assert.NotEmpty(elements.desmondCoordinates);
+                Assert.True(level.desmondHealth.Length >= elements.desmondCoordinates.Length && level.desmondPositionUsed.Length >= elements.desmondCoordinates.Length);
+            }
         }
         Assert.Equal(4, types.Count);
+        // the last level of each part, as the map's parts count them
+        Assert.Equal(WGameSettings.mapLevelParts.Skip(1).Take(5), desmondLevels.OrderBy(k => k));
     }
 }

@@ -103,12 +103,12 @@ public class LevelTests
     [Fact]
     public void AFullChakraPutsTheFireChakraBallInTheShooterThatBlastsWhereItLands()
     {
-        // level 10 is of one colour: a shot clears the chain (24 balls) and the chakra meter fills; the event of its
+        // level 15 is of one colour: a shot clears the chain (27 balls) and the chakra meter fills; the event of its
         // charged animation brings the fire-chakra ball into the shooter, shot at the chain that has rolled in again
-        string log = PlayFromMap(new PlayerRun(), 10, "press WPopupLevelTutorial.Hide", "tap 445 607", "press WShooterInput.MouseUp", "wait 2",
+        string log = PlayFromMap(new PlayerRun(), 15, "tap 445 607", "press WShooterInput.MouseUp", "wait 2",
             "press WChakraNew.CreateChakraBall", "wait 1", "tap 251 452", "press WShooterInput.MouseUp", "wait 2");
-        Assert.Equal(1200, ScoreBefore(log, "> press WChakraNew.CreateChakraBall"));
-        Assert.Equal(1200 + 1000 + 6 * 100, ScoreBefore(log)); // the six balls within its radius, 100 each, and 1000
+        Assert.Equal(1350, ScoreBefore(log, "> press WChakraNew.CreateChakraBall"));
+        Assert.Equal(1350 + 1000 + 8 * 100, ScoreBefore(log)); // the eight balls within its radius, 100 each, and 1000
     }
 
     [Fact]
@@ -133,18 +133,6 @@ public class LevelTests
             .Concat(new[] { "wait 25", "press WPopupTimeIsUp.Hide", "wait 10" }).ToArray());
         int up = log.IndexOf("popups: PopupTimeIsUp");
         Assert.True(up > 0 && up < log.IndexOf("popups: " + end));
-    }
-
-    [Fact]
-    public void DestroyingTheLastDesmondStandCompletesTheLevel()
-    {
-        // level 15 has one stand of one hit; the boss's teleport event puts him on it, his lose animation's event ends
-        var player = new PlayerRun();
-        string log = PlayFromMap(player, 15, "press WDesmondCahracter.TPin", "wait 1", "tap 389 249", "press WShooterInput.MouseUp", "wait 60",
-            "press WDesmondCahracter.ShowWinPopup", "wait 2");
-        Assert.DoesNotContain("PopupLevelRewind", log); // the chain no longer counts once he is beaten
-        Assert.Contains("popups: PopupLevelComplete", log);
-        Assert.Equal(2000, (int)player.UserData["levelScores"]["15"]["pointsCollected"]); // the stand's bonus
     }
 
     [Fact]

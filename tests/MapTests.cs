@@ -41,18 +41,45 @@ public class MapTests
     }
 
     [Fact]
-    public void FinishingAPartTellsTheNextPartsStoryThenOffersItsFirstLevel()
+    public void BeatingDesmondOnAPartsLastLevelCompletesItThenTheNextPartsStoryOffersItsFirstLevel()
     {
+        // level 10 has one stand of one hit; the boss's teleport event puts him on it, his lose animation's event ends
         var player = new PlayerRun();
         player.Run();
         Score(player, 9);
         string log = player.Run("press WScenePlay.GoToMapScene", "wait 1", "press WSceneMap.buttonsMap 10", "press WPopupLevelPlay.okPopupButton",
-            "press WPopupLevelPlay.OnEndAnimation", "wait 5", "press WPopupLevelTutorial.Hide", "key Space", "wait 8",
+            "press WPopupLevelPlay.OnEndAnimation", "wait 5", "press WPopupLevelTutorial.Hide", "press WDesmondCahracter.TPin", "wait 1",
+            "tap 389 249", "press WShooterInput.MouseUp", "wait 60", "press WDesmondCahracter.ShowWinPopup", "wait 8",
             "press WPopupLevelComplete.okPopupButton", "wait 20");
+        Assert.DoesNotContain("PopupLevelRewind", log); // the chain no longer counts once he is beaten
+        Assert.Equal(2000, (int)player.UserData["levelScores"]["10"]["pointsCollected"]); // the stand's bonus
         string map = log.Substring(log.IndexOf("> press WPopupLevelComplete.okPopupButton"));
         Assert.Contains("path = Game/LevelsDataJSON/levelsData2", map);
         Assert.Contains("dialogue: It is so dark in this forest.\n", map);
         Assert.True(map.IndexOf("dialogue: \n") < map.IndexOf("popups: PopupLevelPlay (\"Level 11\""));
+    }
+
+    /// <summary>From the map: the level lost (the chain reaches the hole, rewind and failed closed, then the level popup), back on the map.</summary>
+    static string[] Lose(int level, params string[] tutorial) => new[] { $"press WSceneMap.buttonsMap {level}", "press WPopupLevelPlay.okPopupButton",
+        "press WPopupLevelPlay.OnEndAnimation", "wait 5" }.Concat(tutorial).Concat(new[] { "wait 40", "press WPopupLevelRewind.closePopupButton",
+        "press WPopupLevelRewind.ClosePopup", "wait 10", "press WPopupLevelFailed.closePopupButton", "press WPopupLevelFailed.Hide",
+        "press WPopupLevelPlay.closePopupButton", "press WPopupLevelPlay.OnEndAnimation", "wait 3", $"press WSceneMap.buttonsMap {level}" }).ToArray();
+
+    [Fact]
+    public void LosingALevelBringsBackThePartThatHoldsItsPin()
+    {
+        // level 15 lies in the middle of part 2; level 10, Desmond's, ends part 1 (which the parts count with part 2)
+        var player = new PlayerRun();
+        player.Run();
+        Score(player, 14);
+        string log = player.Run(new[] { "press WScenePlay.GoToMapScene", "wait 3" }.Concat(Lose(15)).Concat(new[] { "press WPopupLevelPlay.BtnClose",
+            "press WSceneMap.LoadMapPart 1", "wait 1" }).Concat(Lose(10, "press WPopupLevelTutorial.Hide")).ToArray());
+        string[] backOnMap = log.Split("> press WPopupLevelPlay.closePopupButton\n").Skip(1).ToArray();
+        Assert.Contains("path = Game/LevelsDataJSON/levelsData2\n", backOnMap[0]);
+        Assert.Contains("popups: PopupLevelPlay (\"Level 15\"", backOnMap[0]);
+        Assert.DoesNotContain("levelsData2", backOnMap[1]);
+        Assert.Contains("popups: PopupLevelPlay (\"Level 10\"", backOnMap[1]);
+        Assert.DoesNotContain("[Exception]", log);
     }
 
     [Fact]
