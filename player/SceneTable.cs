@@ -152,8 +152,9 @@ public static class SceneTable
             // the Shockwave and Superstorm booster balls
             textures.booster3BallPrefab = Host.Prefab("BombBall", typeof(WBooster3Bomb));
             textures.LightningBall = Host.Prefab("LightningBall", typeof(WBooster1Ball));
-            // a frozen ball's ice, one look per layer (1 to 4)
+            // a frozen ball's ice, one look per layer (1 to 4), and the six looks of a flower
             textures.frozenBallSprites = Sprites(4);
+            textures.flowerSprites = Sprites(6);
         },
         // the ball prefab, and the scene object that the balls go under
         [typeof(WMain)] = c =>

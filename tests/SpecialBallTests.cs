@@ -109,6 +109,7 @@ public class SpecialBallTests
         string log = Play(22, new[] { "wait 13" }.Concat(Shot(25, 318)).Concat(new[] { "wait 1" }).Concat(Shot(25, 318)).Concat(new[] { "wait 3" }).ToArray());
         Assert.Equal(16 * 50, Score(log.Substring(0, log.LastIndexOf("> tap"))));
         Assert.Equal(16 * 50 + 500, Score(log));
+        Assert.DoesNotContain("[Exception]", log);
     }
 
     [Fact]
