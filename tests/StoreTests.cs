@@ -14,7 +14,7 @@ public class StoreTests
         var player = server.Player();
         string log = player.Run("wait 1", "press WScenePlay.GoToMapScene", "wait 3", "press WSceneMap.buyGoldButton", "wait 1",
             "press WStoreController.BuyProduct goldpackage_2 Map", "wait 2");
-        Assert.Contains("popups: PopupBuyGold (\"10\", \"$0.01\", \"55\", \"$0.01\", \"120\", \"$0.01\", \"260\", \"$0.01\", \"550\", \"$0.01\")", log);
+        Assert.Contains("popups: PopupBuyGold (\"10\", \"$0.99\", \"55\", \"$4.99\", \"120\", \"$9.99\", \"260\", \"$19.99\", \"550\", \"$39.99\")", log);
         Assert.Contains("PopupInfo (\"Purchase failed\", \"The payment was declined.\")", log);
         Assert.Equal(0, (int)player.UserData["gold"]);
     }

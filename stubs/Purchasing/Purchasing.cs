@@ -1,8 +1,9 @@
 // Stands in for Unity IAP (UnityEngine.Purchasing): a local store that initializes with the products the game
 // configures and answers every purchase unpaid (OnPurchaseFailed, PaymentDeclined). Only a test may set
 // UnityPurchasing.TestPaysPurchases; then a purchase is paid and ProcessPurchase gets a receipt this store issued.
-// There is no store catalog here: every product is listed at the sandbox price 0.01 USD.
+// The store lists each product at its price in USD, from its own small price list of the game's gold packages.
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine.Purchasing.Extension;
 using UnityEngine.Purchasing.Security;
@@ -158,9 +159,16 @@ namespace UnityEngine.Purchasing
 		/// <summary>Set only by a test: purchases are then paid instead of declined.</summary>
 		public static bool TestPaysPurchases;
 
+		// the store's price of each product, in USD
+		static readonly Dictionary<string, decimal> Prices = new Dictionary<string, decimal>
+		{
+			["goldpackage_1"] = 0.99m, ["goldpackage_2"] = 4.99m, ["goldpackage_3"] = 9.99m, ["goldpackage_4"] = 19.99m, ["goldpackage_5"] = 39.99m,
+		};
+
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
 		{
-			Product[] products = builder.productIds.Select(id => new Product(new ProductDefinition(id), new ProductMetadata(0.01m, "$0.01"))).ToArray();
+			Product[] products = builder.productIds.Select(id => new Product(new ProductDefinition(id),
+				new ProductMetadata(Prices[id], "$" + Prices[id].ToString(CultureInfo.InvariantCulture)))).ToArray();
 			Debug.Log("UnityPurchasing.Initialize: " + string.Join(", ", builder.productIds));
 			StoreController controller = new StoreController(listener, new ProductCollection(products));
 			listener.OnInitialized(controller, controller);
