@@ -75,6 +75,9 @@ public static class SceneTable
         {
             var popup = (WPopupLevelComplete)c;
             popup.fullLevelStars = Enumerable.Range(1, 3).Select(i => Child(popup, "FullLevelStar" + i)).ToArray();
+            // retry shows only on a replay short of three stars
+            popup.retryPopupButton = Child(popup, "retryPopupButton").AddComponent<UnityEngine.UI.Button>();
+            popup.retryPopupButton.gameObject.SetActive(false);
             popup.friendsRoot = Child(popup, "Friends");
             popup.friendPrefab = HighScore("FriendHighScore");
             popup.mePrefab = HighScore("MeHighScore");
@@ -97,6 +100,9 @@ public static class SceneTable
         {
             var hud = (WHUD)c;
             hud.boosterBtns = Enumerable.Range(0, 6).Select(i => new GameObject("Booster" + i).AddComponent<UnityEngine.UI.Button>()).ToArray();
+            // each clicks its booster (1 to 3, in each layout)
+            foreach (int i in Enumerable.Range(0, 6))
+                hud.boosterBtns[i].onClick.AddListener(() => hud.BoosterButtonClicked(i % 3 + 1));
             hud.boosterIndicators1 = Enumerable.Range(0, 3).Select(i => new GameObject("BoosterIndicator1" + i)).ToArray();
             hud.boosterIndicators2 = Enumerable.Range(0, 3).Select(i => new GameObject("BoosterIndicator2" + i)).ToArray();
             // each empty score star sits under the object whose animation plays when the star is reached
@@ -209,6 +215,17 @@ public static class SceneTable
         },
         // a picture of each look of each garden element (blocks of 21)
         [typeof(WPopupGardenUpgrade)] = c => ((WPopupGardenUpgrade)c).upgradeImages = Sprites(210).ToList(),
+        // the pay and ad buttons, in the root that shows only at no lives
+        [typeof(WPopupMoreLives)] = c =>
+        {
+            var popup = (WPopupMoreLives)c;
+            popup.adBuyRoot = Child(popup, "AdBuy");
+            popup.adBuyRoot.SetActive(false);
+            popup.payButton = Child(popup.adBuyRoot.transform, "payButton").AddComponent<UnityEngine.UI.Button>();
+            popup.watchAdButton = Child(popup.adBuyRoot.transform, "watchAdButton").AddComponent<UnityEngine.UI.Button>();
+        },
+        // the pay button (its price on its third child), in the popup
+        [typeof(WPopupLevelRewind)] = c => ((WPopupLevelRewind)c).payPopupButton = Child(c, "payPopupButton").AddComponent<UnityEngine.UI.Button>(),
         // the chest's rewards show inside the popup
         [typeof(WPopupGardenReward)] = c => ((WPopupGardenReward)c).rootRewards = Child(c, "Rewards"),
         // three quest cards in the popup: the quest (title, progress, reward, Go and Swap) or the countdown to its start

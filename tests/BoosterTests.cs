@@ -50,7 +50,7 @@ public class BoosterTests
         player.Env["DEVICE_ID"] = "booster-buyer";
         server.Post("SyncPlayerGold", "0", "booster-buyer", "playerData", "Gold", "30"); // 30 gold bought before
         AtLevel46(player, new[] { 0, 0, 0 }, 30);
-        string log = player.Run(Level46.Concat(new[] { "press WHUD.BoosterButtonClicked 2", "wait 1", "press WPopupBuyBoosters.okPopupButton", "wait 2" }).ToArray());
+        string log = player.Run(Level46.Concat(new[] { "press WHUD.boosterBtns 1", "wait 1", "press WPopupBuyBoosters.okPopupButton", "wait 2" }).ToArray());
         Assert.Contains("popups: PopupBuyBoosters (\"Destroys all the marbles in its way!\", \"THUNDERBOLT\", \"25\")", log);
         Assert.Equal(new[] { 0, 3, 0 }, player.UserData["boosters"].ToObject<int[]>());
         Assert.Equal(5, (int)player.UserData["gold"]);

@@ -34,7 +34,8 @@ public class LevelEndTests
         using var server = new GameServerRun();
         var player = server.Player();
         player.Env["DEVICE_ID"] = "end-device";
-        string log = player.Run(Level1("key Space", "wait 6", "press WPopupLevelComplete.okPopupButton", "wait 8"));
+        string log = player.Run(Level1("key Space", "wait 6", "press WPopupLevelComplete.retryPopupButton", "press WPopupLevelComplete.okPopupButton", "wait 8"));
+        Assert.Contains("retryPopupButton is not active", log); // retry is offered only on a replay short of three stars
         Assert.Contains("scene SceneMap\n", After(log, "press WPopupLevelComplete.okPopupButton"));
         Assert.Contains("popups: PopupLevelPlay (\"Level 2\"", After(log, "press WPopupLevelComplete.okPopupButton"));
         var levels = JObject.Parse((string)JObject.Parse(File.ReadAllText(server.DataFile))["Devices"]["end-device"]["Levels"]);
@@ -54,12 +55,13 @@ public class LevelEndTests
     [Fact]
     public void AReplayKeepsTheBestScoreRanksItAmongFriendsAndRetryPlaysAgain()
     {
-        var player = Past(12, new JObject { ["pointsCollected"] = 200000, ["starsCollected"] = 3 });
-        string log = player.Run(Play(12, "key Space", "wait 6", "press WPopupLevelComplete.ShowFriendsScore", "wait 1",
-            "press WPopupLevelComplete.retryPopupButton", "wait 3"));
+        // one shot on timed level 11 scores 1350 (one star) before the time is up, so retry is offered
+        var player = Past(11, new JObject { ["pointsCollected"] = 200000, ["starsCollected"] = 3 });
+        string log = player.Run(Play(11, "press WPopupLevelTutorial.Hide", "tap 966 617", "press WShooterInput.MouseUp", "wait 25",
+            "press WPopupTimeIsUp.Hide", "wait 6", "press WPopupLevelComplete.ShowFriendsScore", "wait 1", "press WPopupLevelComplete.retryPopupButton", "wait 3"));
         Assert.Contains("\"Me\", \"200000\"", log);
-        Assert.Equal(2, log.Split("EvLevelStart 0 {lvl=12,").Length - 1);
-        Assert.Equal(200000, (int)player.UserData["levelScores"]["12"]["pointsCollected"]);
+        Assert.Equal(2, log.Split("EvLevelStart 0 {lvl=11,").Length - 1);
+        Assert.Equal(200000, (int)player.UserData["levelScores"]["11"]["pointsCollected"]);
     }
 
     [Fact]
@@ -85,7 +87,9 @@ public class LevelEndTests
         server.Post("SyncPlayerGold", "0", "rewind-device", "playerData", "Gold", "30"); // 30 gold bought before
         string[] pay = { "wait 120", "press WPopupLevelRewind.payPopupButton", "wait 1", "press WPopupLevelRewind.ClosePopup" };
         string log = player.Run(Level1(pay.Concat(pay).ToArray()));
-        // 9, then 12: the chain went back and came to the hole again
+        // 9, then 12 (the popup shows the gold and the price): the chain went back and came to the hole again
+        Assert.Contains("popups: PopupLevelRewind (\"30\", \"9\")", log);
+        Assert.Contains("popups: PopupLevelRewind (\"21\", \"12\")", log);
         Assert.Equal(2, log.Split("EvRewind 0 {type=gold").Length - 1);
         Assert.Equal(9, (int)player.UserData["gold"]);
         Assert.DoesNotContain("PopupLevelFailed", log);

@@ -48,7 +48,9 @@ public class ServerTests
         var player = server.Player();
         player.Env["DEVICE_ID"] = "gold-device";
         server.Post("SyncPlayerGold", "0", "gold-device", "playerData", "Gold", "20"); // 20 gold bought before
-        // shown twice, the lives popup charges 12 twice for one tap: 20 - 12 = 8, then 8 - 12 is refused
+        player.Run();
+        player.SetUserData(u => u["lives"] = 0);
+        // at no lives, shown twice, the lives popup charges 12 twice for one tap: 20 - 12 = 8, then 8 - 12 is refused
         string log = player.Run(Pay[0], Pay[1], Pay[2], Pay[3], Pay[2], Pay[3], "press WPopupMoreLives.payButton", "wait 2");
         Assert.Contains("PopupBuyGold", log);
         Assert.Equal(8, (int)player.UserData["gold"]);
@@ -59,10 +61,10 @@ public class ServerTests
     {
         var player = new PlayerRun();
         player.Run();
-        player.SetUserData(u => u["gold"] = 30);
+        player.SetUserData(u => { u["gold"] = 30; u["lives"] = 0; });
         string log = player.Run(Pay[0], Pay[1], Pay[2], Pay[3], "press WPopupMoreLives.payButton", "wait 2");
         Assert.Contains("PopupInfo (\"Failed\", \"Connection problem.", log);
-        Assert.Contains("PopupMoreLives (\"5\", \"30\"", log.Substring(log.LastIndexOf("popups:")));
+        Assert.Contains("PopupMoreLives (\"0\", \"30\"", log.Substring(log.LastIndexOf("popups:")));
     }
 
     [Fact]

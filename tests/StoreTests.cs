@@ -28,8 +28,10 @@ public class StoreTests
         player.SetUserData(user => user["lives"] = 0);
         // the gold to pay with: a claimed reward, credited through the server
         string log = player.Run("wait 1", "press WSingletonePopupController.ShowPopup PopupClaimReward gold 20", "press WPopupClaimReward.AnimationAction",
-            "wait 1", "press WScenePlay.GoToMapScene", "wait 3", "press WSceneMap.buyLivesButton", "wait 1", "press WPopupMoreLives.payButton", "wait 2");
+            "wait 1", "press WScenePlay.GoToMapScene", "wait 3", "press WSceneMap.buyLivesButton", "wait 1", "press WPopupMoreLives.payButton", "wait 2",
+            "press WPopupMoreLives.Hide", "press WSceneMap.BtnShowMoreLivesPopup", "wait 1", "press WPopupMoreLives.payButton");
         Assert.Matches("popups: PopupMoreLives \\(\"0\", \"20\", \"12\", \"\\d\\d:\\d\\d\"\\)", log);
+        Assert.Contains("payButton is not active", log); // with lives, the popup offers no refill
         Assert.Equal(5, (int)player.UserData["lives"]);
         Assert.Equal(8, (int)player.UserData["gold"]);
         Assert.Contains("\"Gold\": 8", File.ReadAllText(server.DataFile));
