@@ -139,14 +139,19 @@ public static class Program
 
     static bool Under(Transform t, Transform root) => t != null && (t == root || Under(t.parent, root));
 
+    static bool Named(Transform t, string name) => t != null && (t.name == name || Named(t.parent, name));
+
     /// <summary>Calls a public method on the live object of a game type, as a Button's listener does, or taps its Button field.</summary>
     static void Press(string target, string[] args)
     {
         int dot = target.LastIndexOf('.');
         string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
-        MonoBehaviour script = Host.LiveScripts().FirstOrDefault(s => s.GetType().Name == typeName)
-            ?? throw new ArgumentException("no live " + typeName);
-        object field = script.GetType().GetField(methodName)?.GetValue(script);
+        // TYPE:NAME takes one whose GameObject, or one that holds it, is named NAME; #N the one at index N of those (the first by default)
+        string[] pick = typeName.Split('#'), named = pick[0].Split(':');
+        MonoBehaviour script = Host.LiveScripts().Where(s => s.GetType().Name == named[0] && (named.Length == 1 || Named(s.transform, named[1])))
+            .ElementAtOrDefault(pick.Length > 1 ? int.Parse(pick[1]) : 0) ?? throw new ArgumentException("no live " + typeName);
+        // a Button's own onClick taps it
+        object field = script.GetType().GetField(methodName)?.GetValue(script) ?? (methodName == "onClick" ? script : null);
         // one of the Buttons in an array, list or dictionary field is named by its index or key
         if (field is System.Collections.IDictionary buttons && args.Length == 1)
             field = buttons[Value(args[0], buttons.GetType().GetGenericArguments()[0])];

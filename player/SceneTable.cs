@@ -213,8 +213,16 @@ public static class SceneTable
                 return element;
             }).ToList();
         },
-        // a picture of each look of each garden element (blocks of 21)
-        [typeof(WPopupGardenUpgrade)] = c => ((WPopupGardenUpgrade)c).upgradeImages = Sprites(210).ToList(),
+        // a picture of each look of each garden element (blocks of 21); the looks' options go in the popup, and its Start
+        // button shows once a look is picked
+        [typeof(WPopupGardenUpgrade)] = c =>
+        {
+            var popup = (WPopupGardenUpgrade)c;
+            popup.upgradeImages = Sprites(210).ToList();
+            popup.optionsRoot = Child(popup, "Options");
+            popup.startUpgrade = Child(popup, "startUpgrade").AddComponent<UnityEngine.UI.Button>();
+            popup.startUpgrade.gameObject.SetActive(false);
+        },
         // the pay and ad buttons, in the root that shows only at no lives
         [typeof(WPopupMoreLives)] = c =>
         {
@@ -314,6 +322,12 @@ public static class SceneTable
 
     public static void Register()
     {
+        // the garden upgrade popup's animation of its Start button shows it
+        Host.AnimationPlayed = (animator, state) =>
+        {
+            if (state == "StartUpgradeButton_in")
+                animator.GetComponent<WPopupGardenUpgrade>().startUpgrade.gameObject.SetActive(true);
+        };
         foreach (var scene in Scenes)
             Host.RegisterScene(scene.Key, () => Build(scene.Value));
         RegisterMapParts();

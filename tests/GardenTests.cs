@@ -12,7 +12,22 @@ using Xunit;
 public class GardenTests
 {
     static readonly string[] ToGarden = { "press WScenePlay.GoToMapScene", "wait 3", "press WSceneMap.gardenButton", "wait 2" };
-    static readonly string[] Upgrade = { "press WGardenElement.upgrade", "wait 1", "press WPopupGardenUpgrade.startUpgrade", "press WPopupGardenUpgrade.Hide", "wait 1" };
+
+    /// <summary>Opens the element's upgrade, picks one of its looks and starts it (the popup's out animation calls Hide).</summary>
+    static string[] Upgrade(string element, int look = 0) => new[]
+    {
+        $"press WGardenElement:{element}.upgrade", "wait 1", $"press Button:Choice#{look}.onClick", "press WPopupGardenUpgrade.startUpgrade",
+        "press WPopupGardenUpgrade.Hide", "wait 1",
+    };
+
+    static string[] Finish(string element) => new[] { $"press WGardenElement:{element}.finishRoot", "wait 3" };
+
+    /// <summary>The player comes back after the running upgrade's time.</summary>
+    static void ComeBack(PlayerRun player) => player.SetUserData(u =>
+    {
+        foreach (JToken upgrade in u["garden"]["gardenElements"].Values().SelectMany(e => e["upgrades"]).Where(up => (int)up["state"] == 2))
+            upgrade["endTime"] = "2020-01-01T00:00:00";
+    });
 
     /// <summary>A player with this many levels cleared (3 stars each) and potions.</summary>
     public static PlayerRun Player(int levels, int potions = 0, PlayerRun player = null)
@@ -51,17 +66,60 @@ public class GardenTests
             PortalOpen(u, 1, 10);
             u["quests"] = new JArray(new JObject { ["title"] = "garden", ["requiredCount"] = 1, ["questType"] = 2, ["isActive"] = true });
         });
-        Assert.Contains("PopupGardenUpgrade (\"1500\", \"Portal: upgrade to level 2\")", player.Run(ToGarden.Concat(Upgrade).ToArray()));
+        // Start shows only once a look is picked
+        string log = player.Run(ToGarden.Concat(new[] { "press WGardenElement.upgrade", "wait 1", "press WPopupGardenUpgrade.startUpgrade",
+            "press Button:Choice.onClick", "press WPopupGardenUpgrade.startUpgrade", "press WPopupGardenUpgrade.Hide", "wait 1" }).ToArray());
+        Assert.Contains("PopupGardenUpgrade (\"1500\", \"Portal: upgrade to level 2\")", log);
+        Assert.Contains("player: startUpgrade is not active\n> press Button:Choice.onClick\n", log);
         Assert.Equal(3500, (int)player.UserData["potions"]);
         Assert.Equal(2, (int)Element(player, "portal")["upgrades"][1]["state"]); // INPROGRESS
         // the player comes back after the upgrade's hour
-        player.SetUserData(u => u["garden"]["gardenElements"]["portal"]["upgrades"][1]["endTime"] = "2020-01-01T00:00:00");
-        player.Run(ToGarden.Concat(new[] { "press WGardenElement.finishRoot", "wait 3" }).ToArray());
+        ComeBack(player);
+        player.Run(ToGarden.Concat(Finish("portal")).ToArray());
         JObject user = player.UserData;
         Assert.Equal(2, (int)Element(player, "portal")["level"]);
         Assert.Equal(11, (int)user["garden"]["totalUpgrades"]);
         Assert.Equal(new[] { "rock", "mushroom", "lamp" }, ((JObject)user["garden"]["gardenElements"]).Properties().Where(p => (int)p.Value["state"] == 1).Select(p => p.Name));
         Assert.True((bool)user["quests"][0]["isCompleted"]);
+    }
+
+    [Fact]
+    public void RockMushroomAndLampAreUpgradedWithTheLookPickedThenUpgradedAgain()
+    {
+        using var server = new GameServerRun();
+        var player = server.Player();
+        player.Env["DEVICE_ID"] = "looks-device";
+        server.Post("SyncPlayerGold", "0", "looks-device", "playerData", "Gold", "30"); // three quick finishes
+        string[] group = { "rock", "mushroom", "lamp" };
+        // the portal's second level has opened them; one upgrade runs at a time, and the player comes back after each
+        Player(12, 10000, player).SetUserData(u =>
+        {
+            PortalOpen(u, 2, 11);
+            u["garden"]["gardenElements"]["portal"]["state"] = 4;
+            foreach (string name in group)
+                u["garden"]["gardenElements"][name]["state"] = 1;
+        });
+        string log = "";
+        for (int i = 0; i <= group.Length; i++)
+        {
+            log += player.Run(ToGarden.Concat(i > 0 ? Finish(group[i - 1]) : new string[0]).Concat(i < group.Length ? Upgrade(group[i], i % 2) : new string[0]).ToArray());
+            ComeBack(player);
+        }
+        Assert.Equal(new[] { "rock_lvl2_1", "mushroom_lvl2_2", "lamp_lvl2_1" }, group.Select(name => (string)Element(player, name)["currentOption"]));
+        // their turn comes again in the third row, once the rest is built: each is upgraded again, finished at once for gold
+        player.SetUserData(u =>
+        {
+            foreach (var element in ((JObject)u["garden"]["gardenElements"]).Properties())
+                if (group.Contains(element.Name))
+                    element.Value["state"] = 1;
+                else
+                    element.Value["level"] = 3;
+            u["garden"]["totalUpgrades"] = 27;
+        });
+        log += player.Run(ToGarden.Concat(group.SelectMany(name => Upgrade(name, 1).Append($"press WGardenElement:{name}.timerRoot").Append("wait 2").Concat(Finish(name)))).ToArray());
+        Assert.DoesNotContain("[Exception]", log);
+        Assert.Equal(new[] { "rock_lvl3_2", "mushroom_lvl3_2", "lamp_lvl3_2" }, group.Select(name => (string)Element(player, name)["currentOption"]));
+        Assert.All(group, name => Assert.Equal(3, (int)Element(player, name)["level"]));
     }
 
     [Fact]
@@ -72,7 +130,7 @@ public class GardenTests
         player.Env["DEVICE_ID"] = "garden-device";
         Player(12, 5000, player).SetUserData(u => PortalOpen(u, 2, 12));
         server.Post("SyncPlayerGold", "0", "garden-device", "playerData", "Gold", "20");
-        string log = player.Run(ToGarden.Concat(Upgrade).Concat(new[]
+        string log = player.Run(ToGarden.Concat(Upgrade("portal")).Concat(new[]
         {
             "press WGardenElement.timerRoot", "wait 2", "press WGardenElement.finishRoot", "wait 3",
             "press WPopupGardenReward.openChest", "press WPopupGardenReward.OpenChest", "wait 1",
@@ -112,7 +170,7 @@ public class GardenTests
         string log = player.Run("press WScenePlay.GoToMapScene", "wait 3", "press WDialogueManager.ConfirmButtonClicked", "wait 2",
             "press WDialogueManager.OkButtonClicked", "press WDialogueManager.OkButtonClicked", "press WDialogueManager.OkButtonClicked", "wait 1",
             "press WPopupGetPotion.SlidePotionIntoTarget", "wait 1", "press WGardenTutorial.ConfirmButton", "wait 1",
-            "press WPopupGardenUpgrade.startUpgrade", "wait 1");
+            "press Button:Choice.onClick", "press WPopupGardenUpgrade.startUpgrade", "wait 1");
         Assert.Contains("scene SceneGarden", log);
         Assert.Contains("popups: PopupGetPotion (\"1000\")", log);
         Assert.Contains("popups: PopupGardenUpgrade (\"900\", \"Portal: upgrade to level 1\")", log);

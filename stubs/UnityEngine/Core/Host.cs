@@ -37,6 +37,9 @@ namespace UnityEngine
         // where Debug output goes, one call per message
         public static Action<string> Log { get; set; } = Console.WriteLine;
 
+        // what a played animation state does to the scene besides drawing (the clips are art, not here), as the host gives it
+        public static Action<Animator, string> AnimationPlayed { get; set; }
+
         // set by Application.Quit()
         public static bool QuitRequested { get; internal set; }
 

@@ -31,6 +31,7 @@ namespace UnityEngine
         {
             state = stateName;
             this.layer = layer;
+            Host.AnimationPlayed?.Invoke(this, stateName);
         }
 
         public void SetTrigger(string name)
