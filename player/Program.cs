@@ -60,7 +60,12 @@ public static class Program
         string music = Music();
         if (music != shownMusic)
             Console.WriteLine("music: " + (shownMusic = music));
-        string dialogue = Host.LiveScripts().OfType<WDialogueManager>().FirstOrDefault() is WDialogueManager d && d.isInDialogue ? d.dialogueText.text : "";
+        // the line in the dialogue box while it shows; on the frame that it opens it still holds the last dialogue's line,
+        // which the new dialogue's first line replaces on the next
+        WDialogueManager manager = Host.LiveScripts().OfType<WDialogueManager>().FirstOrDefault();
+        bool box = manager != null && manager.dialogueBox.activeInHierarchy;
+        string dialogue = box && shownBox ? manager.dialogueText.text : "";
+        shownBox = box;
         if (dialogue != shownDialogue)
             Console.WriteLine("dialogue: " + (shownDialogue = dialogue));
         string score = Host.LiveScripts().OfType<WHUD>().FirstOrDefault()?.newScoreText1.text ?? "";
@@ -70,6 +75,7 @@ public static class Program
 
     // the music, the line of the story dialogue and the level's score (as it counts up in the HUD) on screen, as last shown
     static string shownMusic = "", shownDialogue = "", shownScore = "";
+    static bool shownBox;
 
     /// <summary>The music a player hears: the clip of the playing music source, nothing when it is stopped or muted.</summary>
     static string Music()

@@ -164,17 +164,21 @@ public class GardenTests
     }
 
     [Fact]
-    public void TheFirstGardenDialogueGivesPotionsForThePortalUpgrade()
+    public void TheFirstGardenDialogueGivesPotionsForThePortalUpgradeAndTheSecondFollowsIt()
     {
+        // the tutorial's upgrade takes 5 s of real time, which the player waits out before collecting it
         var player = Player(12);
         string log = player.Run("press WScenePlay.GoToMapScene", "wait 3", "press WDialogueManager.ConfirmButtonClicked", "wait 2",
             "press WDialogueManager.OkButtonClicked", "press WDialogueManager.OkButtonClicked", "press WDialogueManager.OkButtonClicked", "wait 1",
             "press WPopupGetPotion.SlidePotionIntoTarget", "wait 1", "press WGardenTutorial.ConfirmButton", "wait 1",
-            "press Button:Choice.onClick", "press WPopupGardenUpgrade.startUpgrade", "wait 1");
+            "press Button:Choice.onClick", "press WPopupGardenUpgrade.startUpgrade", "wait 1", "sleep 6", "wait 1", "press WGardenTutorial.ConfirmButton", "wait 5");
         Assert.Contains("scene SceneGarden", log);
         Assert.Contains("popups: PopupGetPotion (\"1000\")", log);
         Assert.Contains("popups: PopupGardenUpgrade (\"900\", \"Portal: upgrade to level 1\")", log);
         Assert.Equal(100, (int)player.UserData["potions"]);
-        Assert.Equal(2, (int)Element(player, "portal")["state"]); // INPROGRESS
+        Assert.Equal(1, (int)Element(player, "portal")["level"]);
+        // the first dialogue's last line is not shown again as the second opens
+        Assert.Single(log.Split('\n'), line => line == "dialogue: Take these potions and upgrade it.");
+        Assert.Contains("dialogue: The garden looks better already.", log);
     }
 }

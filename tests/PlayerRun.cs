@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
+using System.Text;
+using System.Threading;
 using Newtonsoft.Json.Linq;
 
 /// <summary>Runs the start program as a player does: typed commands on standard input, the log back.</summary>
@@ -10,6 +13,7 @@ public class PlayerRun
     public readonly string DataDir = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
     public readonly Dictionary<string, string> Env = new Dictionary<string, string> { ["WEBSERVICE_URL"] = "http://127.0.0.1:9/" };
 
+    /// <summary>The player's commands, and `sleep SECONDS`: real time passes (as a garden upgrade's does) once the player has run those before.</summary>
     public string Run(params string[] commands)
     {
         var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "player.dll"))
@@ -22,13 +26,27 @@ public class PlayerRun
             start.Environment[pair.Key] = pair.Value;
         using Process process = Process.Start(start);
         var error = process.StandardError.ReadToEndAsync();
-        var output = process.StandardOutput.ReadToEndAsync();
+        var log = new StringBuilder();
+        int written = 0, echoed = 0;
         foreach (string command in commands)
-            process.StandardInput.WriteLine(command);
+            if (command.StartsWith("sleep "))
+            {
+                // the player echoes each command as it takes it
+                for (string line; echoed < written && (line = process.StandardOutput.ReadLine()) != null; log.Append(line).Append('\n'))
+                    if (line.StartsWith("> "))
+                        echoed++;
+                Thread.Sleep(TimeSpan.FromSeconds(double.Parse(command.Substring(6), CultureInfo.InvariantCulture)));
+            }
+            else
+            {
+                process.StandardInput.WriteLine(command);
+                written++;
+            }
         process.StandardInput.Close();
+        var output = process.StandardOutput.ReadToEndAsync();
         if (!process.WaitForExit(120000))
             process.Kill(true);
-        return output.Result + error.Result;
+        return log + output.Result + error.Result;
     }
 
     /// <summary>The saved PlayerPrefs, and in it the saved player ("userData").</summary>
