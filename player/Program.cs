@@ -60,7 +60,12 @@ public static class Program
         string music = Music();
         if (music != shownMusic)
             Console.WriteLine("music: " + (shownMusic = music));
-        string dialogue = Host.LiveScripts().OfType<WDialogueManager>().FirstOrDefault() is WDialogueManager d && d.isInDialogue ? d.dialogueText.text : "";
+        // the line in the dialogue box while it shows; on the frame that it opens it still holds the last dialogue's line,
+        // which the new dialogue's first line replaces on the next
+        WDialogueManager manager = Host.LiveScripts().OfType<WDialogueManager>().FirstOrDefault();
+        bool box = manager != null && manager.dialogueBox.activeInHierarchy;
+        string dialogue = box && shownBox ? manager.dialogueText.text : "";
+        shownBox = box;
         if (dialogue != shownDialogue)
             Console.WriteLine("dialogue: " + (shownDialogue = dialogue));
         string score = Host.LiveScripts().OfType<WHUD>().FirstOrDefault()?.newScoreText1.text ?? "";
@@ -70,6 +75,7 @@ public static class Program
 
     // the music, the line of the story dialogue and the level's score (as it counts up in the HUD) on screen, as last shown
     static string shownMusic = "", shownDialogue = "", shownScore = "";
+    static bool shownBox;
 
     /// <summary>The music a player hears: the clip of the playing music source, nothing when it is stopped or muted.</summary>
     static string Music()
@@ -139,14 +145,19 @@ public static class Program
 
     static bool Under(Transform t, Transform root) => t != null && (t == root || Under(t.parent, root));
 
+    static bool Named(Transform t, string name) => t != null && (t.name == name || Named(t.parent, name));
+
     /// <summary>Calls a public method on the live object of a game type, as a Button's listener does, or taps its Button field.</summary>
     static void Press(string target, string[] args)
     {
         int dot = target.LastIndexOf('.');
         string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
-        MonoBehaviour script = Host.LiveScripts().FirstOrDefault(s => s.GetType().Name == typeName)
-            ?? throw new ArgumentException("no live " + typeName);
-        object field = script.GetType().GetField(methodName)?.GetValue(script);
+        // TYPE:NAME takes one whose GameObject, or one that holds it, is named NAME; #N the one at index N of those (the first by default)
+        string[] pick = typeName.Split('#'), named = pick[0].Split(':');
+        MonoBehaviour script = Host.LiveScripts().Where(s => s.GetType().Name == named[0] && (named.Length == 1 || Named(s.transform, named[1])))
+            .ElementAtOrDefault(pick.Length > 1 ? int.Parse(pick[1]) : 0) ?? throw new ArgumentException("no live " + typeName);
+        // a Button's own onClick taps it
+        object field = script.GetType().GetField(methodName)?.GetValue(script) ?? (methodName == "onClick" ? script : null);
         // one of the Buttons in an array, list or dictionary field is named by its index or key
         if (field is System.Collections.IDictionary buttons && args.Length == 1)
             field = buttons[Value(args[0], buttons.GetType().GetGenericArguments()[0])];
