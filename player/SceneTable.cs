@@ -144,6 +144,8 @@ public static class SceneTable
             shooter.nextBallToShootRoot = Child(c, "NextBallRoot").transform;
             // the current ball sits in the shooter's mouth, ahead of its pivot (the Thunderbolt's cone opens from it)
             shooter.currentBallToShootRoot.parent.localPosition = new Vector3(0.5f, 0f, 0f);
+            // the spots it hops between on levels with several, in the scene
+            shooter.replaceAreaRoot = new GameObject("ReplaceAreas").transform;
         },
         // prefabs whose script the game expects in them: the combo colour bomb and fire ball, the Desmond boss level's addon
         [typeof(WTextureResources)] = c =>

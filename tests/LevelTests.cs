@@ -81,6 +81,15 @@ public class LevelTests
             "press WPopupLevelPlay.OnEndAnimation", "wait 5" }.Concat(commands).ToArray());
     }
 
+    [Fact]
+    public void OnALevelWithTwoSpotsTheShooterHopsToTheOther()
+    {
+        // level 18's path has two shooter spots; the shooter starts on the first
+        string log = PlayFromMap(new PlayerRun(), 18, "press WShooterReplaceArea:ReplaceArea2.MouseUp", "wait 1");
+        Assert.DoesNotContain("player: ", log);
+        Assert.DoesNotContain("[Exception]", log);
+    }
+
     /// <summary>The HUD score as last shown before the command (or at the end).</summary>
     static int ScoreBefore(string log, string command = null) =>
         int.Parse(Regex.Matches(command == null ? log : log.Substring(0, log.IndexOf(command)), @"^score: (\d+)$", RegexOptions.Multiline).Last().Groups[1].Value);

@@ -23,7 +23,8 @@ public class PopupTests
             garden["totalUpgrades"] = 1;
         });
         string log = player.Run("wait 1", "press WScenePlay.GoToMapScene", "wait 3", "press WPopupGetPotion.SlidePotionIntoTarget", "wait 2",
-            "press WGardenTutorial.ConfirmButton", "wait 1", "press WPopupGardenUpgrade.startUpgrade", "wait 1", "press WGardenTutorial.ConfirmButton", "wait 3");
+            "press WGardenTutorial.ConfirmButton", "wait 1", "press Button:Choice.onClick", "press WPopupGardenUpgrade.startUpgrade", "wait 1",
+            "press WGardenTutorial.ConfirmButton", "wait 3");
         Assert.Contains("popups: PopupGetPotion (\"1000\")", log);
         Assert.Contains("scene SceneGarden", log.Substring(log.IndexOf("> press WPopupGetPotion")));
         Assert.Contains("PopupGardenUpgrade (\"500\", \"Path: upgrade to level 1\")", log);

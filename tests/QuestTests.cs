@@ -60,9 +60,8 @@ public class QuestTests
     [Fact]
     public void GoOnAGardenQuestGoesToTheGardenOnly()
     {
-        string log = Player(20, u => u["quests"] = new JArray(Quest("garden", 2, 1, 0, true), Quest("balls", 0, 500, 0, true), Quest("Beat level 21", 1, 21, 20, true)))
-            .Run(ToQuests.Concat(new[] { "press WQuestPrefab.go", "wait 3" }).ToArray());
-        string go = log.Substring(log.IndexOf("> press WQuestPrefab.go"));
+        string log = PlayerWithQuests().Run(ToQuests.Concat(new[] { "press WQuestPrefab:Quest2.go", "wait 3" }).ToArray());
+        string go = log.Substring(log.IndexOf("> press WQuestPrefab:Quest2.go"));
         Assert.Contains("scene SceneGarden\npopups: \n", go);
         Assert.DoesNotContain("PopupLevelPlay", go);
     }
