@@ -46,9 +46,7 @@ public class BoosterTests
     public void WithNoneLeftTheBuyPopupSpendsGoldOnTheServerAndGivesThree()
     {
         using var server = new GameServerRun();
-        var player = server.Player();
-        player.Env["DEVICE_ID"] = "booster-buyer";
-        server.Post("SyncPlayerGold", "0", "booster-buyer", "playerData", "Gold", "30"); // 30 gold bought before
+        var player = server.Player("booster-buyer", 30); // 30 gold bought before
         AtLevel46(player, new[] { 0, 0, 0 }, 30);
         string log = player.Run(Level46.Concat(new[] { "press WHUD.boosterBtns 1", "wait 1", "press WPopupBuyBoosters.okPopupButton", "wait 2" }).ToArray());
         Assert.Contains("popups: PopupBuyBoosters (\"Destroys all the marbles in its way!\", \"THUNDERBOLT\", \"25\")", log);

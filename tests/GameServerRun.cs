@@ -41,6 +41,15 @@ public sealed class GameServerRun : IDisposable
         return player;
     }
 
+    /// <summary>A player on its own device who bought this much gold before (the server owns the gold).</summary>
+    public PlayerRun Player(string deviceID, int gold)
+    {
+        var player = Player();
+        player.Env["DEVICE_ID"] = deviceID;
+        Post("SyncPlayerGold", "0", deviceID, "playerData", "Gold", gold.ToString());
+        return player;
+    }
+
     /// <summary>Posts to the server as the game does: a Key/Value list of fields under `list`.</summary>
     public void Post(string method, string fbid, string deviceID, string list, params string[] keyValues)
     {

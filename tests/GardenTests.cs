@@ -87,9 +87,7 @@ public class GardenTests
     public void RockMushroomAndLampAreUpgradedWithTheLookPickedThenUpgradedAgain()
     {
         using var server = new GameServerRun();
-        var player = server.Player();
-        player.Env["DEVICE_ID"] = "looks-device";
-        server.Post("SyncPlayerGold", "0", "looks-device", "playerData", "Gold", "30"); // three quick finishes
+        var player = server.Player("looks-device", 30); // three quick finishes
         string[] group = { "rock", "mushroom", "lamp" };
         // the portal's second level has opened them; one upgrade runs at a time, and the player comes back after each
         Player(12, 10000, player).SetUserData(u =>
@@ -126,10 +124,8 @@ public class GardenTests
     public void QuickFinishSpendsGoldThroughTheServerAndTheChestThenGivesItsReward()
     {
         using var server = new GameServerRun();
-        var player = server.Player();
-        player.Env["DEVICE_ID"] = "garden-device";
+        var player = server.Player("garden-device", 20);
         Player(12, 5000, player).SetUserData(u => PortalOpen(u, 2, 12));
-        server.Post("SyncPlayerGold", "0", "garden-device", "playerData", "Gold", "20");
         string log = player.Run(ToGarden.Concat(Upgrade("portal")).Concat(new[]
         {
             "press WGardenElement.timerRoot", "wait 2", "press WGardenElement.finishRoot", "wait 3",

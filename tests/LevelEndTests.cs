@@ -82,9 +82,7 @@ public class LevelEndTests
     public void RewindsArePaidThroughTheServerAtARisingPriceAndPlayGoesOn()
     {
         using var server = new GameServerRun();
-        var player = server.Player();
-        player.Env["DEVICE_ID"] = "rewind-device";
-        server.Post("SyncPlayerGold", "0", "rewind-device", "playerData", "Gold", "30"); // 30 gold bought before
+        var player = server.Player("rewind-device", 30); // 30 gold bought before
         string[] pay = { "wait 120", "press WPopupLevelRewind.payPopupButton", "wait 1", "press WPopupLevelRewind.ClosePopup" };
         string log = player.Run(Level1(pay.Concat(pay).ToArray()));
         // 9, then 12 (the popup shows the gold and the price): the chain went back and came to the hole again

@@ -45,9 +45,7 @@ public class ServerTests
     public void ASpendLowersGoldToTheServersTotalAndOneBelowZeroIsRefused()
     {
         using var server = new GameServerRun();
-        var player = server.Player();
-        player.Env["DEVICE_ID"] = "gold-device";
-        server.Post("SyncPlayerGold", "0", "gold-device", "playerData", "Gold", "20"); // 20 gold bought before
+        var player = server.Player("gold-device", 20); // 20 gold bought before
         player.Run();
         player.SetUserData(u => u["lives"] = 0);
         // at no lives, shown twice, the lives popup charges 12 twice for one tap: 20 - 12 = 8, then 8 - 12 is refused
