@@ -342,7 +342,7 @@ public class WChain : WLinkedList<WBall> {
 				// because the finished insertion can complete the match.
 				if(this.collidedChainLeft.causeOfMovement == CauseOfMovement.COMBOBACKWARD || this.collidedChainLeft.causeOfMovement == CauseOfMovement.BACKAFTERNOCOMBO){
 					this.collidedChainLeft.insertingRight = false;
-					WMain.Instance.shooterFlyingBall.ballState = WBall.BallState.INPATH;
+					if (ball != null) ball.ballState = WBall.BallState.INPATH;
 					myChainOfChains.DoCombo (myChainOfChains.Find (collidedChainLeft), false, false);
 				}
 			}

@@ -544,9 +544,9 @@ public class WChainOfChains : WLinkedList<WChain>
             if ((!afterCOMBO || specialCase))
             {
                 WMain.Instance.comboCounter = 0; //reset combo sequence counter
-                // shooterFlyingBall and currentBallToShoot are read here, so neither can be null
-                // when a combo comes from a direct shot.
-                WGap.CheckGapNew(WMain.Instance.shooterFlyingBall.transform.position, WShooter.instance.currentBallToShoot.transform.position);
+                // currentBallToShoot is read here, so it cannot be null when a combo comes from a
+                // direct shot. The flying ball is gone when its insertion ended without it.
+                if (WMain.Instance.shooterFlyingBall != null) WGap.CheckGapNew(WMain.Instance.shooterFlyingBall.transform.position, WShooter.instance.currentBallToShoot.transform.position);
             }
             else if (!specialCase) WMain.Instance.comboCounter++; //increment combo sequence counter
 
@@ -641,7 +641,7 @@ public class WChainOfChains : WLinkedList<WChain>
                     {
                         chain.Next.Value.SetSetBackwardAfterNoCOMBO(ballPositionTemp, speed);
                     }
-                    else if (chain.Value == chain.Value.myChainOfChains.Last.Value)
+                    else if (chain.Next.Value == chain.Value.myChainOfChains.Last.Value)
                     {
                         chain.Next.Value.SetSetSpeedBackward(speed);
                     }
@@ -891,13 +891,14 @@ public class WChainOfChains : WLinkedList<WChain>
     /// <returns>ball random</returns>
     public WBall GetRandomBall()
     {
-        // A new Random per call, seeded from the clock, can repeat its picks when called in quick
-        // succession. This method throws when there are no segments or the chosen segment is
-        // empty.
-        System.Random rand = new System.Random();
+        // The class's one generator is shared, so calls in quick succession do not repeat their
+        // picks. Only segments holding balls are chosen, and null is returned when there is none.
+        System.Random rand = randomGenerator;
 
-        int chainIndex = rand.Next(linkedListImplementation.Count);
-        WChain randomChain = ToArray()[chainIndex];
+        WChain[] chains = Array.FindAll(ToArray(), chain => chain.Count() > 0);
+        if (chains.Length == 0) return null;
+        int chainIndex = rand.Next(chains.Length);
+        WChain randomChain = chains[chainIndex];
         int ballIndex = rand.Next(randomChain.Count());
         WBall randomBall = randomChain.ToArray()[ballIndex];
 

@@ -118,14 +118,12 @@ public class WChakraNew : MonoBehaviour
 
 				if (pointsToIncrease > 0)
 				{
-					// The last step is not added to the progress, so the meter grows by six of the
-					// seven steps.
-					pointsToIncrease -= increaseByUpdate;
-					if (pointsToIncrease > 0)
-					{
-						currentProgress += increaseByUpdate;
-					}
-					else
+					// Each step adds a seventh of the gain and the last adds what is left, so the
+					// meter grows by the whole gain.
+					float step = Mathf.Min(increaseByUpdate, pointsToIncrease);
+					pointsToIncrease -= step;
+					currentProgress += step;
+					if (pointsToIncrease <= 0)
 					{
 						currentState = ChakraStates.NOMOVING;
 					}

@@ -307,7 +307,7 @@ public class WDesmond : MonoBehaviour {
 					SetFlyToPosition();
 				}
 				
-			} else if (desmondData.desmondJumpOnEveryHit && desmondData.instances.Count > 0) {
+			} else if (desmondData.desmondJumpOnEveryHit && desmondData.instances.Count > 1) {
 				/// DESMOND SKACE NA NOVI STAND
 				SetNextRandomStand();
 				currentState = DesmondStates.FLYING;

@@ -25,6 +25,8 @@ public class WFlowers : MonoBehaviour {
     public static void StartInit()
     {
         hittedFlowersCounter = 0;
+        flowersCreated = 0;
+        creationFailed = 0;
         // flowerAppearanceTimeInLevel holds [min delay, max delay, flower lifetime]; the first
         // flower waits a random delay in [0] to [1].
         nextCreationTime = WMain.Instance.TimerInstance.Time + UnityEngine.Random.Range(WMain.Instance.currentLevel.flowerAppearanceTimeInLevel[0], WMain.Instance.currentLevel.flowerAppearanceTimeInLevel[1]);

@@ -95,7 +95,7 @@ public class WGap
 				}
 
 				WSingletoneAudioController.Instance.PlaySound("bonus_gap");
-				WHUD.instance.IncreseScore(WGameSettings.gapValuesAndSize[round_gap_size(gd.distance).ToString()], intersection, WLocalization.Get("gap_bonus"), Color.blue);
+				WHUD.instance.IncreseScore(WGameSettings.gapValuesAndSize[round_gap_size(gd.distance).ToString(System.Globalization.CultureInfo.InvariantCulture)], intersection, WLocalization.Get("gap_bonus"), Color.blue);
 
 				// Only the first gap crossed gives a bonus.
 				return;

@@ -427,7 +427,8 @@ public class WLevelPath : MonoBehaviour {
 
     void FixedUpdate()
     {
-        if (WEndLevel.IsEndGame())
+        // At the end of the level the face goes on only while the last balls enter, as the mouth chews.
+        if (WEndLevel.IsEndGame() && !WEndLevel.EndGameBallsEntering())
             return;
         if (oci_zatvorene) //otvoriti
         {
@@ -452,9 +453,9 @@ public class WLevelPath : MonoBehaviour {
 
         }
 
-        // The mouth updates about once a second of fixed time.
+        // The mouth updates about once a second of fixed time, and every tick while it chews.
         accumulator += Time.fixedDeltaTime;
-        if (accumulator < waitTime)
+        if (accumulator < waitTime && !WEndLevel.EndGameBallsEntering())
         {
             return;
         }
@@ -464,6 +465,7 @@ public class WLevelPath : MonoBehaviour {
         if (positionInPathOfLastBall < 0.8f * this.pathCordinatesArray.Length)
         {
             usta.GetComponent<SpriteRenderer>().sprite = WTextureResources.instance.pathHoleMouth1;
+            usta.transform.localPosition = new Vector3(usta.transform.localPosition.x, otvorenost_usta_min, usta.transform.localPosition.z);
             return;
 
         }

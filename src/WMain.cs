@@ -338,7 +338,8 @@ public class WMain : MonoBehaviour
 			// most once per chain in each path per tick.
 			collisionHandled = new bool[levelPath.chainOfAllBalls.Count()];
 			levelPath.chainOfAllBalls.CheckComboAndCollision(false);
-			UpdateEverySec();
+			// The level's clock and its power-up and flower checks run once a tick, on the first path.
+			if (checkDragonFly) UpdateEverySec();
 			foreach(WChain chainInPath in levelPath.chainOfAllBalls.linkedListImplementation)
 				chainInPath.MyFixedUpdateAfter();
 

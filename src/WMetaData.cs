@@ -701,13 +701,13 @@ public class WMetaData : WScene {
 			return;
 		foreach (WLevelPath lp in WMain.Instance.levelPaths) {
 			if (lp.pathCrosses == null) {
-				// A path with no crosses stops drawing for all paths after it, and the spheres are
-				// always placed on path 0's coordinates.
+				// A path with no crosses stops drawing for all paths after it. Each path's spheres
+				// are placed on its own coordinates.
 				break;
 			}
 			for (int i = 0; i < lp.pathCrosses.Length; i++) {
 				Gizmos.color = new Color(1, 0, 0, 0.5f);
-				Gizmos.DrawSphere(new Vector2(WMain.Instance.levelPaths[0].pathCordinatesArray[lp.pathCrosses[i]][0], WMain.Instance.levelPaths[0].pathCordinatesArray[lp.pathCrosses[i]][1]), 0.25f);
+				Gizmos.DrawSphere(new Vector2(lp.pathCordinatesArray[lp.pathCrosses[i]][0], lp.pathCordinatesArray[lp.pathCrosses[i]][1]), 0.25f);
 			}
 		}
 	}

@@ -47,6 +47,7 @@ public class WPathHole : MonoBehaviour
             if (accumulator >= waitTime)
             {
                 accumulator -= waitTime;
+                CheckLastBallPosition();
             }
         }
     }

@@ -113,6 +113,17 @@ public class SpecialBallTests
     }
 
     [Fact]
+    public void FlowersOpenWhenALevelEndsLeaveTheNextPlayItsFlowers()
+    {
+        // level 22 is passed (Space) while a flower is open, twice, then played again; a press on a flower's field
+        // answers "no method" while one is open ("no live WFlowerNew" when none)
+        string[] again = { "key Space", "wait 0.5", "press WPopupLevelComplete.okPopupButton", "wait 3", "press WSceneMap.LoadLevel 22",
+            "press WPopupLevelPlay.okPopupButton", "press WPopupLevelPlay.OnEndAnimation", "wait 26", "press WFlowerNew.positionIndexOnLevel" };
+        string log = Play(22, new[] { "wait 14.5", "press WFlowerNew.positionIndexOnLevel" }.Concat(again).Concat(again).ToArray());
+        Assert.Equal(3, Regex.Matches(log, "no method WFlowerNew").Count);
+    }
+
+    [Fact]
     public void AShotTakesTheGummyCoatsOffAndTheNextClearsTheBareChain()
     {
         // every ball is coated: the shot at the chain's head only takes the coats off (no clear, so no new chain
@@ -127,13 +138,16 @@ public class SpecialBallTests
     [Fact]
     public void ADesmondStandOfTwoHitPointsStandsAfterOneHitAndFallsAtTheSecond()
     {
-        // level 25 has one stand of two hits, 1000 points each; the boss's teleport event puts him on it
+        // level 25 has one stand of two hits, 1000 points each, and the boss jumps at every hit (with one stand, he stays);
+        // the boss's teleport event puts him on it
         var player = new PlayerRun();
         string log = Play(player, 25, new[] { "press WDesmondCahracter.TPin", "wait 1" }.Concat(Shot(389, 249)).Concat(new[] { "wait 3" })
             .Concat(Shot(389, 249)).Concat(new[] { "wait 3", "press WDesmondCahracter.ShowWinPopup", "wait 2" }).ToArray());
         string first = log.Substring(0, log.LastIndexOf("> tap"));
         Assert.Equal(1000, Score(first));
         Assert.DoesNotContain("PopupLevelComplete", first);
+        // the game's line when the boss's stand index has run past the stands, so a hit goes astray
+        Assert.DoesNotContain("znaci da je u medjuvremenu unisten taj stand", log);
         Assert.Equal(2000, (int)player.UserData["levelScores"]["25"]["pointsCollected"]);
     }
 }
