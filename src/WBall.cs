@@ -418,6 +418,7 @@ public class WBall : MonoBehaviour {
 	/// </summary>
 	public IEnumerator PowerUpSpriteBlink(float durationOfPower = 5) {
 		blinkstate = 1; //begin of showing
+		timePassed = 0;
 		DateTime previousTime = System.DateTime.Now;
 		while (true) {
 			if (WEndLevel.IsEndGame()) {

@@ -221,8 +221,7 @@ public class WQueue
     public void InstantiateNewObjects(int howMuch)
     {
         // Converts a target size into the number still missing; for example count 50 and howMuch
-        // 80 creates 30 balls. A negative result skips the loop, but count still drops by that
-        // amount.
+        // 80 creates 30 balls. A negative result skips the loop and leaves count as it is.
         howMuch -= count;
 
         for (int i = 0; i < howMuch; i++)
@@ -230,7 +229,7 @@ public class WQueue
             this.last.next = new WQueueElement(InstanitateBall(), null);
             this.last = this.last.next;
         }
-        this.count += howMuch;
+        this.count += Mathf.Max(howMuch, 0);
     }
 
     private WBall InstanitateBall()

@@ -157,7 +157,7 @@ public class WBallsDestroyer: MonoBehaviour {
 
 	public static void DestroyAllSameColor(WBallType type)
 	{
-		DestroyAllBallsIfCondition(ConditionIsSameColor);
+		DestroyAllBallsIfCondition(ball => ConditionIsColor(ball, type));
 	}
 
 	public static void DestroyEverySecond()
@@ -190,8 +190,8 @@ public class WBallsDestroyer: MonoBehaviour {
 	public static void DestroyInWidth(Vector3 positionOfShooter, Vector3 positionOfShooterBall, float width = 4)
 	{
 
-		leftPoint  = RotatePoint(positionOfShooter, 90, positionOfShooterBall); //left and right are in relation to shooter to target position of flyingball
-		rightPoint = RotatePoint(positionOfShooter, -90, positionOfShooterBall);
+		leftPoint  = RotatePoint(positionOfShooter, 90 * Mathf.Deg2Rad, positionOfShooterBall); //left and right are in relation to shooter to target position of flyingball
+		rightPoint = RotatePoint(positionOfShooter, -90 * Mathf.Deg2Rad, positionOfShooterBall);
 
 		Vector3 leftPointClose = leftPoint - positionOfShooter;
 		// The strip is 2 * width times the shooter-to-ball distance wide and reaches 10 times that

@@ -35,9 +35,8 @@ public class WColorBombTutorial : MonoBehaviour {
 
 	public void ConfirmButtonClicked()
 	{
-		// GetTouch(0) requires an active touch, which means the button must be pressed by touch
-		// rather than by mouse.
-		WShooter.instance.SetRotationOfShooter (Input.GetTouch (0).position);
+		// Aims where the button was pressed: the touch, or the mouse when no touch is active.
+		WShooter.instance.SetRotationOfShooter (Input.touchCount > 0 ? (Vector3)Input.GetTouch (0).position : Input.mousePosition);
 		WHUD.isBoosterUnlockedTutorialActive = false;
 		WMain.isGamePaused = false;
 		// Destroy takes effect at the end of the frame, so the lines after it still run.

@@ -31,8 +31,8 @@ public class WFireBombTutorial : MonoBehaviour {
 
 	public void ConfirmButtonClicked()
 	{
-			// This needs an active touch, as in the colour bomb tutorial.
-			WShooter.instance.SetRotationOfShooter (Input.GetTouch (0).position);
+			// The touch, or the mouse when no touch is active, as in the colour bomb tutorial.
+			WShooter.instance.SetRotationOfShooter (Input.touchCount > 0 ? (Vector3)Input.GetTouch (0).position : Input.mousePosition);
 			WHUD.isBoosterUnlockedTutorialActive = false;
 			WMain.isGamePaused = false;
 			Destroy (gameObject);

@@ -43,9 +43,11 @@ public class WFlyingFirefly : MonoBehaviour
         // Contact when centres are closer than R + r (0.32 + 0.1).
         if (Vector3.Distance(FlyToBall.transform.position, transform.position) < R_plus_r)
         {
-            FlyToBall.Match3DestroyBall(false);
-            ballDestroyed++;
-            positionOfDestroyed = FlyToBall.transform.position;
+            if (FlyToBall.Match3DestroyBall(false))
+            {
+                ballDestroyed++;
+                positionOfDestroyed = FlyToBall.transform.position;
+            }
             // Scans the chain for the target node; the walks stop at the first incompatible ball
             // in each direction.
             for (var node = FlyToBall.myChain.First; node != null && node.Value != null; node = node.Next)

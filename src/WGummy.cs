@@ -17,9 +17,9 @@ public class WGummy
         // The flag is cleared first, so a ball reused from the pool keeps no old gummy state.
         ball.gummy = false;
 
-        // Next(0,100) gives 0 to 99 and the test is strict, so 100 or more always makes the ball
-        // gummy.
-        if (randomGenerator.Next(0, 100) > gummyPercents)
+        // Next(0,100) gives 0 to 99, so a draw below the percentage makes the ball gummy; 100 or
+        // more always does.
+        if (randomGenerator.Next(0, 100) >= gummyPercents)
         {
             return false;
         }

@@ -670,16 +670,15 @@ public class WHUD : MonoBehaviour
 		var lbl = Instantiate(ScoreLbl, lblPosition, Quaternion.identity);
 		lbl.name = "HUDlbl" + lblText;
 		lbl.GetComponentInChildren<Text>().text = lblText;
-		// The outline alpha is forced to 1, so the default colour argument gives an opaque
-		// outline.
-		lbl.GetComponentInChildren<Outline>().effectColor = new Color(lblOutlineColor.r, lblOutlineColor.g, lblOutlineColor.b, 1f);
-		lbl.transform.SetParent(transform);
-		lbl.transform.SetAsLastSibling();
-
 		if (lblOutlineColor == new Color())
 		{
 			lblOutlineColor = new Color(1, 1, 1);
 		}
+		// The outline alpha is forced to 1, so the default colour argument gives an opaque white
+		// outline.
+		lbl.GetComponentInChildren<Outline>().effectColor = new Color(lblOutlineColor.r, lblOutlineColor.g, lblOutlineColor.b, 1f);
+		lbl.transform.SetParent(transform);
+		lbl.transform.SetAsLastSibling();
 
 		lbl.transform.localScale = new Vector3(1f, 1f, 1f);
 
@@ -803,6 +802,7 @@ public class WHUD : MonoBehaviour
 		{
 			ActivateBoosterCancelButton(true);
 			ActivateBooster(index);
+			return;
 		}
 
 		WDebug.Log("Booster" + index + "ButtonClicked");

@@ -37,7 +37,7 @@ public class WLineRendererBolt : MonoBehaviour
     public int[] sineArray;
 
     /// <summary>
-    /// Runs again on every enable, rebuilding the arrays; Ziggz must be at least 1, or the
+    /// Runs again on every enable, rebuilding the arrays; Ziggz must be at least 2, or the
     /// divisions below fail.
     /// </summary>
     void OnEnable()
@@ -87,7 +87,7 @@ public class WLineRendererBolt : MonoBehaviour
             }
             if (i > (float)_sum / Ziggz)
             {
-                sineArray[i] = (int)(_sum / Ziggz) - sineArray[i- (_sum/Ziggz)];
+                sineArray[i] = sineArray[Ziggz - 1 - i];
             }
         }
 
@@ -135,11 +135,11 @@ public class WLineRendererBolt : MonoBehaviour
             {
                 if (switchDirection)
                 {
-                    position = Vector3.Lerp(this.transform.position, this.target.position, OneOverZiggz * i);
+                    position = Vector3.Lerp(this.transform.position, this.target.position, (float)i / (Ziggz - 1));
                 }
                 else
                 {
-                    position = Vector3.Lerp(this.target.position, this.transform.position, OneOverZiggz * i);
+                    position = Vector3.Lerp(this.target.position, this.transform.position, (float)i / (Ziggz - 1));
                 }
             }
             catch

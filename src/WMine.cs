@@ -86,12 +86,14 @@ public class WMine : MonoBehaviour {
 
 	public static void Explode (WBall shooterBall, LinkedListNode<WBall> collidedBallsNode) {
 		int destroyedBalls = 0;
+		Vector3 destroyedBallsAvaragePosition =	new Vector3 ();
 
 		// A special shooter ball is left for its own handling and is not counted or returned to
 		// the pool here.
 		if (!WBall.IsSpecial (shooterBall)) {
 
 			WTextureResources.instance.InstantiateExplosion (shooterBall.transform.position, shooterBall.Type);
+			destroyedBallsAvaragePosition += shooterBall.transform.position;
 
 			WBallPool.InstanceShooter.Add (shooterBall);
 
@@ -107,7 +109,6 @@ public class WMine : MonoBehaviour {
 		DoMineExplosion (collidedBallsNode.Value.transform);
 
 		List<WBall> ballsForTesting = new List<WBall> ();
-		Vector3 destroyedBallsAvaragePosition =	new Vector3 ();
 		// Walks back from the hit ball. It stops at the first non-destroyable non-mine, and after
 		// the first ordinary ball it clears, so each mine reaches one ball further.
 		for (LinkedListNode<WBall> t = collidedBallsNode.Previous; t != null && t.Value != null; t = t.Previous) {
@@ -196,6 +197,7 @@ public class WMine : MonoBehaviour {
 				WDebug.Log ("condition true");
 				chain.Next.Value.First.Value.DestroyAfterTime (delayTime);
 				destroyedBalls++;
+				destroyedBallsAvaragePosition += chain.Next.Value.First.Value.transform.position;
 
 				for (LinkedListNode<WBall> t = chain.Next.Value.First.Next; t != null && t.Value != null; t = t.Next) {
 					if (!t.Value.IsDestroyable ()) {
@@ -229,6 +231,7 @@ public class WMine : MonoBehaviour {
 				WDebug.Log ("condition true");
 				chain.Value.Last.Value.DestroyAfterTime (delayTime);
 				destroyedBalls++;
+				destroyedBallsAvaragePosition += chain.Value.Last.Value.transform.position;
 				for (LinkedListNode<WBall> t = chain.Value.Last.Previous; t != null && t.Value != null; t = t.Previous) {
 					if (!t.Value.IsDestroyable ()) {
 						break;
@@ -252,10 +255,9 @@ public class WMine : MonoBehaviour {
 		}
 
 
-		// The count and position are gathered but not passed on; only the fact that something was
-		// destroyed is reported.
+		// As in Explode, the position passed is the sum of the positions; the receiver divides by the count.
 		if (destroyedBalls > 0) {
-			WRechainer.SomethingDestroyed (0, 0, 0, new Vector3());
+			WRechainer.SomethingDestroyed (0, destroyedBalls, 0, destroyedBallsAvaragePosition);
 			return true;
 		} else {
 			return false;

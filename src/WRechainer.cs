@@ -33,24 +33,24 @@ public class WRechainer
 	}
 
 	/// <summary>
-	/// Each category keeps only the last position passed, not a running sum.
+	/// Each category sums the positions passed, as it sums the counts.
 	/// </summary>
 	static void FillSums(int match3, int special, int booster, Vector3 position)
 	{
 		if (match3 != 0 )
 		{
 			sums [MATCH3] += match3;
-			poss [MATCH3] = position;
+			poss [MATCH3] += position;
 		}
 		else if (special != 0 )
 		{
 			sums [SPECIAL] += special;
-			poss [SPECIAL] = position;
+			poss [SPECIAL] += position;
 		}
 		else if (booster != 0)
 		{
 			sums [BOOSTER] += booster;
-			poss [BOOSTER] = position;
+			poss [BOOSTER] += position;
 		}
 	}
 
@@ -59,6 +59,7 @@ public class WRechainer
 		sums [MATCH3] = 0;
 		sums [SPECIAL] = 0;
 		sums [BOOSTER] = 0;
+		poss = new Vector3[3];
 		positionOfScore = new Vector3 ();
 	}
 

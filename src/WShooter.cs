@@ -320,7 +320,7 @@ public class WShooter : MonoBehaviour
 
     private bool IsBoosterBall()
     {
-        if (currentBallToShoot.transform.Find("MegaCylevexBombBall") || currentBallToShoot.transform.Find("MegaCylevexThunderBolt") || currentBallToShoot.transform.Find("LightningBall"))
+        if (currentBallToShoot.transform.Find("MegaCylevexBombBall") || currentBallToShoot.transform.Find("MegaCylevexThunderBolt") || currentBallToShoot.transform.Find("LightningBall") || currentBallToShoot.transform.Find("MegaCylevexLightBolt"))
             return true;
         return false;
     }

@@ -27,8 +27,8 @@ public class WShooterInput : MonoBehaviour
         if (!WMain.isGamePaused)
         {
 
-            // Fires only when the first touch ends; with no touches GetTouch throws.
-            if (Input.GetTouch(0).phase == TouchPhase.Ended)
+            // Fires when the first touch ends, or on a mouse release (no touch is active).
+            if (Input.touchCount == 0 || Input.GetTouch(0).phase == TouchPhase.Ended)
             {
                 if (shooter.CanShoot() && shooter.currentBallToShoot != null && shooter.ShotCurentBall())
                 {

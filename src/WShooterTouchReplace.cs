@@ -8,8 +8,8 @@ public class WShooterTouchReplace : MonoBehaviour
         if (!WMain.isGamePaused)
         {
 
-            // Plays the swap animation on touch release outside the tutorial.
-            if (Input.GetTouch(0).phase == TouchPhase.Ended)
+            // Plays the swap animation on touch or mouse release outside the tutorial.
+            if (Input.touchCount == 0 || Input.GetTouch(0).phase == TouchPhase.Ended)
             {
                 if (!WPopupLevelTutorial.tutorialON)
                 {

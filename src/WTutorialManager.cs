@@ -28,8 +28,7 @@ public class WTutorialManager : MonoBehaviour
 	{
 		get 
 		{
-			// After any instance is destroyed, the flag stays set and this returns null for the
-			// rest of the run.
+			// Once the application is quitting, this returns null instead of creating a new object.
 			if (applicationIsQuitting) 
 			{
 				WDebug.LogWarning("[Singleton] Instance '"+ typeof(WTutorialManager) +
@@ -81,9 +80,9 @@ public class WTutorialManager : MonoBehaviour
 
 	
 	/// <summary>
-	/// Destroying any instance, not only at quit, blocks further creation.
+	/// Only quitting blocks further creation; a scene's instance destroyed on unload is found again in the next.
 	/// </summary>
-	public void OnDestroy () 
+	public void OnApplicationQuit () 
 	{
 		applicationIsQuitting = true;
 	}

@@ -35,6 +35,16 @@ public class LevelTests
     }
 
     [Fact]
+    public void AMouseReleaseWithNoTouchSwapsAndShoots()
+    {
+        // a mouse (the pointer moved, no touch) released on the shooter, then on the play area
+        string log = Play(new PlayerRun(), "move 966 617", "press WShooterTouchReplace.MouseUp", "press WShooterInput.MouseUp", "wait 1");
+        Assert.Contains("Shooter replace ball started", log);
+        Assert.Contains("PEW", log);
+        Assert.DoesNotContain("player: ", log);
+    }
+
+    [Fact]
     public void ABallReachingTheHoleOffersARewind()
     {
         string log = Play(new PlayerRun(), "wait 120");
@@ -84,8 +94,11 @@ public class LevelTests
     [Fact]
     public void OnALevelWithTwoSpotsTheShooterHopsToTheOther()
     {
-        // level 18's path has two shooter spots; the shooter starts on the first
-        string log = PlayFromMap(new PlayerRun(), 18, "press WShooterReplaceArea:ReplaceArea2.MouseUp", "wait 1");
+        // level 18's path has two shooter spots; the shooter starts on the first; and again when the level is played again
+        string log = PlayFromMap(new PlayerRun(), 18, "press WShooterReplaceArea:ReplaceArea2.MouseUp", "wait 1", "key Space", "wait 8",
+            "press WPopupLevelComplete.okPopupButton", "wait 3", "press WSceneMap.buttonsMap 18", "press WPopupLevelPlay.okPopupButton",
+            "press WPopupLevelPlay.OnEndAnimation", "wait 5", "press WShooterReplaceArea:ReplaceArea2.MouseUp", "wait 1");
+        Assert.Equal(2, Regex.Matches(log, "^scene SceneGame$", RegexOptions.Multiline).Count);
         Assert.DoesNotContain("player: ", log);
         Assert.DoesNotContain("[Exception]", log);
     }
@@ -107,6 +120,25 @@ public class LevelTests
         Assert.True(armed >= bonusScore, "score " + armed); // a random ball behind may join the last combo
         // the bomb's blast scores 1000 and 100 a ball
         Assert.True(ScoreBefore(log) >= armed + 1100, "score " + ScoreBefore(log));
+    }
+
+    [Fact]
+    public void TheColourBombTutorialsButtonClickedWithTheMouseShootsWhereItPoints()
+    {
+        string log = PlayFromMap(new PlayerRun(), 31, "press WPopupLevelTutorial.Hide", "move 741 625", "press WColorBombTutorial.ConfirmButtonClicked", "wait 5");
+        Assert.Contains("> press WColorBombTutorial.ConfirmButtonClicked\nPEW", log);
+        Assert.Contains("HandleComboConunter: comboCounter = 3", log);
+    }
+
+    [Fact]
+    public void ALightBoltBallIsNotSwappedOutOfTheShooter()
+    {
+        // level 2 gives a green ball, then a red one; the light bolt goes on the green one and stays for the shot, which
+        // destroys the balls in its strip (1000 and 100 a ball)
+        string log = PlayFromMap(new PlayerRun(), 2, "press WPopupLevelTutorial.Hide", "press WMain.CreateLightBall",
+            "press WShooter.ReplaceBallForShootAndCurrentBall", "tap 966 617", "press WShooterInput.MouseUp", "wait 2");
+        Assert.Contains("score: ", log);
+        Assert.True(ScoreBefore(log) >= 1100, "score " + ScoreBefore(log));
     }
 
     [Fact]

@@ -170,4 +170,21 @@ public class BoosterCancelAndFreeTests
         Assert.DoesNotContain("PopupBuyBoosters", log);
         Assert.Equal(2, Regex.Matches(log, "^> press WThunderBallBooster.DestroyAngle\\n(?!player:)", RegexOptions.Multiline).Count);
     }
+
+    [Fact]
+    public void OnItsUnlockLevelABoughtShockwaveArmedAndCancelledLeavesThePlainBall()
+    {
+        // level 28 with two bought: armed while the chain rolls in (its first use) and cancelled, then the tutorial arms
+        // it again and that is cancelled too; the ball is a plain one, so it joins the chain and the shooter shoots again
+        var player = new PlayerRun();
+        player.Run();
+        MapTests.Score(player, 27);
+        player.SetUserData(u => u["boosters"] = new Newtonsoft.Json.Linq.JArray(0, 0, 2));
+        string log = player.Run("press WScenePlay.GoToMapScene", "wait 3", "press WSceneMap.LoadLevel 28", "press WPopupLevelPlay.okPopupButton",
+            "press WPopupLevelPlay.OnEndAnimation", "wait 0.5", "press WHUD.boosterBtns 2", "press WHUD.CancelBoosterButtonClicked", "wait 3",
+            "press WPopupLevelTutorial.Hide", "wait 1", "press WBoosterUnlockedTutorial.ConfirmButtonClicked", "press WPopupLevelTutorial.Hide",
+            "wait 1", "press WHUD.CancelBoosterButtonClicked", "tap 90 300", "press WShooterInput.MouseUp", "wait 2", "tap 90 300",
+            "press WShooterInput.MouseUp", "wait 1");
+        Assert.Equal(2, Regex.Matches(log, "^PEW$", RegexOptions.Multiline).Count);
+    }
 }
