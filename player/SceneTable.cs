@@ -21,7 +21,10 @@ public static class SceneTable
             new[] { typeof(WSingletoneAudioController), typeof(WAudioVoiceOver), typeof(WAudioSound), typeof(WAudioMusic) }, new[] { typeof(WDialogueManager) },
             new[] { typeof(WQuests) }, new[] { typeof(WSingletoneNotifications) }, new[] { typeof(WSingletoneFocusChange) },
         },
-        ["ScenePlay"] = new[] { new[] { typeof(EventSystem) }, new[] { typeof(WScenePlay) } },
+        // the title holds the scene controller too, which the boot has already made (its copy here goes)
+        ["ScenePlay"] = new[] { new[] { typeof(EventSystem) }, new[] { typeof(WScenePlay) }, new[] { typeof(WSceneController) } },
+        // the scene between two others, which loads the one asked for
+        ["SceneLoading"] = new[] { new[] { typeof(EventSystem) }, new[] { typeof(WSceneLoading) } },
         ["SceneMap"] = new[]
         {
             new[] { typeof(EventSystem) }, new[] { typeof(WPlayerAvatar) }, new[] { typeof(WSceneMap) }, new[] { typeof(WSceneControllerMap) },

@@ -82,7 +82,10 @@ public class WSceneController : MonoBehaviour
 
     public void OnDestroy()
     {
-        applicationIsQuitting = true;
+        if (_instance == this)
+        {
+            applicationIsQuitting = true;
+        }
     }
     /*SingletoneSection END*/
 

@@ -27,11 +27,11 @@ public class WSceneLoading : WScene
             }
         }
 
-        // Kept static so DoSceneLoad, in a later scene, can load the same target.
+        // Kept static so DoSceneLoad, in the loading scene, can load the target.
         sceneToLoad = scene;
         Resources.UnloadUnusedAssets();
         GC.Collect();
-        SceneManager.LoadScene(scene);
+        SceneManager.LoadScene(WSceneController.sceneLoading);
         WDebug.Log("ASYNC SCENE");
 
         //ako je ovde ubacen action za pozivanje, onda se pozove pre sketa

@@ -62,7 +62,8 @@ public class QuestTests
     {
         string log = PlayerWithQuests().Run(ToQuests.Concat(new[] { "press WQuestPrefab:Quest2.go", "wait 3" }).ToArray());
         string go = log.Substring(log.IndexOf("> press WQuestPrefab:Quest2.go"));
-        Assert.Contains("scene SceneGarden\npopups: \n", go);
+        Assert.Contains("scene SceneLoading\npopups: \n", go); // the quests close as the map goes
+        Assert.Contains("scene SceneGarden\n", go);
         Assert.DoesNotContain("PopupLevelPlay", go);
     }
 

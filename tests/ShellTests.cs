@@ -7,7 +7,7 @@ public class ShellTests
     [Fact]
     public void TitleSettingsButtonOpensTheSettingsAndPlayGoesToTheMap()
     {
-        string log = new PlayerRun().Run("wait 1", "press WScenePlay.landscapeSettings", "press WPopupSettings.Hide", "press WScenePlay.GoToMapScene");
+        string log = new PlayerRun().Run("wait 1", "press WScenePlay.landscapeSettings", "press WPopupSettings.Hide", "press WScenePlay.GoToMapScene", "wait 1");
         Assert.Contains("> press WScenePlay.landscapeSettings\npopups: PopupSettings", log);
         Assert.Contains("scene SceneMap\n", log.Substring(log.IndexOf("> press WScenePlay.GoToMapScene")));
     }
@@ -88,5 +88,14 @@ public class ShellTests
         Assert.Contains("scene ScenePlay\nmusic: loop0\n", player.Run());
         player.SetUserData(user => user["isMusicOff"] = true);
         Assert.DoesNotContain("music: loop", player.Run("press WScenePlay.GoToMapScene", "wait 1"));
+    }
+
+    [Fact]
+    public void ASceneChangeGoesThroughTheLoadingSceneAndTheTitlesControllerCopyBreaksNothing()
+    {
+        string log = new PlayerRun().Run("wait 1", "press WScenePlay.GoToMapScene", "wait 1", "press WSceneMap.GoToPlayScene", "wait 1");
+        Assert.Matches("> press WScenePlay.GoToMapScene\n(.+\n)*scene SceneLoading\n(.+\n)*scene SceneMap\n", log);
+        Assert.Contains("scene ScenePlay\n", log.Substring(log.IndexOf("> press WSceneMap.GoToPlayScene")));
+        Assert.DoesNotContain("[Exception]", log);
     }
 }
