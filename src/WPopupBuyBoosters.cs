@@ -54,8 +54,8 @@ public class WPopupBuyBoosters : WPopup
 
         buttonText.GetComponent<Text>().text = boostersPrice.ToString();
         UnityAction buttonAction = () => { BuyBooster(boosterName); };
-        // A listener is added on every show and never removed, so showing the popup again stacks
-        // purchase handlers.
+        // The last show's listener is removed, so showing the popup again buys once per press.
+        okPopupButton.onClick.RemoveAllListeners();
         okPopupButton.onClick.AddListener(buttonAction);
     }
     public void AnimationAction()

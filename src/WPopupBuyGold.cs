@@ -38,8 +38,8 @@ public class WPopupBuyGold : WPopup
         {
             openedFrom = param[0].ToString();
         }
-        // Each show adds another close listener and more package listeners, and none of them are
-        // removed.
+        // Each show adds another close listener, and none of them are removed; FillPackages2 puts
+        // one buy listener on each package button.
         UnityAction closeBtnAct2 = () => { GetComponent<Animator>().Play("PopupBuyGold_out"); };
         closePopupButton.onClick.AddListener(closeBtnAct2);
         FillPackages2();
@@ -67,6 +67,7 @@ public class WPopupBuyGold : WPopup
     /// </summary>
     void AddActionListener(Button button, string itemID)
     {
+        button.onClick.RemoveAllListeners();
         button.onClick.AddListener(() => { BuyPackage(itemID); });
     }
 

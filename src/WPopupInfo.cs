@@ -66,6 +66,8 @@ public class WPopupInfo : WPopup
             animator.Play("PopupInfo_out");
         };
         // Both buttons only start the out-animation; the popup closes afterwards through Hide.
+        closePopupButton.onClick.RemoveAllListeners();
+        okPopupButton.onClick.RemoveAllListeners();
         closePopupButton.onClick.AddListener(unityAction);
         okPopupButton.onClick.AddListener(unityAction);
         WDebug.Log("OnSHow info Popup");

@@ -256,9 +256,10 @@ public class WPopupMoreLives : WPopup
        
         friendsRoot.SetActive(true);
         livesForAccepting = new List<string>();
-        // i counts up from the current lives, so at most 6 minus current lives gifts are listed.
-        // For example, with 3 lives, at most 3 of the pending gifts are shown and accepted.
-        for (int i = WPlayer.GetPlayerLives(), j = 0; i <= 5 && j < WPlayer.listFBLivesFromFriends.Count; i++, j++)
+        acceptButton.interactable = true;
+        // i counts up from the current lives, so at most 5 minus current lives gifts are listed.
+        // For example, with 3 lives, at most 2 of the pending gifts are shown and accepted.
+        for (int i = WPlayer.GetPlayerLives(), j = 0; i < 5 && j < WPlayer.listFBLivesFromFriends.Count; i++, j++)
         {
             livesForAccepting.Add(WPlayer.listFBLivesFromFriends[j]);
             GameObject friend = Instantiate(friendBox);
@@ -359,11 +360,12 @@ public class WPopupMoreLives : WPopup
     }
 
     /// <summary>
-    /// Only the gifts listed in SetFriends are accepted; any beyond the cap stay pending in
+    /// Only the gifts listed in SetFriends are accepted, once; any beyond the cap stay pending in
     /// WPlayer.
     /// </summary>
     void AcceptLives()
     {
+        acceptButton.interactable = false;
         WPlayer.AddPlayerLives(livesForAccepting.Count, "fbFriend");
         WPlayer.FBLivesFromFriendsRemove(livesForAccepting);
 

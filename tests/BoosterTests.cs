@@ -54,6 +54,17 @@ public class BoosterTests
         Assert.Equal(5, (int)player.UserData["gold"]);
     }
 
+    [Fact]
+    public void ShownTwiceTheBuyPopupBuysOncePerPress()
+    {
+        using var server = new GameServerRun();
+        var player = server.Player("booster-buyer", 60);
+        AtLevel46(player, new[] { 0, 0, 0 }, 60);
+        player.Run(Level46.Concat(new[] { "press WHUD.boosterBtns 1", "press WHUD.boosterBtns 1", "wait 1", "press WPopupBuyBoosters.okPopupButton", "wait 2" }).ToArray());
+        Assert.Equal(new[] { 0, 3, 0 }, player.UserData["boosters"].ToObject<int[]>());
+        Assert.Equal(35, (int)player.UserData["gold"]);
+    }
+
     [Theory]
     [InlineData(10, "PopupBuyGold")] // 10 gold is less than the price (25)
     [InlineData(30, "PopupInfo (\"Failed\", \"Connection problem.")] // enough gold, but no server

@@ -63,6 +63,20 @@ public class FacebookTests
     }
 
     [Fact]
+    public void AFriendsLifeIsAcceptedOnceAndOneLifeGoesBack()
+    {
+        var ana = new PlayerRun();
+        ana.Env["FB_USER"] = "100001";
+        ana.Run(SignIn, "wait 3");
+        ana.SetUserData(u => { u["lives"] = 3; u["listFBLivesFromFriends"] = new JArray("100002"); });
+        string log = ana.Run(ToMap, "wait 3", "press WSceneMap.BtnShowMoreLivesPopup", "wait 1", "press WPopupMoreLives.acceptButton",
+            "press WPopupMoreLives.acceptButton", "wait 3");
+        Assert.Single(log.Split('\n'), line => line.StartsWith("FB.AppRequest"));
+        Assert.Equal(4, (int)ana.UserData["lives"]);
+        Assert.Empty(Ids(ana, "listFBLivesFromFriends"));
+    }
+
+    [Fact]
     public void LifeSentAndAskedReachTheFriendWhoAnswersTheAsk()
     {
         using var server = new GameServerRun();

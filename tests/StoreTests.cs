@@ -20,6 +20,13 @@ public class StoreTests
     }
 
     [Fact]
+    public void ShownTwiceTheStoreStartsOnePurchasePerPress()
+    {
+        string log = new PlayerRun().Run("wait 1", OpenStore, "wait 1", OpenStore, "wait 1", "press Button:GoldPackage2.onClick", "wait 1");
+        Assert.Single(log.Split('\n'), line => line == "Store: purchase of goldpackage_2 declined (unpaid)");
+    }
+
+    [Fact]
     public void AtNoLivesTwelveGoldBuyFiveLives()
     {
         using var server = new GameServerRun();
