@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
@@ -178,6 +179,8 @@ public static class Program
             Type type = parameters[i].ParameterType;
             if (i >= args.Length && parameters[i].IsOptional)
                 values[i] = parameters[i].DefaultValue;
+            else if (i >= args.Length && type == typeof(PointerEventData)) // a pointer handler's, as the event system hands it over on a touch
+                values[i] = new PointerEventData(EventSystem.current);
             else if (IsParams(method) && i == parameters.Length - 1)
             {
                 // a params array (as ShowPopup's) takes the remaining words; for object, a whole number is an int
@@ -203,9 +206,9 @@ public static class Program
             toggle.isOn = !toggle.isOn;
     }
 
-    // optional parameters left out take their defaults; a params array takes any number of words
+    // optional parameters and a pointer's event data left out take their defaults; a params array takes any number of words
     static bool Fits(MethodInfo m, int count) =>
-        m.GetParameters().Count(p => !p.IsOptional && !p.IsDefined(typeof(ParamArrayAttribute), false)) <= count
+        m.GetParameters().Count(p => !p.IsOptional && !p.IsDefined(typeof(ParamArrayAttribute), false) && p.ParameterType != typeof(PointerEventData)) <= count
         && (count <= m.GetParameters().Length || IsParams(m));
 
     static bool IsParams(MethodInfo m) => m.GetParameters().LastOrDefault()?.IsDefined(typeof(ParamArrayAttribute), false) == true;

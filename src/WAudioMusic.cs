@@ -86,11 +86,13 @@ public class WAudioMusic : MonoBehaviour
     public void PauseSound()
     {
         introSource.Pause();
+        loopSource.Pause();
     }
 
     public void UnPauseSound()
     {
         introSource.UnPause();
+        loopSource.UnPause();
     }
 
     public void StopSound(string audioSound)

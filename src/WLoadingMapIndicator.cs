@@ -58,7 +58,7 @@ public class WLoadingMapIndicator : MonoBehaviour, IPointerDownHandler, IPointer
                 {
                     if (WSceneMap.currentMapPart < WSceneMap.lastMapPart)
                     {
-                        if (WSceneMap.mapRectIsDraging)
+                        if (WSceneMap.mapRectIsDraging || buttonPressed)
                         {
                             if (Input.GetMouseButton(0))
                             {
@@ -94,7 +94,7 @@ public class WLoadingMapIndicator : MonoBehaviour, IPointerDownHandler, IPointer
                     // Map parts are numbered from 1.
                     if (WSceneMap.currentMapPart > 1)
                     {
-                        if (WSceneMap.mapRectIsDraging)
+                        if (WSceneMap.mapRectIsDraging || buttonPressed)
                         {
                             if (Input.GetMouseButton(0))
                             {

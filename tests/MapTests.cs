@@ -27,6 +27,17 @@ public class MapTests
     }
 
     [Fact]
+    public void HoldingTheSwitchAtThePartsEdgeLoadsThePartBefore()
+    {
+        var player = new PlayerRun();
+        player.Run();
+        Score(player, 10);
+        string log = player.Run("press WScenePlay.GoToMapScene", "wait 1", "press WLoadingMapIndicator:Switch_1.OnPointerDown", "wait 1",
+            "press WSceneMap.buttonsMap 10");
+        Assert.Contains("popups: PopupLevelPlay (\"Level 10\"", log);
+    }
+
+    [Fact]
     public void ALifeComesBackEvery30MinutesAndInfinityLivesCountAsFull()
     {
         var player = new PlayerRun();

@@ -91,6 +91,14 @@ public class ShellTests
     }
 
     [Fact]
+    public void PausedMusicIsSilentUntilUnpaused()
+    {
+        string log = new PlayerRun().Run("wait 1", "press WSingletoneAudioController.PauseMusic", "wait 1", "press WSingletoneAudioController.UnPauseMusic");
+        Assert.Contains("> press WSingletoneAudioController.PauseMusic\nmusic: \n", log);
+        Assert.Contains("> press WSingletoneAudioController.UnPauseMusic\nmusic: loop0\n", log);
+    }
+
+    [Fact]
     public void ASceneChangeGoesThroughTheLoadingSceneAndTheTitlesControllerCopyBreaksNothing()
     {
         string log = new PlayerRun().Run("wait 1", "press WScenePlay.GoToMapScene", "wait 1", "press WSceneMap.GoToPlayScene", "wait 1");
