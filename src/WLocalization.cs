@@ -294,7 +294,7 @@ public class WLocalizationElement : MonoBehaviour
         if (translateText && text != null)
         {
             if (uppercase) {
-                text.text =    WLocalization.Get(textBefore) +     WLocalization.Get(localizedKey) + WLocalization.Get(textAfter);
+                text.text =   (WLocalization.Get(textBefore) +     WLocalization.Get(localizedKey) + WLocalization.Get(textAfter)).ToUpper();
             }
             else {
                 text.text =    WLocalization.GetWithoutCaps(textBefore) +     WLocalization.GetWithoutCaps(localizedKey) + WLocalization.GetWithoutCaps(textAfter);

@@ -84,7 +84,7 @@ public static class WPlayer
     }
     public static void AddPlayerGoldEditor(int amount)
     {
-        gold += 100;
+        gold += amount;
     }
     public static void AddPlayerGold(int goldToAdd, string product, Action<bool, bool> afterAction = null)
     {
@@ -687,7 +687,7 @@ public static class WPlayer
         if (totalSec > 3600)
         {
 
-            string returner = new DateTime(dateDifference.Ticks).ToString("hh:mm:ss");
+            string returner = ((int)dateDifference.TotalHours).ToString("00") + new DateTime(dateDifference.Ticks).ToString(":mm:ss");
 
             return returner;
         }

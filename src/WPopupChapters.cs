@@ -81,9 +81,9 @@ public class WPopupChapters : WPopup
 		int chapterNumber;
 		int allLevelsScore = WPlayer.GetLevelScores ().Count;
 		// Chapters 1 up to this one get playable cards and the rest are locked. When every level
-		// has a score, this is fixed at 5. Otherwise it is the chapter holding the next unplayed
+		// has a score, this is the last chapter. Otherwise it is the chapter holding the next unplayed
 		// level, e.g. 20 scores gives the chapter of level 21.
-		int lastChapterWithStarts = WPlayer.GetLevelScores().Count == WMetaData.GetNumberOfAllLevels() ? 5 : WPlayer.GetChapterNumber (allLevelsScore+1);
+		int lastChapterWithStarts = WPlayer.GetLevelScores().Count == WMetaData.GetNumberOfAllLevels() ? WPlayer.GetChapters().Count : WPlayer.GetChapterNumber (allLevelsScore+1);
 		Dictionary<int, Chapter> chapters = WPlayer.GetChapters ();
 		// Indexed by chapter number minus one, so chapter keys must run 1..Count with no gaps.
 		ChaptersObjects = new GameObject[chapters.Count];

@@ -44,11 +44,15 @@ public class WPopupGetPotion : WPopup
     public override void OnShow(object[] param)
     {
         potionAmount.text = WGameSettings.addedPotions.ToString();
+        // A showing keeps no hide action or quest total from the one before.
+        onHideAction = null;
+        isPotionFromQuests = false;
         WPopupGetPotion.CauseOfOpening cause = (WPopupGetPotion.CauseOfOpening)param[0];
         switch (cause)
         {
             case WPopupGetPotion.CauseOfOpening.QUESTS:
                 target = potionPlayerAmount.transform;
+                potionPlayerAmount.transform.parent.gameObject.SetActive(true);
                 // Shows the total before the reward so the counter can jump to the new value after
                 // the flight.
                 potionPlayerAmount.text = (WPlayer.GetPlayerPotions() - (int)param[1]).ToString();

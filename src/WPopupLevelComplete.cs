@@ -852,7 +852,7 @@ public class WPopupLevelComplete : WPopup
             item.transform.SetParent(friendsRoot.transform);
             item.transform.localScale = new Vector3(1, 1, 1);
             item.transform.localPosition = new Vector3(1, 1, 1);
-            item.transform.localRotation = new Quaternion(0, 0, 0, 0);
+            item.transform.localRotation = Quaternion.identity;
 
             if (sortedList[i].profilePictureSprite != null)
             {

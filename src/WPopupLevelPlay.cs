@@ -261,9 +261,9 @@ public class WPopupLevelPlay : WPopup
         List<WFBUser> ordered = friends.OrderByDescending(si => si.levelsScores[numberOfLevel]).ToList();
         myIndexInOrdered = ordered.IndexOf(WPlayer.myFBUser);
 
-        // Trims friends, not ordered, so the loop below still builds every ordered entry.
-        if (friends.Count > 10)
-            friends.RemoveRange(10, friends.Count - 10);
+        // Trims ordered, so the loop below builds the top ten entries.
+        if (ordered.Count > 10)
+            ordered.RemoveRange(10, ordered.Count - 10);
 
         int myIndex = 0;
         bool isIn = false;
@@ -288,7 +288,7 @@ public class WPopupLevelPlay : WPopup
             friend.transform.SetParent(friendsRoot.transform);
             friend.transform.localScale = new Vector3(1, 1, 1);
             friend.transform.localPosition = new Vector3(1, 1, 1);
-            friend.transform.localRotation = new Quaternion(0, 0, 0, 0);
+            friend.transform.localRotation = Quaternion.identity;
 
             if (ordered[i].profilePictureSprite != null)
                 tempSprite = ordered[i].profilePictureSprite;

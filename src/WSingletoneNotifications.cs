@@ -65,8 +65,8 @@ public class WSingletoneNotifications : MonoBehaviour
 		if(WGameSettings.livesNotificationTime != 0)
 			WLocalNotificationManager.SetNotification(WLocalization.GetWithoutCaps(WGameSettings.notificationDecription[0]), SnoozeTime((int)WGameSettings.livesNotificationTime), WLocalization.GetWithoutCaps(WGameSettings.notificationTitles[0]), 1);
 		
-		WLocalNotificationManager.SetNotification(WLocalization.GetWithoutCaps(WGameSettings.notificationDecription[1]), SnoozeTime(WGameSettings.notificationTimeLife[1]), WGameSettings.notificationTitles[1], 2);
-		WLocalNotificationManager.SetNotification(WLocalization.GetWithoutCaps(WGameSettings.notificationDecription[2]), SnoozeTime(WGameSettings.notificationTimeLife[2]), WGameSettings.notificationTitles[2], 3);
+		WLocalNotificationManager.SetNotification(WLocalization.GetWithoutCaps(WGameSettings.notificationDecription[1]), SnoozeTime(WGameSettings.notificationTimeLife[1]), WLocalization.GetWithoutCaps(WGameSettings.notificationTitles[1]), 2);
+		WLocalNotificationManager.SetNotification(WLocalization.GetWithoutCaps(WGameSettings.notificationDecription[2]), SnoozeTime(WGameSettings.notificationTimeLife[2]), WLocalization.GetWithoutCaps(WGameSettings.notificationTitles[2]), 3);
 		
 		//quest
 		int secondsToThatTime = -1;
@@ -88,7 +88,7 @@ public class WSingletoneNotifications : MonoBehaviour
 		}
 		
 		if(secondsToThatTime != -1)
-			WLocalNotificationManager.SetNotification(WLocalization.GetWithoutCaps(WGameSettings.notificationDecription[4]), SnoozeTime(secondsToThatTime), WGameSettings.notificationTitles[4], 5);
+			WLocalNotificationManager.SetNotification(WLocalization.GetWithoutCaps(WGameSettings.notificationDecription[4]), SnoozeTime(secondsToThatTime), WLocalization.GetWithoutCaps(WGameSettings.notificationTitles[4]), 5);
 
 		//Garden
 		if(WGameSettings.gardenUpgradeNotification.Subtract(DateTime.Now).TotalSeconds > 0)

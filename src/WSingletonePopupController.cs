@@ -248,7 +248,7 @@ public class WSingletonePopupController : MonoBehaviour
 
     public void ShowPopup(PopupType popupType, params object[] param)
     {
-        // This sound plays on every call, and a newly created dialog plays it a second time below.
+        // This sound plays once on every call, for a dialog shown anew or again.
         WSingletoneAudioController.Instance.PlaySound("popupOpen");
 
         if (allPopups.TryGetValue(popupType, out GameObject popup))
@@ -276,7 +276,6 @@ public class WSingletonePopupController : MonoBehaviour
 
                 // Registered before OnShow, so OnShow can hide or query this dialog.
                 openedPopups.Add(new KeyValuePair<PopupType, GameObject>(popupType, allocatedPopup));
-                WSingletoneAudioController.Instance.PlaySound("popupOpen");
 
                 allocatedPopup.GetComponent<WPopup>().OnShow(param);
             }
