@@ -168,14 +168,15 @@ public class WDialogueManager : MonoBehaviour
         diagType = type;
         indexOFDialogue = index;
 
-        // When the check fails the box is hidden, and an end-map dialogue still sets the flags
-        // EndDialogue would set for it.
+        // When the check fails the box is hidden and no dialogue runs, and an end-map dialogue
+        // still sets the flags EndDialogue would set for it.
         if (CheckData(index, type))
         {
             StartCoroutine(StartDialogueCoroutine(index, type));
         }
         else
         {
+            isInDialogue = false;
             dialogueBox.gameObject.SetActive(false);
             if (type == DialogueType.EndMapDialogue)
             {
@@ -204,6 +205,9 @@ public class WDialogueManager : MonoBehaviour
         LoadDataFromJson(
             index,
             type);
+
+        // A load that failed has already ended the dialogue.
+        if (!playAnimation) yield break;
 
         character1.transform.GetChild(2)
                   .GetComponent<Image>()
@@ -525,7 +529,8 @@ public class WDialogueManager : MonoBehaviour
 
     public void OkButtonClicked()
     {
-        if (!isInScaleAnimation)
+        // After the last line the dialogue is over; taps during its exit animation do nothing.
+        if (!isInScaleAnimation && isInDialogue)
         {
             DisplayNextSequence();
         }
@@ -726,11 +731,12 @@ public class WDialogueManager : MonoBehaviour
                 break;
         }
 
-        // Resources.Load returns null for a missing asset rather than throwing, so this catch is
-        // reached only on an exception from the load itself.
+        // Resources.Load returns null for a missing asset rather than throwing, so the null is
+        // checked; the catch is reached only on an exception from the load itself.
         try
         {
             TextAsset jsonFile = Resources.Load<TextAsset>("Dialogues/dialogue_" + path + "_" + index);
+            flag = jsonFile != null;
         }
         catch
         {

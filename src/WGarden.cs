@@ -25,7 +25,8 @@ public class WGarden{
 
 	/// <summary>
 	/// Returns the end time of the first in-progress upgrade found on an in-progress element, in
-	/// dictionary enumeration order. Returns DateTime.MaxValue when nothing is running, so callers
+	/// dictionary enumeration order, or DateTime.MinValue when that element's upgrade has completed
+	/// and waits to be collected. Returns DateTime.MaxValue when nothing is running, so callers
 	/// comparing against now see it as never finished.
 	/// </summary>
 	public static DateTime GetUpgradeEndDate(){
@@ -36,6 +37,7 @@ public class WGarden{
 						return ue.endTime;
 					}
 				}
+				return DateTime.MinValue;
 			}
 		}
 		return DateTime.MaxValue;
@@ -43,9 +45,9 @@ public class WGarden{
 
 	/// <summary>
 	/// Replaces each saved upgrade with the default one at the same index, for elements present in
-	/// both gardens, when the saved version is older. Saved elements with no default counterpart
-	/// are left as they are. Indexing follows the saved count, so a saved list longer than the
-	/// default one throws. The saved version field is not changed here.
+	/// both gardens, when the saved version is older, and stamps the current version. Saved elements
+	/// with no default counterpart are left as they are. Indexing follows the saved count, so a saved
+	/// list longer than the default one throws.
 	/// </summary>
 	public static void UpdateGardenVersion(){
 		// Built even when no migration is needed.
@@ -55,12 +57,15 @@ public class WGarden{
 				GardenElement ge;
 				if(newGarden.gardenElements.TryGetValue(pair.Key,out ge)){
 					for(int i=0;i<pair.Value.upgrades.Count;i++){
-						// The default upgrade object itself is stored, not a copy. Its state, end
-						// time and other data come from the defaults, not from the save.
+						// The default upgrade object itself is stored, not a copy. Its prices, time
+						// and choices come from the defaults; its state and end time from the save.
+						ge.upgrades[i].state = pair.Value.upgrades[i].state;
+						ge.upgrades[i].endTime = pair.Value.upgrades[i].endTime;
 						pair.Value.upgrades[i] = ge.upgrades[i];
 					}
 				}
 			}
+			WPlayer.garden.version = gardenVersion;
 		}
 	}
 

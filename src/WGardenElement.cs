@@ -185,15 +185,15 @@ public class WGardenElement : MonoBehaviour
 
 		upgrade.onClick.AddListener(upgradeListener);
 
-		// The price is captured once here; level changes after this do not update it.
-		int quickUpgradePrice = 0;
-
-		if(nextUpgrade!=null)
-		{
-			quickUpgradePrice =  nextUpgrade.quickUpgradePrice;
-		}
-		
 		UnityEngine.Events.UnityAction quickUpgradeListener = delegate {
+
+			// The price is read at each tap, from the upgrade that is running then.
+			int quickUpgradePrice = 0;
+
+			if(nextUpgrade!=null)
+			{
+				quickUpgradePrice =  nextUpgrade.quickUpgradePrice;
+			}
 
 			if(WPlayer.GetPlayerGold() >= quickUpgradePrice)
 			{
@@ -273,11 +273,12 @@ public class WGardenElement : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only ends the countdown; the stored state stays INPROGRESS until FinishUpgrade, so after a
-	/// reload Timer finds the time passed and calls this again.
+	/// Ends the countdown and stores the upgrade as COMPLETED, so after a reload it shows ready to
+	/// collect and is not counted again; the element stays INPROGRESS until FinishUpgrade.
 	/// </summary>
 	private void CompleteUpgrade()
 	{
+		nextUpgrade.state = WGarden.State.COMPLETED;
 		Save ();
 		StopAllCoroutines ();
 		// Moves the notification time to now, replacing the future endTime.

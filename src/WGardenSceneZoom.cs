@@ -83,8 +83,6 @@ public class WGardenSceneZoom : MonoBehaviour {
 			var deltaMagDiff = prevTouchDeltaMag - touchDeltaMag;
 			scale = -deltaMagDiff * zoomSensitivity;
 
-			content.transform.localScale += new Vector3(scale, scale, scale);
-
 			if(content.transform.localScale.x + scale <= maxScale)
 			{
 				if(content.transform.localScale.x + scale >= minScale)
@@ -92,6 +90,7 @@ public class WGardenSceneZoom : MonoBehaviour {
 					content.transform.position  = new Vector3(content.transform.position.x * (1 + scale), content.transform.position.y * (1 + scale), content.transform.position.z);
 				}
 			}
+			content.transform.localScale += new Vector3(scale, scale, scale);
 		}
 		else
 		{

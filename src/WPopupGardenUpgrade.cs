@@ -133,7 +133,7 @@ public class WPopupGardenUpgrade : WPopup
             GameObject choiceObject = Instantiate(upgradeOption); // generisanjenovog objekta za betnu ponudu
             choiceObject.name = "Choice";
             GameObject desiredObject;
-            // A choice with no prefab in WSceneGarden.upgrades is only logged and gets no option,
+            // A choice with no prefab in WSceneGarden.upgrades is logged and its option destroyed,
             // so the counter is not advanced.
             if (WSceneGarden.upgrades.TryGetValue(choice, out desiredObject)) // dobavaljanje deste objekta iz kolnkicje u zvisnosti od prosbelmene ksojom se operise
             {
@@ -171,6 +171,7 @@ public class WPopupGardenUpgrade : WPopup
             else
             {
                 WDebug.Log("greska pri kreiranju opcija za upgrade");
+                Destroy(choiceObject);
             }
         }
     }

@@ -211,8 +211,7 @@ public class WQuestPrefab : MonoBehaviour
                 break;
         }
         image.transform.localScale = new Vector3(image.sprite.rect.width / image.sprite.rect.height, 1, 1);
-        // Each call adds another listener to Go; after a swap or completion, one click runs
-        // goToLevel several times.
+        // Each call replaces Go's listener, so one click runs goToLevel once.
         SetGoButtonAction();
     }
 
@@ -247,6 +246,7 @@ public class WQuestPrefab : MonoBehaviour
             }
         };
 
+        go.onClick.RemoveAllListeners();
         go.onClick.AddListener(goToLevel);
     }
 

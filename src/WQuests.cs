@@ -41,12 +41,13 @@ public class WQuests : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the first instance fills the static dictionaries and survives scene loads. Later copies
-    /// destroy themselves, which also stops Dictionary.Add from throwing on duplicate keys.
+    /// Only the first instance fills the static dictionaries and survives scene loads, also when
+    /// Instance found it before its Awake. Later copies destroy themselves, which also stops
+    /// Dictionary.Add from throwing on duplicate keys.
     /// </summary>
     void Awake()
     {
-        if (WQuests.instance == null)
+        if (WQuests.instance == null || WQuests.instance == this)
         {
             rewards = new Dictionary<string, Sprite>();
             FillRewards();
@@ -234,7 +235,7 @@ public class WQuests : MonoBehaviour
     {
         for (int i = 0; i < WPlayer.quests.Count; i++)
         {
-            if (WPlayer.quests[i].title == quest.title)
+            if (WPlayer.quests[i] == quest)
             {
                 WPlayer.quests[i] = quest;
                 break;
@@ -558,6 +559,9 @@ public class WQuests : MonoBehaviour
             Quest quest = WPlayer.quests[i];
 
             if (!quest.isActive)
+                continue;
+            // Without stats only level progress can be counted.
+            if (stats == null && quest.questType != QuestType.LEVELS)
                 continue;
             if (quest.questType == QuestType.BALLS)
             {

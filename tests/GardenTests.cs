@@ -73,14 +73,38 @@ public class GardenTests
         Assert.Contains("player: startUpgrade is not active\n> press Button:Choice.onClick\n", log);
         Assert.Equal(3500, (int)player.UserData["potions"]);
         Assert.Equal(2, (int)Element(player, "portal")["upgrades"][1]["state"]); // INPROGRESS
-        // the player comes back after the upgrade's hour
+        // the player comes back after the upgrade's hour, opens the garden twice and collects it
         ComeBack(player);
+        player.Run(ToGarden);
         player.Run(ToGarden.Concat(Finish("portal")).ToArray());
         JObject user = player.UserData;
         Assert.Equal(2, (int)Element(player, "portal")["level"]);
         Assert.Equal(11, (int)user["garden"]["totalUpgrades"]);
         Assert.Equal(new[] { "rock", "mushroom", "lamp" }, ((JObject)user["garden"]["gardenElements"]).Properties().Where(p => (int)p.Value["state"] == 1).Select(p => p.Name));
         Assert.True((bool)user["quests"][0]["isCompleted"]);
+        Assert.Equal(1, (int)user["quests"][0]["completedCount"]); // counted once
+    }
+
+    [Fact]
+    public void AnOlderSavesUpgradesKeepTheirProgressAndTheRunningOneFinishes()
+    {
+        var player = Player(12);
+        player.SetUserData(u =>
+        {
+            PortalOpen(u, 1, 10);
+            u["garden"]["version"] = 0;
+            JToken portal = u["garden"]["gardenElements"]["portal"];
+            portal["state"] = 2;
+            portal["nextOption"] = "portal_lvl2_1";
+            portal["upgrades"][0]["state"] = 3; // COMPLETED
+            portal["upgrades"][1]["state"] = 2;
+            portal["upgrades"][1]["endTime"] = "2020-01-01T00:00:00";
+        });
+        string log = player.Run(ToGarden.Concat(Finish("portal")).ToArray());
+        Assert.DoesNotContain("[Exception]", log);
+        Assert.Equal(2, (int)Element(player, "portal")["level"]);
+        Assert.Equal(3, (int)Element(player, "portal")["upgrades"][0]["state"]);
+        Assert.Equal(1, (int)player.UserData["garden"]["version"]);
     }
 
     [Fact]
@@ -140,6 +164,31 @@ public class GardenTests
     }
 
     [Fact]
+    public void QuickFinishChargesTheRunningUpgradesPriceWhenTheSameElementComesAgain()
+    {
+        using var server = new GameServerRun();
+        var player = server.Player("garden-price-device", 21);
+        // the balloon's second level is ready; once collected the portal opens, and after it the balloon's third level (11 gold)
+        Player(12, 5000, player).SetUserData(u =>
+        {
+            PortalOpen(u, 2, 19);
+            foreach (JToken element in u["garden"]["gardenElements"].Values())
+                element["level"] = 2;
+            u["garden"]["gardenElements"]["portal"]["state"] = 4;
+            JToken baloon = u["garden"]["gardenElements"]["baloon"];
+            baloon["level"] = 1;
+            baloon["state"] = 2;
+            baloon["upgrades"][1]["state"] = 2;
+            baloon["upgrades"][1]["endTime"] = "2020-01-01T00:00:00";
+        });
+        player.Run(ToGarden.Concat(Finish("baloon")).Concat(Upgrade("portal")).Concat(new[] { "press WGardenElement:portal.timerRoot", "wait 2" })
+            .Concat(Finish("portal")).Concat(Upgrade("baloon")).Concat(new[] { "press WGardenElement:baloon.timerRoot", "wait 2" }).Concat(Finish("baloon")).ToArray());
+        Assert.Equal(3, (int)Element(player, "portal")["level"]);
+        Assert.Equal(3, (int)Element(player, "baloon")["level"]);
+        Assert.Equal(0, (int)player.UserData["gold"]);
+    }
+
+    [Fact]
     public void BeforeLevel12TheGardenButtonShowsItsInfoWhichCloses()
     {
         string log = Player(11).Run("press WScenePlay.GoToMapScene", "wait 3", "press WSceneMap.gardenButton", "wait 1",
@@ -153,10 +202,11 @@ public class GardenTests
     public void TheStartDialogueAdvancesOnOkOrAfterItsTimeThenOffersTheFirstLevel()
     {
         string log = new PlayerRun().Run("press WScenePlay.GoToMapScene", "wait 3", "press WDialogueManager.OkButtonClicked", "wait 4.6",
-            "press WDialogueManager.OkButtonClicked", "wait 1");
-        // three lines: the second on OK, the third after 4.5 s, and OK ends the dialogue
+            "press WDialogueManager.OkButtonClicked", "press WDialogueManager.OkButtonClicked", "press WDialogueManager.OkButtonClicked", "wait 1");
+        // three lines: the second on OK, the third after 4.5 s, and OK ends the dialogue; more taps during its exit do nothing
         Assert.Contains("PopupLevelPlay (\"Level 1\"", log.Substring(log.LastIndexOf("OkButtonClicked")));
-        Assert.DoesNotContain("PopupLevelPlay", log.Substring(0, log.LastIndexOf("OkButtonClicked")));
+        Assert.DoesNotContain("PopupLevelPlay", log.Substring(0, log.IndexOf("OkButtonClicked", log.IndexOf("wait 4.6"))));
+        Assert.Single(log.Split('\n'), line => line == "OnSHow PopupPlayLevel");
     }
 
     [Fact]

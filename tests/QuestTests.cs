@@ -67,6 +67,18 @@ public class QuestTests
     }
 
     [Fact]
+    public void ACardThatActivatesAsItOpensReplacesNoOtherQuestAndGoOpensTheLevelOnce()
+    {
+        // on the second card a waiting quest to beat the part's last level, whose new title is the first card's
+        var player = Player(24, u => u["quests"] = new JArray(Quest("Beat Desmond", 8, 4, 0, true), Quest("level", 1, 25, 24, false),
+            Quest("garden", 2, 1, 0, true), Quest("flowers", 6, 10, 0, false)));
+        string log = player.Run(ToQuests.Concat(new[] { "press WQuestPrefab:Quest1.go", "wait 1" }).ToArray());
+        Assert.Single(log.Split('\n'), line => line == "OnSHow PopupPlayLevel");
+        JToken quests = player.UserData["quests"];
+        Assert.Equal(new[] { 8, 1 }, quests.Take(2).Select(q => (int)q["questType"]));
+    }
+
+    [Fact]
     public void GoOpensTheNextLevelAndSwapPutsTheNextQuestOnItsCountdown()
     {
         var player = PlayerWithQuests();
