@@ -640,6 +640,7 @@ public abstract class WAFacebook : MonoBehaviour {
 	#endregion
 	
 	#region Delete app request
+	private int deleteRequestsRetries; // retries after a failed read of the requests
 	public void DeleteAllRequests()
 	{
 		// One page of up to 1000 requests is read; requests past that stay.
@@ -650,10 +651,15 @@ public abstract class WAFacebook : MonoBehaviour {
 	{
 		if (result.Error != null) {
 			WDebug.LogError(result.Error);
-			//Let's just try again
-			DeleteAllRequests();
+			//Let's just try again, twice at most
+			if (deleteRequestsRetries++ < 2) {
+				DeleteAllRequests();
+			} else {
+				deleteRequestsRetries = 0;
+			}
 			return;
 		}
+		deleteRequestsRetries = 0;
 		
 		if (result.ResultDictionary != null) {
 			//Check if any requests were returned

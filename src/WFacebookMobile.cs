@@ -5,6 +5,7 @@ using System;
 
 public class WFacebookMobile : WAFacebook {
 	
+	private int profileRetries; // retries of the profile call after this login's first one failed
 
 
 	public WFacebookMobile ()
@@ -29,6 +30,7 @@ public class WFacebookMobile : WAFacebook {
 				FB.GetAppLink(GetDeferredAppAppLinkData);
 			}
 			// The profile request fetches at most 100 friends.
+			profileRetries = 0;
 			FB.API("/me?fields=id,first_name,email,picture.type(square),friends.limit(100).fields(first_name,id,picture.type(square)),invitable_friends.limit(100).fields(first_name,id,picture.type(square))", HttpMethod.GET, SetProfileNameAndFriendData);
 		} else {
 			// Only a login the player started shows the error; an automatic one quietly falls back
@@ -55,9 +57,9 @@ public class WFacebookMobile : WAFacebook {
 	{
 		WDebug.Log("SetProfileNameAndFriendData");
 		if (result.Error != null) {
-			// While online a failed profile call retries at once with no limit; offline it falls
-			// back to fake friends.
-			if (WUtil.CheckInternetConnectivity()) {
+			// While online a failed profile call retries at once, twice at most; offline or after that
+			// it falls back to fake friends.
+			if (WUtil.CheckInternetConnectivity() && profileRetries++ < 2) {
 				WDebug.LogError(result.Error);
 				FB.API("/me?fields=id,first_name,email,picture.type(square),friends.limit(100).fields(first_name,id,picture.type(square)),invitable_friends.limit(100).fields(first_name,id,picture.type(square))", HttpMethod.GET, SetProfileNameAndFriendData);
 			} else {

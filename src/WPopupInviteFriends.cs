@@ -95,11 +95,14 @@ public class WPopupInviteFriends : WPopup
         {
             animator.Play("InviteFriendsPopup_out");
         };
+        // OnShow runs again on a popup already open, so the listeners of the last show go first.
+        closePopupButton.onClick.RemoveAllListeners();
         closePopupButton.onClick.AddListener(unityAction);
         UnityEngine.Events.UnityAction unityAction2 = () =>
         {
             InviteFriends();
         };
+        inviteButton.onClick.RemoveAllListeners();
         inviteButton.onClick.AddListener(unityAction2);
         WDebug.Log("OnSHow invite friends popup");
         StartCoroutine(FillList2()); // start of couroutine for filling list as scroolView which should contain all user friends

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -55,11 +56,26 @@ public class FacebookTests
     {
         var ana = new PlayerRun();
         ana.Env["FB_USER"] = "100001";
-        string log = ana.Run(SignIn, "wait 3", ToMap, "wait 3", "press WSceneMap.InviteFriends", "wait 2", "press WPopupInviteFriends.inviteButton", "wait 1");
+        string log = ana.Run(SignIn, "wait 3", ToMap, "wait 3", "press WSceneMap.InviteFriends", "wait 2", "press WSceneMap.InviteFriends", "wait 2",
+            "press WPopupInviteFriends.inviteButton", "wait 1");
         Assert.Contains("invitable friends - true - 1", log);
         Assert.Contains("friend = Petra isImageLoaded", log);
         Assert.Contains("FB.AppRequest 1 from 100001 to [200001]", log);
+        Assert.DoesNotContain("FB.AppRequest 2", log); // shown again while open, the popup still sends one request a tap
         Assert.DoesNotContain("Exception", log);
+    }
+
+    [Fact]
+    public void AKeptSignInThatGraphRefusesIsTriedThreeTimesThenGivesUp()
+    {
+        var player = new PlayerRun();
+        Directory.CreateDirectory(player.DataDir);
+        File.WriteAllText(Path.Combine(player.DataDir, "FacebookSession.txt"), "100009"); // the device kept a sign-in whose account is gone
+        string log = player.Run("wait 1", "press WSingletoneFacebook.DeleteAllRequests", "wait 1");
+        Assert.Equal(3, log.Split("FB.API GET /me?fields").Length - 1);
+        Assert.Contains("PopupInfo (\"Failed\", \"Connection problem.", log);
+        Assert.Equal(3, log.Split("FB.API GET /me/apprequests").Length - 1);
+        Assert.DoesNotContain("[Exception]", log);
     }
 
     [Fact]

@@ -1,7 +1,8 @@
 // Stands in for the Facebook SDK for Unity (Facebook.Unity.FB): init, sign-in of one local user (env FB_USER picks
 // the id, default the first user of stubs/Facebook/fbusers.json), Graph API, app requests, sharing, app links
 // (env FB_APP_LINK) and app events. Callbacks run during the call; a failed Graph call answers on the next frame.
-// The sign-in is remembered in Application.persistentDataPath, as the SDK keeps its access token on the device.
+// The sign-in is remembered in Application.persistentDataPath, as the SDK keeps its access token on the device; a kept
+// sign-in whose user is no longer in the users file still counts as signed in, and Graph refuses it (an expired token).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -36,7 +37,10 @@ namespace Facebook.Unity
 		{
 			IsInitialized = true;
 			if (File.Exists(SessionFile))
-				me = FacebookUsers.Find(File.ReadAllText(SessionFile).Trim());
+			{
+				string id = File.ReadAllText(SessionFile).Trim();
+				me = FacebookUsers.Find(id) ?? new FacebookUser { id = id, name = id };
+			}
 			Debug.Log("FB.Init" + (me != null ? ": signed in as " + me.id + " (" + me.name + ")" : ": not signed in"));
 			if (onInitComplete != null)
 				onInitComplete();
@@ -81,7 +85,7 @@ namespace Facebook.Unity
 
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
 		{
-			FacebookResult result = me != null ? FacebookUsers.Graph(me, query, method)
+			FacebookResult result = me != null && FacebookUsers.Find(me.id) != null ? FacebookUsers.Graph(me, query, method)
 				: FacebookResult.Failed("An active access token must be used to query information about the current user.");
 			if (result.Error != null)
 				Debug.Log("FB.API " + method + " " + query + ": " + result.Error);
