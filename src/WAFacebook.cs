@@ -558,12 +558,13 @@ public abstract class WAFacebook : MonoBehaviour {
 		
 		object reqTo;
 		
-		// The "to" value must be a string sequence; any other type counts as no recipients.
+		// The "to" value is a list or a comma string of ids; any other type counts as no recipients.
 		if (recievedResult.ResultDictionary.TryGetValue("to", out reqTo)) {
 			string myRecievers = "";
 			WDebug.Log("reqTo: " + reqTo);
 			//build String from all recievers
-			IEnumerable<string> recievers = reqTo as IEnumerable<string>;
+			IEnumerable<string> recievers = reqTo is string ? ((string)reqTo).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
+				: reqTo is IEnumerable<object> ? ((IEnumerable<object>)reqTo).Select(r => r.ToString()) : null;
 			if (recievers == null) {
 				//no recievers!
 				WDebug.Log("There is no players selected");

@@ -458,10 +458,7 @@ public class WDBWebService : MonoBehaviour
 				resultData = www.text;
 			}
 		}
-		else
-		{
-			www.Dispose();
-		}
+		www.Dispose();
 		actionToDo(isWWWFail, resultData);
 	}
 

@@ -105,9 +105,9 @@ public class WDeepLinksController
                 }
             }
         }
-        catch
+        catch (System.Exception e)
         {
-            WDebug.Log("DeepLinks deserialization failed: [" + deepLinkString + "] because of: ");
+            WDebug.Log("DeepLinks deserialization failed: [" + deepLinkString + "] because of: " + e.Message);
         }
     }
 
@@ -149,7 +149,8 @@ public class WDeepLinksController
         dataURL = dataPart.Split(new char[] { '&', '/', '\\' })
             .Select<string, string[]>((string part) => part.Split(new char[] { '=' }))
             .Where<string[]>((string[] part) => part.Length == 2)
-            .ToDictionary((string[] sp) => sp[0], (string[] sp) => sp[1]);
+            .GroupBy((string[] sp) => sp[0])
+            .ToDictionary((IGrouping<string, string[]> g) => g.Key, (IGrouping<string, string[]> g) => g.First()[1]);
 
         string deepLinkId;
         if (!dataURL.TryGetValue(deepLinkIDConstStr, out deepLinkId) || !dataURL.TryGetValue(deepLinkTypeConstStr, out deepLinksType)) { return; }
