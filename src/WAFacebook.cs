@@ -558,12 +558,13 @@ public abstract class WAFacebook : MonoBehaviour {
 		
 		object reqTo;
 		
-		// The "to" value must be a string sequence; any other type counts as no recipients.
+		// The "to" value is a list or a comma string of ids; any other type counts as no recipients.
 		if (recievedResult.ResultDictionary.TryGetValue("to", out reqTo)) {
 			string myRecievers = "";
 			WDebug.Log("reqTo: " + reqTo);
 			//build String from all recievers
-			IEnumerable<string> recievers = reqTo as IEnumerable<string>;
+			IEnumerable<string> recievers = reqTo is string ? ((string)reqTo).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
+				: reqTo is IEnumerable<object> ? ((IEnumerable<object>)reqTo).Select(r => r.ToString()) : null;
 			if (recievers == null) {
 				//no recievers!
 				WDebug.Log("There is no players selected");
@@ -640,6 +641,7 @@ public abstract class WAFacebook : MonoBehaviour {
 	#endregion
 	
 	#region Delete app request
+	private int deleteRequestsRetries; // retries after a failed read of the requests
 	public void DeleteAllRequests()
 	{
 		// One page of up to 1000 requests is read; requests past that stay.
@@ -650,10 +652,15 @@ public abstract class WAFacebook : MonoBehaviour {
 	{
 		if (result.Error != null) {
 			WDebug.LogError(result.Error);
-			//Let's just try again
-			DeleteAllRequests();
+			//Let's just try again, twice at most
+			if (deleteRequestsRetries++ < 2) {
+				DeleteAllRequests();
+			} else {
+				deleteRequestsRetries = 0;
+			}
 			return;
 		}
+		deleteRequestsRetries = 0;
 		
 		if (result.ResultDictionary != null) {
 			//Check if any requests were returned
