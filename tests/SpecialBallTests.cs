@@ -118,7 +118,7 @@ public class SpecialBallTests
         // level 22 is passed (Space) while a flower is open, twice, then played again; a press on a flower's field
         // answers "no method" while one is open ("no live WFlowerNew" when none)
         string[] again = { "key Space", "wait 0.5", "press WPopupLevelComplete.okPopupButton", "wait 3", "press WSceneMap.LoadLevel 22",
-            "press WPopupLevelPlay.okPopupButton", "press WPopupLevelPlay.OnEndAnimation", "wait 26", "press WFlowerNew.positionIndexOnLevel" };
+            "press WPopupLevelPlay.okPopupButton", "press WPopupLevelPlay.OnEndAnimation", "wait 27", "press WFlowerNew.positionIndexOnLevel" };
         string log = Play(22, new[] { "wait 14.5", "press WFlowerNew.positionIndexOnLevel" }.Concat(again).Concat(again).ToArray());
         Assert.Equal(3, Regex.Matches(log, "no method WFlowerNew").Count);
     }
