@@ -173,8 +173,8 @@ public class WPopupMoreLives : WPopup
     }
 
     /// <summary>
-    /// The listeners are added on every OnShow, so showing the same instance twice would run each
-    /// handler twice.
+    /// The last show's listeners are removed, so showing the same instance again runs each handler
+    /// once per press.
     /// </summary>
     void SetButtons()
     {
@@ -182,36 +182,42 @@ public class WPopupMoreLives : WPopup
         {
             ClosePopup();
         };
+        closePopupButton.onClick.RemoveAllListeners();
         closePopupButton.onClick.AddListener(action);
 
         UnityEngine.Events.UnityAction action1 = () =>
         {
             PayForLives();
         };
+        payButton.onClick.RemoveAllListeners();
         payButton.onClick.AddListener(action1);
 
         UnityEngine.Events.UnityAction action4 = () =>
         {
             ShowAd();
         };
+        watchAdButton.onClick.RemoveAllListeners();
         watchAdButton.onClick.AddListener(action4);
 
         UnityEngine.Events.UnityAction action2 = () =>
         {
             AcceptLives();
         };
+        acceptButton.onClick.RemoveAllListeners();
         acceptButton.onClick.AddListener(action2);
 
         UnityEngine.Events.UnityAction action3 = () =>
         {
             AskForLives();
         };
+        askFriendsButton.onClick.RemoveAllListeners();
         askFriendsButton.onClick.AddListener(action3);
 
         UnityEngine.Events.UnityAction action5 = () =>
         {
             BuyGold();
         };
+        buyGoldButton.onClick.RemoveAllListeners();
         buyGoldButton.onClick.AddListener(action5);
     }
 

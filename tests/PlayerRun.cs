@@ -13,6 +13,9 @@ public class PlayerRun
     public readonly string DataDir = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
     public readonly Dictionary<string, string> Env = new Dictionary<string, string> { ["WEBSERVICE_URL"] = "http://127.0.0.1:9/" };
 
+    /// <summary>Run as each `sleep` starts: what happens elsewhere meanwhile.</summary>
+    public Action Meanwhile;
+
     /// <summary>The player's commands, and `sleep SECONDS`: real time passes (as a garden upgrade's does) once the player has run those before.</summary>
     public string Run(params string[] commands)
     {
@@ -35,6 +38,7 @@ public class PlayerRun
                 for (string line; echoed < written && (line = process.StandardOutput.ReadLine()) != null; log.Append(line).Append('\n'))
                     if (line.StartsWith("> "))
                         echoed++;
+                Meanwhile?.Invoke();
                 Thread.Sleep(TimeSpan.FromSeconds(double.Parse(command.Substring(6), CultureInfo.InvariantCulture)));
             }
             else

@@ -48,10 +48,15 @@ public class ServerTests
         var player = server.Player("gold-device", 20); // 20 gold bought before
         player.Run();
         player.SetUserData(u => u["lives"] = 0);
-        // at no lives, shown twice, the lives popup charges 12 twice for one tap: 20 - 12 = 8, then 8 - 12 is refused
-        string log = player.Run(Pay[0], Pay[1], Pay[2], Pay[3], Pay[2], Pay[3], "press WPopupMoreLives.payButton", "wait 2");
+        // at no lives the device holds 20 while the account's 12 are spent elsewhere (20 - 12 = 8): the tap's 8 - 12 is refused;
+        // the device keeps the server's total with its next save, here a life for an ad
+        player.Meanwhile = () => server.Post("SyncPlayerGold", "0", "gold-device", "playerData", "Gold", "-12");
+        string log = player.Run(Pay[0], Pay[1], Pay[2], Pay[3], Pay[2], Pay[3], "sleep 1", "press WPopupMoreLives.payButton", "wait 2",
+            "press WPopupBuyGold.Hide", "press WPopupMoreLives.watchAdButton", "wait 1");
+        Assert.Single(log.Split('\n'), line => line.StartsWith("goldsync Sync failed")); // shown twice, the popup still charges once a tap
         Assert.Contains("PopupBuyGold", log);
         Assert.Equal(8, (int)player.UserData["gold"]);
+        Assert.DoesNotContain("[Exception]", log);
     }
 
     [Fact]
