@@ -305,7 +305,7 @@ public class WChain : WLinkedList<WBall> {
 		double iksdaj = 
 			System.Math.Pow(ball1r, 2) + 
 			System.Math.Pow(ball2r, 2) - 
-			System.Math.Pow((double)Vector2.Distance(ball.transform.position, whereHeShouldBeV2),2);
+			System.Math.Pow(Vector2.Distance(ball.transform.position, whereHeShouldBeV2),2);
 		// Law of cosines over two balls of radius ball1r: cosAlpha is the cosine of the angle at
 		// the collided ball between the flying ball and the slot it will occupy. When the flying
 		// ball sits exactly on the slot the distance is 0 and cosAlpha is 1.

@@ -12,7 +12,7 @@ public class WChainChecker{
 	private static void CheckMovement(WChainOfChains chainOfChains){
 		WMain.Instance.SetSpeedByGameFlow();
 	}
-	public static void CheckOrder(WChainOfChains chainOfChains, bool flag = false){
+	public static void CheckOrder(WChainOfChains chainOfChains, bool recheckHandled = false){
 		int i = 0;
 		List<LinkedListNode<WChain>> pendingCombo =  new List<LinkedListNode<WChain>>();
 		LinkedListNode<WChain> node = chainOfChains.linkedListImplementation.First;
@@ -27,9 +27,9 @@ public class WChainChecker{
 				if (	(node.Next.Value.causeOfMovement != WChain.CauseOfMovement.BALLINSERTING && 
 					 	node.Next.Value.causeOfMovement != WChain.CauseOfMovement.BALLINSERTED //drugi blok
      				 ) || WEndLevel.IsEndGame()) {
-					// collisionHandled is indexed by the pair position i. flag forces a recheck of
+					// collisionHandled is indexed by the pair position i. recheckHandled forces a recheck of
 					// pairs already handled.
-					if ((flag || !WMain.collisionHandled [i])
+					if ((recheckHandled || !WMain.collisionHandled [i])
 					)	{
 						pendingCombo.Add (node);
 					}
@@ -40,8 +40,8 @@ public class WChainChecker{
 		}
 
 		// Combos run after the scan, so the list is not changed while it is being walked.
-		foreach (LinkedListNode<WChain> nodes in pendingCombo) {
-			chainOfChains.DoCombo (nodes, true);
+		foreach (LinkedListNode<WChain> pendingNode in pendingCombo) {
+			chainOfChains.DoCombo (pendingNode, true);
 		}
 	}
 	private static void CheckBallDistances(WChainOfChains chainOfChains){
@@ -65,11 +65,11 @@ public class WChainChecker{
 	}
 	private static void CheckEmptyChains(WChainOfChains chainOfChains){
 		List<WChain> toRemove = new List<WChain> ();
-		LinkedList<WChain> lizzy = chainOfChains.linkedListImplementation;
-		if (lizzy == null) {
+		LinkedList<WChain> chainList = chainOfChains.linkedListImplementation;
+		if (chainList == null) {
 			return;
 		}
-		foreach (WChain chain in lizzy) {
+		foreach (WChain chain in chainList) {
 			if (chain.Count () == 0) {
 				toRemove.Add (chain);
 			}
@@ -80,8 +80,8 @@ public class WChainChecker{
 
 		foreach (WChain chain in toRemove) {
 			// Only the first chain is removed, even when other empty chains are found.
-			if (chain == lizzy.First.Value) {
-				lizzy.Remove (chain);
+			if (chain == chainList.First.Value) {
+				chainList.Remove (chain);
 			}
 		}
 		toRemove.Clear ();

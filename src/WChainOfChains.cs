@@ -523,7 +523,7 @@ public class WChainOfChains : WLinkedList<WChain>
 
         // MaxSpeed of the right segment is saved before merging. It is passed to
         // SetSetBackwardAfterNoCOMBO as its first argument.
-        int ballPositionTemp = chain.Next.Value.MaxSpeed;
+        int nextChainMaxSpeed = chain.Next.Value.MaxSpeed;
 
         if ((!afterCOMBO || specialCase))
         {
@@ -583,7 +583,7 @@ public class WChainOfChains : WLinkedList<WChain>
             }
             if (afterCOMBO && chain.Value.causeOfMovement != WChain.CauseOfMovement.BALLINSERTING)
             {
-                chain.Value.SetSetBackwardAfterNoCOMBO(ballPositionTemp, WMain.ForwardSpeed);
+                chain.Value.SetSetBackwardAfterNoCOMBO(nextChainMaxSpeed, WMain.ForwardSpeed);
             }
             WRechainer.SomethingDestroyed(destroyed, 0, 0, position); //combo haappened
         }
@@ -605,7 +605,7 @@ public class WChainOfChains : WLinkedList<WChain>
 
                     if (afterCOMBO)
                     {
-                        chain.Value.SetSetBackwardAfterNoCOMBO(ballPositionTemp, speed);
+                        chain.Value.SetSetBackwardAfterNoCOMBO(nextChainMaxSpeed, speed);
                     }
                     else if (chain.Value == chain.Value.myChainOfChains.First.Value)
                     {
@@ -616,7 +616,7 @@ public class WChainOfChains : WLinkedList<WChain>
                     CombineWithNext(chain);
                     if (afterCOMBO)
                     {
-                        chain.Value.SetSetBackwardAfterNoCOMBO(ballPositionTemp, 0);
+                        chain.Value.SetSetBackwardAfterNoCOMBO(nextChainMaxSpeed, 0);
                     }
                     break;
                 case WMain.GameFlow.SLOW:
@@ -624,7 +624,7 @@ public class WChainOfChains : WLinkedList<WChain>
                     speed = chain.Value == chain.Value.myChainOfChains.First.Value ? WMain.SlowSpeed : 0;
                     if (afterCOMBO)
                     {
-                        chain.Value.SetSetBackwardAfterNoCOMBO(ballPositionTemp, speed);
+                        chain.Value.SetSetBackwardAfterNoCOMBO(nextChainMaxSpeed, speed);
                     }
                     else if (chain.Value == chain.Value.myChainOfChains.First.Value)
                     {
@@ -639,7 +639,7 @@ public class WChainOfChains : WLinkedList<WChain>
 
                     if (afterCOMBO)
                     {
-                        chain.Next.Value.SetSetBackwardAfterNoCOMBO(ballPositionTemp, speed);
+                        chain.Next.Value.SetSetBackwardAfterNoCOMBO(nextChainMaxSpeed, speed);
                     }
                     else if (chain.Next.Value == chain.Value.myChainOfChains.Last.Value)
                     {
@@ -732,7 +732,7 @@ public class WChainOfChains : WLinkedList<WChain>
                 ball.positionInPath = position;
                 // A failed move, such as running past the path end, marks the ball for destruction
                 // and requests a rechain.
-                if (!ball.MoveInPath((int)chain.Speed))
+                if (!ball.MoveInPath(chain.Speed))
                 {
                     ball.IsForDestroying = true;
                     WRechainer.SomethingDestroyed(0, 0, 0, Vector3.zero);
@@ -750,7 +750,7 @@ public class WChainOfChains : WLinkedList<WChain>
     public void SplitRightAfter(WChain chain, WBall ball)
     {
         newChainRight = new WChain(this);
-        // Balls are peeled from the tail until ballB is last. If ball is not in the segment, the
+        // Balls are peeled from the tail until ball is last. If ball is not in the segment, the
         // whole segment moves over.
         while (chain.Count() > 0 && chain.Last.Value != ball)
         {
@@ -893,13 +893,11 @@ public class WChainOfChains : WLinkedList<WChain>
     {
         // The class's one generator is shared, so calls in quick succession do not repeat their
         // picks. Only segments holding balls are chosen, and null is returned when there is none.
-        System.Random rand = randomGenerator;
-
         WChain[] chains = Array.FindAll(ToArray(), chain => chain.Count() > 0);
         if (chains.Length == 0) return null;
-        int chainIndex = rand.Next(chains.Length);
+        int chainIndex = randomGenerator.Next(chains.Length);
         WChain randomChain = chains[chainIndex];
-        int ballIndex = rand.Next(randomChain.Count());
+        int ballIndex = randomGenerator.Next(randomChain.Count());
         WBall randomBall = randomChain.ToArray()[ballIndex];
 
         return randomBall;
