@@ -115,7 +115,7 @@ public class WMain : MonoBehaviour
 	/// </summary>
 	public static int GetBallSizeInPath() {
 		if(ballSizeInPath < 0) {
-			ballSizeInPath = (int)Mathf.Round(WMaths.GetDubleRadiusOfBall()/0.001f);
+			ballSizeInPath = (int)Mathf.Round(WMaths.GetDubleRadiusOfBall()/WGameSettings.lengthOfOneStepInPath);
 		}
 		return ballSizeInPath;
 	}
@@ -302,7 +302,7 @@ public class WMain : MonoBehaviour
 		}
 
 		CheckSpeedUp();
-		bool checkDragonFly = true;
+		bool isFirstPath = true;
 		foreach(WLevelPath levelPath in levelPaths) {
 			foreach(WChain chainInPath in levelPath.chainOfAllBalls.linkedListImplementation)
 				chainInPath.MyFixedUpdateBefore();
@@ -319,9 +319,9 @@ public class WMain : MonoBehaviour
 				if(CheckIsBallOnMap(shooterFlyingBall)) {
 					switch(shooterFlyingBall.ballState) {
 						case WBall.BallState.FLYING:
-							// checkDragonFly is true only for the first path, so the dragonfly
-							// check runs once per tick and not once per path.
-							levelPath.chainOfAllBalls.CheckIfFlyingBallStartedColiding(checkDragonFly);
+							// isFirstPath is true only for the first path, so the flying ball
+							// moves once per tick and not once per path.
+							levelPath.chainOfAllBalls.CheckIfFlyingBallStartedColiding(isFirstPath);
 							break;
 						case WBall.BallState.FLYINGINPATH:
 							if(collidedLevelPath == levelPath) {
@@ -339,12 +339,12 @@ public class WMain : MonoBehaviour
 			collisionHandled = new bool[levelPath.chainOfAllBalls.Count()];
 			levelPath.chainOfAllBalls.CheckComboAndCollision(false);
 			// The level's clock and its power-up and flower checks run once a tick, on the first path.
-			if (checkDragonFly) UpdateEverySec();
+			if (isFirstPath) UpdateEverySec();
 			foreach(WChain chainInPath in levelPath.chainOfAllBalls.linkedListImplementation)
 				chainInPath.MyFixedUpdateAfter();
 
 			WChainChecker.CheckEverything(levelPath.chainOfAllBalls);
-			checkDragonFly = false;
+			isFirstPath = false;
 		}
 
 		WRechainer.RechainWithoutDestroyedBalls_All();
@@ -520,7 +520,7 @@ public class WMain : MonoBehaviour
 	public float GetMaxPositionOfLastBallInPathPercentage() {
 		float maxPostionPercentage = 0;
 		foreach(WLevelPath levelPath in levelPaths) {
-			float tempPosition = ((float)100 * (float)levelPath.GetPositionOfLastBallInPath()) / (float)levelPath.pathCordinatesArray.Length;
+			float tempPosition = (100f * levelPath.GetPositionOfLastBallInPath()) / levelPath.pathCordinatesArray.Length;
 			if(maxPostionPercentage < tempPosition) {
 				maxPostionPercentage = tempPosition;
 			}
