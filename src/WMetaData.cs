@@ -162,24 +162,24 @@ public class WMetaData : WScene {
 	// postavlja uspavanje kada je zadati speed 0 za te nivoe se postavlja default speed
 	public void SetSpeed (bool defaultSpeed) {
 		if (WMain.Instance.currentLevel.speedOfBallInPath == 0) {
-			WMain.ForwardSpeed = 30;  
-			WMain.BackwardSpeed = -30;  
-			WMain.SlowSpeed = 15;  
-			WMain.RewindSpeed = -160;  
-			WMain.BackwardAfterInsertSpeed = -150;  
-			WMain.BackwardAfterNoComboSpeed = -60;  
-			WMain.StartGameSpeed = 500;  
-			WMain.EndGameSpeed	= 375; 
-			WMain.InsertBallIncreaseSpeed = 20;  
-			WMain.NoComboIncrease = 20; 
-			WMain.ComboBackwardDecreaseSpeed = 20; 
-			WMain.ComboBackwardMinSpeed = -275;
+			WMain.ForwardSpeed = WGameSettings.ForwardSpeedDefault;  
+			WMain.BackwardSpeed = WGameSettings.BackwardSpeedDefault;  
+			WMain.SlowSpeed = WGameSettings.SlowSpeedDefault;  
+			WMain.RewindSpeed = WGameSettings.RewindSpeedDefault;  
+			WMain.BackwardAfterInsertSpeed = WGameSettings.BackwardAfterInsertSpeedDefault;  
+			WMain.BackwardAfterNoComboSpeed = WGameSettings.BackwardAfterNoComboSpeedDefault;  
+			WMain.StartGameSpeed = WGameSettings.StartGameSpeedDefault;  
+			WMain.EndGameSpeed	= WGameSettings.EndGameSpeedDefault; 
+			WMain.InsertBallIncreaseSpeed = WGameSettings.InsertBallIncreaseSpeedDefault;  
+			WMain.NoComboIncrease = WGameSettings.NoComboIncreaseDefault; 
+			WMain.ComboBackwardDecreaseSpeed = WGameSettings.ComboBackwardDecreaseSpeedDefault; 
+			WMain.ComboBackwardMinSpeed = WGameSettings.ComboBackwardMinSpeedDefault;
 		}
 		else {
 			WMain.ForwardSpeed 				 = WMain.Instance.currentLevel.speedOfBallInPath;
 			WMain.BackwardSpeed 			 = -WMain.Instance.currentLevel.speedOfBallInPath;
 			WMain.SlowSpeed 				 = WMain.Instance.currentLevel.speedOfBallInPath / 2;
-			WMain.RewindSpeed 				 = -160;  
+			WMain.RewindSpeed 				 = WGameSettings.RewindSpeedDefault;  
 			WMain.BackwardAfterInsertSpeed   = -5 * WMain.Instance.currentLevel.speedOfBallInPath;
 			WMain.BackwardAfterNoComboSpeed  = -2 * WMain.Instance.currentLevel.speedOfBallInPath;
 			WMain.StartGameSpeed 			 = 15 * WMain.Instance.currentLevel.speedOfBallInPath;
@@ -187,7 +187,7 @@ public class WMetaData : WScene {
 			WMain.InsertBallIncreaseSpeed    = 2 * (WMain.Instance.currentLevel.speedOfBallInPath / 3);
 			WMain.NoComboIncrease 			 = 2 * (WMain.Instance.currentLevel.speedOfBallInPath / 3);
 			WMain.ComboBackwardDecreaseSpeed = 2 * (WMain.Instance.currentLevel.speedOfBallInPath / 3);
-			WMain.ComboBackwardMinSpeed 	 = -275; 
+			WMain.ComboBackwardMinSpeed 	 = WGameSettings.ComboBackwardMinSpeedDefault; 
 		}		
 	}
 
@@ -225,12 +225,12 @@ public class WMetaData : WScene {
 		WShooter.instance.SetShooterPositions(deserializedLevelData.shooterPositions);
 		shooterCordinates = new Vector3[deserializedLevelData.shooterPositions.Length];
 		for (int i = 0; i < deserializedLevelData.shooterPositions.Length; i++) {
-			shooterCordinates[i] = new Vector3(deserializedLevelData.shooterPositions[i].x * tempMultiply - tempScreenWidth, deserializedLevelData.shooterPositions[i].y * -0.01f + tempScreenHeight);
+			shooterCordinates[i] = new Vector3(deserializedLevelData.shooterPositions[i].x * tempMultiply - tempScreenWidth, deserializedLevelData.shooterPositions[i].y * -tempMultiply + tempScreenHeight);
 		}
 
 		flowerCordinates = new Vector3[deserializedLevelData.flowerCoordinates.Length];
 		for (int i = 0; i < deserializedLevelData.flowerCoordinates.Length; i++) {
-			flowerCordinates[i] = new Vector3(deserializedLevelData.flowerCoordinates[i].x * tempMultiply - tempScreenWidth, deserializedLevelData.flowerCoordinates[i].y * -0.01f + tempScreenHeight);
+			flowerCordinates[i] = new Vector3(deserializedLevelData.flowerCoordinates[i].x * tempMultiply - tempScreenWidth, deserializedLevelData.flowerCoordinates[i].y * -tempMultiply + tempScreenHeight);
 		}
 		BallPath[] listOfPaths = deserializedLevelData.paths;
 		WMain.Instance.levelPaths = new WLevelPath[listOfPaths.Length];
@@ -512,7 +512,7 @@ public class WMetaData : WScene {
 
 			// GetSteps is called before getAnchorPoint in every segment; the loop takes the
 			// anchors for the current segment by step number.
-			float steps = WMaths.GetSteps(StartPoint, ControlPoint, EndPoint, 0.001f);
+			float steps = WMaths.GetSteps(StartPoint, ControlPoint, EndPoint, WGameSettings.lengthOfOneStepInPath);
 
 			for (int i = 1; i <= steps; i++) {
 				float[] ftrn = WMaths.getAnchorPoint(i);
@@ -530,7 +530,7 @@ public class WMetaData : WScene {
 			// Source pixels are turned into world units: x*0.01 - 6.83 and -y*0.01 + 3.84. For
 			// example, (683, 384) maps to the origin. The y axis is flipped because the data grows
 			// downward.
-			tempPoints.Add(new Vector2(listOfParms.points[i].x * tempMultiply - tempScreenWidth, listOfParms.points[i].y  * -0.01f + tempScreenHeight));
+			tempPoints.Add(new Vector2(listOfParms.points[i].x * tempMultiply - tempScreenWidth, listOfParms.points[i].y  * -tempMultiply + tempScreenHeight));
 		}
 		return tempPoints;
 	}
@@ -568,7 +568,7 @@ public class WMetaData : WScene {
 			// then scales them by width/1366 onto the grid. For example, world x 0 gives 683 px,
 			// which becomes cell 160 when width is 320.
 			tpx = (int)((testPutanja[i][0] + tempScreenWidth) / tempMultiply * ratioWidth);
-			tpy = (int)((testPutanja[i][1] - tempScreenHeight) / -0.01f * ratioWidth);
+			tpy = (int)((testPutanja[i][1] - tempScreenHeight) / -tempMultiply * ratioWidth);
 			// Consecutive samples that stay in the same cell are skipped, so a path does not count
 			// a crossing with itself while it lingers in one cell.
 			if ((tpx != oldTpx) || (tpy != oldTpy)) { 																				// sug ige iste lokacije ne provjerava
