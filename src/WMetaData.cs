@@ -133,12 +133,12 @@ public class WMetaData : WScene {
         // When the world height exceeds the width, both are rescaled by the pixel height/width
         // ratio and swapped across.
         if (ScreenWorldHeight > ScreenWorldWidth) {
-            float tc = ScreenWorldHeight;
-            float tw = ScreenWorldWidth;
-            float ratio = (float)Screen.height / (float)Screen.width;
+            float oldHeight = ScreenWorldHeight;
+            float oldWidth = ScreenWorldWidth;
+            float ratio = (float)Screen.height / Screen.width;
             WDebug.Log("SetMainCamera2 - tempRatio: " + ratio);
-            ScreenWorldHeight = tw * ratio;
-            ScreenWorldWidth = tc * ratio;
+            ScreenWorldHeight = oldWidth * ratio;
+            ScreenWorldWidth = oldHeight * ratio;
             WDebug.Log("SetMainCamera3 - ScreenWorldWidth: " + ScreenWorldWidth + ", ScreenWorldHeight: " + ScreenWorldHeight);
         }
     }
@@ -156,7 +156,7 @@ public class WMetaData : WScene {
 		// A speed of 0 selects the fixed default table. Any other value derives every speed from
 		// it. For example, a speed of 30 gives Slow 15, Start 450, End 360 and increases of 20;
 		// the increases use integer division if the type is int.
-		SetSpeed((WMain.Instance.currentLevel.speedOfBallInPath == 0) ? true : false);					// postavlja speed ako je default zadate 0
+		SetSpeed(WMain.Instance.currentLevel.speedOfBallInPath == 0);					// postavlja speed ako je default zadate 0
 	}
 
 	// postavlja uspavanje kada je zadati speed 0 za te nivoe se postavlja default speed
@@ -205,13 +205,12 @@ public class WMetaData : WScene {
 			// {1,1,2,3} gives counts 2,1,1 in rows 0..2.
 			WMain.Instance.randMatrix[randFactorArray[i] - 1, 0]++;
 		}
-		int tempNum = 0;
-        int tempMatrixLength = randFactorArray[randFactorArray.Length - 1];
+		int countBelow = 0;
 		// Column 1 is filled from the bottom up with the total count of all rows below. For the
 		// {1,1,2,3} example this gives row 2 = 0, row 1 = 1, row 0 = 2.
 		for (int i = WMain.Instance.matrixLength - 1; i >= 0; i--) {						
-			WMain.Instance.randMatrix[i, 1] = tempNum;
-			tempNum = tempNum + WMain.Instance.randMatrix[i, 0];
+			WMain.Instance.randMatrix[i, 1] = countBelow;
+			countBelow = countBelow + WMain.Instance.randMatrix[i, 0];
 		}
 	}
 
@@ -254,8 +253,8 @@ public class WMetaData : WScene {
     }
 
 	// funkcija vrati array svaki clan koje je array float od 2 elementa (x i y cordinata) od pocetne tacke do zavrsne
-	private float[][] GetPathCordinatesArray(BallPath listOfPaths, int pathIndex) {
-		List<Vector2> cordinatesFromJson = ProcessJson(listOfPaths);
+	private float[][] GetPathCordinatesArray(BallPath ballPath, int pathIndex) {
+		List<Vector2> cordinatesFromJson = ProcessJson(ballPath);
 		return SetPointsOfPath(cordinatesFromJson);
 	}
 
@@ -515,8 +514,7 @@ public class WMetaData : WScene {
 			float steps = WMaths.GetSteps(StartPoint, ControlPoint, EndPoint, WGameSettings.lengthOfOneStepInPath);
 
 			for (int i = 1; i <= steps; i++) {
-				float[] ftrn = WMaths.getAnchorPoint(i);
-				points.Add(ftrn);
+				points.Add(WMaths.getAnchorPoint(i));
 			}
 		}
 		return points.ToArray();
@@ -524,13 +522,13 @@ public class WMetaData : WScene {
 
 	// met predefinisanih nivoa
 	// funckija procesira json level sa kojim se ulazi u level
-	private List<Vector2> ProcessJson(BallPath listOfParms) {		
+	private List<Vector2> ProcessJson(BallPath ballPath) {		
 		List<Vector2> tempPoints = new List<Vector2>();
-		for (int i = 0; i < listOfParms.points.Length; i++) {
+		for (int i = 0; i < ballPath.points.Length; i++) {
 			// Source pixels are turned into world units: x*0.01 - 6.83 and -y*0.01 + 3.84. For
 			// example, (683, 384) maps to the origin. The y axis is flipped because the data grows
 			// downward.
-			tempPoints.Add(new Vector2(listOfParms.points[i].x * tempMultiply - tempScreenWidth, listOfParms.points[i].y  * -tempMultiply + tempScreenHeight));
+			tempPoints.Add(new Vector2(ballPath.points[i].x * tempMultiply - tempScreenWidth, ballPath.points[i].y  * -tempMultiply + tempScreenHeight));
 		}
 		return tempPoints;
 	}
@@ -679,13 +677,13 @@ public class WMetaData : WScene {
         if (rndCount <= 0) {
             rndCount = tempFactor[Random.Range(0, tempFactor.Length)];
             rndCount--;
-            int ranTemper = Random.Range(0, WMain.Instance.currentLevel.typeOfballs.Length);
+            int randomIndex = Random.Range(0, WMain.Instance.currentLevel.typeOfballs.Length);
             // Redraws until the type differs from the previous one; with a single type the
             // previous one is allowed again.
-            while (ranTemper == lastBallRandom && WMain.Instance.currentLevel.typeOfballs.Length > 1) {
-                ranTemper = Random.Range(0, WMain.Instance.currentLevel.typeOfballs.Length);
+            while (randomIndex == lastBallRandom && WMain.Instance.currentLevel.typeOfballs.Length > 1) {
+                randomIndex = Random.Range(0, WMain.Instance.currentLevel.typeOfballs.Length);
             }
-            lastBallRandom = ranTemper;
+            lastBallRandom = randomIndex;
             return WMain.Instance.currentLevel.typeOfballs[lastBallRandom];
         }
         else {
