@@ -56,10 +56,10 @@ public class WGameSettings
 	public static DateTime gardenUpgradeNotification;
 	
 	/// <summary>
-	/// Level numbers where map parts begin. The fifth entry is fbSecondsFriendBanned, so it reads
-	/// 60 and moves whenever that constant changes.
+	/// Last level number of each map part, after a leading 0: part N holds the levels after entry
+	/// N-1 up to entry N.
 	/// </summary>
-	public readonly static List<int> mapLevelParts = new List<int>(){0,10,25,40,WGameSettings.fbSecondsFriendBanned,80,100,120,140,160,180,200,220,240};
+	public readonly static List<int> mapLevelParts = new List<int>(){0,10,25,40,60,80,100,120,140,160,180,200,220,240};
 	public readonly static List<float> mapSegmentsWidth = new List<float>(){1691f,1691f,1691f};
 	public const string mapResourcePathBkg = "MapParts/Bkg/MapBkg";
 	public const string mapResourcePathAddons = "MapParts/Addons/MapAddons";
