@@ -78,17 +78,17 @@ public class WLevel {
 
     /// <summary>
     /// A level that leaves either speed-up percentage unset deserializes it as 0; each such value
-    /// becomes 15.
+    /// becomes the default of 15 from WGameSettings.
     /// </summary>
     public static void FixSpeedUpParams(WLevel currentLevel)
     {
         if (currentLevel.percentageForStartingSpeedUp == 0)
         {
-            currentLevel.percentageForStartingSpeedUp = 15;
+            currentLevel.percentageForStartingSpeedUp = WGameSettings.percentageForStartingSpeedUp;
         }
         if (currentLevel.percentageForEndingSpeedUp == 0)
         {
-            currentLevel.percentageForEndingSpeedUp = 15;
+            currentLevel.percentageForEndingSpeedUp = WGameSettings.percentageForEndingSpeedUp;
         }
     }
 }

@@ -296,7 +296,7 @@ public class WRechainer
 			LevelType type = WMetaData.GetCurrentLevelType();
 			if (type == LevelType.TIMED)
 			{
-				WHUD.instance.tempTimeInLevel += 5;
+				WHUD.instance.tempTimeInLevel += WGameSettings.PowerUpPlus5Time;
 			}
 
 		}

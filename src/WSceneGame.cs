@@ -33,7 +33,7 @@ public class WSceneGame : WScene
 
     private void CheckAndSetBoosters()
     {
-        if (WMetaData.currentLevel >= 19)
+        if (WMetaData.currentLevel >= WGameSettings.booster2UnlockLevel)
         {
             WHUD.showBoostersRoot = true;
             WHUD.showBooster2 = true;
@@ -44,7 +44,7 @@ public class WSceneGame : WScene
             WHUD.showBooster2 = false;
         }
 
-        if (WMetaData.currentLevel >= 28)
+        if (WMetaData.currentLevel >= WGameSettings.booster3UnlockLevel)
         {
             WHUD.showBooster3 = true;
         }
@@ -53,7 +53,7 @@ public class WSceneGame : WScene
             WHUD.showBooster3 = false;
         }
 
-        if (WMetaData.currentLevel >= 37)
+        if (WMetaData.currentLevel >= WGameSettings.booster1UnlockLevel)
         {
             WHUD.showBooster1 = true;
         }
@@ -62,17 +62,17 @@ public class WSceneGame : WScene
             WHUD.showBooster1 = false;
         }
 
-        if (WMetaData.currentLevel == 37)
+        if (WMetaData.currentLevel == WGameSettings.booster1UnlockLevel)
         {
             WHUD.booster1FirstUse = true;
         }
 
-        if (WMetaData.currentLevel == 19)
+        if (WMetaData.currentLevel == WGameSettings.booster2UnlockLevel)
         {
             WHUD.booster2FirstUse = true;
         }
 
-        if (WMetaData.currentLevel == 28)
+        if (WMetaData.currentLevel == WGameSettings.booster3UnlockLevel)
         {
             WHUD.booster3FirstUse = true;
         }
