@@ -15,7 +15,7 @@ public class WRechainer
 	private const int BOOSTER = 2;
 
 	static int[] sums = new int[3] ;
-	static Vector3[] poss = new Vector3[3];
+	static Vector3[] positionSums = new Vector3[3];
 
 
 	static Vector3 positionOfScore;
@@ -40,17 +40,17 @@ public class WRechainer
 		if (match3 != 0 )
 		{
 			sums [MATCH3] += match3;
-			poss [MATCH3] += position;
+			positionSums [MATCH3] += position;
 		}
 		else if (special != 0 )
 		{
 			sums [SPECIAL] += special;
-			poss [SPECIAL] += position;
+			positionSums [SPECIAL] += position;
 		}
 		else if (booster != 0)
 		{
 			sums [BOOSTER] += booster;
-			poss [BOOSTER] += position;
+			positionSums [BOOSTER] += position;
 		}
 	}
 
@@ -59,7 +59,7 @@ public class WRechainer
 		sums [MATCH3] = 0;
 		sums [SPECIAL] = 0;
 		sums [BOOSTER] = 0;
-		poss = new Vector3[3];
+		positionSums = new Vector3[3];
 		positionOfScore = new Vector3 ();
 	}
 
@@ -209,15 +209,15 @@ public class WRechainer
 		{
 			if (sums[MATCH3] > 0)
 			{
-				WHUD.instance.IncreseScoreTask(sums[MATCH3], poss[MATCH3] / (float)sums[MATCH3]);
+				WHUD.instance.IncreseScoreTask(sums[MATCH3], positionSums[MATCH3] / sums[MATCH3]);
 			}
 			if (sums[SPECIAL] > 0)
 			{
-				WHUD.instance.IncreseScoreSpecial(sums[SPECIAL], poss[SPECIAL] / (float)sums[SPECIAL]);
+				WHUD.instance.IncreseScoreSpecial(sums[SPECIAL], positionSums[SPECIAL] / sums[SPECIAL]);
 			}
 			if (sums[BOOSTER] > 0)
 			{
-				WHUD.instance.IncreseScoreBooster(sums[BOOSTER], poss[BOOSTER] / (float)sums[BOOSTER]);
+				WHUD.instance.IncreseScoreBooster(sums[BOOSTER], positionSums[BOOSTER] / sums[BOOSTER]);
 			}
 		}
 
@@ -331,12 +331,12 @@ public class WRechainer
 
 	}
 
-	static void FixPowerUpActivation(WMain.PowerUpType put)
+	static void FixPowerUpActivation(WMain.PowerUpType powerUpType)
 	{
-		WMain.powerUpActive = put;
+		WMain.powerUpActive = powerUpType;
 		// Duration is the current blocking time plus the power-up's configured length.
 		WMain.Instance.powerUpTimeLeft = WMain.Instance.TimerInstance.TimeNoBoosterBlocking;
-		switch (put)
+		switch (powerUpType)
 		{
 		case WMain.PowerUpType.REVERSE:
 			WMain.Instance.powerUpTimeLeft += WGameSettings.powerUpReverse;
