@@ -73,14 +73,14 @@ public class WDesmond : MonoBehaviour {
 		InstancesStandInGame = new List<GameObject>();
 		int i = 0;
 
-		foreach (var instance in desmondData.instances) {
+		foreach (var standInstance in desmondData.instances) {
 			GameObject newStand = GameObject.Instantiate(instanceStand);
 			newStand.transform.SetParent(gameObject.transform);
-			newStand.transform.localPosition = instance.position;
+			newStand.transform.localPosition = standInstance.position;
 			InstancesStandInGame.Add(newStand);
 			// The health bar shrinks by this fraction on each hit, so health 4 removes 0.25 of the
 			// fill per hit.
-			initialHealthIncrement.Add(1f / instance.health);
+			initialHealthIncrement.Add(1f / standInstance.health);
 			// Runs before Start sets startCalculatingHealth, so this call fills the bar to 1
 			// instead of subtracting.
 			UpdateScoreForStand(i++);
@@ -100,19 +100,19 @@ public class WDesmond : MonoBehaviour {
 
 	void Start(){
 		
-		int emptyHitsStands = 0;
+		int totalStandHealth = 0;
 		foreach (var standInstance in desmondData.instances) {
-			emptyHitsStands += standInstance.health;
+			totalStandHealth += standInstance.health;
 		}
 		// Skipped when the total health is zero, which avoids dividing by zero; the bonus then
 		// stays 0.
-		if (emptyHitsStands != 0) {
+		if (totalStandHealth != 0) {
 			var startPoint = WMetaData.allLevels[WMetaData.currentLevel].scoreStars[0]; // start point, one star
-			var scoreForDestroingAllStands = startPoint / emptyHitsStands;			
+			var scorePerHit = startPoint / totalStandHealth;			
 			// Rounds the per-hit score down to a whole thousand and then adds 1000, so hitting
 			// every stand once per health point reaches at least the one-star score. Example:
 			// 20000 over 7 hits gives 2857, which becomes 2000 + 1000 = 3000 per hit.
-			bonusPointForHittedStand = scoreForDestroingAllStands - (scoreForDestroingAllStands % 1000) + 1000;
+			bonusPointForHittedStand = scorePerHit - (scorePerHit % 1000) + 1000;
 		}			
 		
 		startCalculatingHealth = true;
@@ -371,7 +371,7 @@ public class WDesmond : MonoBehaviour {
 				if (desmondPositionUsed[i] && desmondHealth[i] > 0) {
 					// Converts editor pixel coordinates into world units, flips y, and centres
 					// them. Example: (683, 384) maps to (0, 0).
-					desmondData.instances.Add(new DesmondData.DesmondInstance(new Vector2((cooridnates[i].x * 0.01f) - 6.83f, (cooridnates[i].y * -0.01f) + 3.84f), desmondHealth[i]));
+					desmondData.instances.Add(new DesmondData.DesmondInstance(new Vector2((cooridnates[i].x * WMetaData.tempMultiply) - WMetaData.tempScreenWidth, (cooridnates[i].y * -WMetaData.tempMultiply) + WMetaData.tempScreenHeight), desmondHealth[i]));
 				}
 			}
 
