@@ -231,9 +231,9 @@ public class WLevelPath : MonoBehaviour {
         }
 
         string ballName = WTextureResources.GetBallNameFromIndex((int)nextBall.Type);
-        var gameObjectofBallRealtime = nextBall.ballRollTexture.GetComponent<Renderer>().material;
-        gameObjectofBallRealtime.mainTexture = WTextureResources.instance.GetTextureByBallType(ballName);
-        gameObjectofBallRealtime.SetTexture("_Mask", WTextureResources.instance.GetMaskTextureByBallType(nextBall.Type));
+        var ballMaterial = nextBall.ballRollTexture.GetComponent<Renderer>().material;
+        ballMaterial.mainTexture = WTextureResources.instance.GetTextureByBallType(ballName);
+        ballMaterial.SetTexture("_Mask", WTextureResources.instance.GetMaskTextureByBallType(nextBall.Type));
         nextBall.ballShadowTexture.GetComponent<SpriteRenderer>().sprite = WTextureResources.instance.GetShadowBall(nextBall.Type);
 
         if (WTextureResources.instance.GetShadowBall(nextBall.Type) != null)
@@ -307,7 +307,7 @@ public class WLevelPath : MonoBehaviour {
         // m[s-1,0] / (m[s-1,0] + m[s-1,1]); for example 1 and 3 give 25%.
         if (this.currentStateBallInserting == 0 || this.currentStateBallInserting == WMain.Instance.matrixLength 
             || probabilityForChangingBallType < (double)(WMain.Instance.randMatrix[(currentStateBallInserting - 1), 0]) 
-                                               / (double)(WMain.Instance.randMatrix[currentStateBallInserting - 1, 0]
+                                               / (WMain.Instance.randMatrix[currentStateBallInserting - 1, 0]
                                                          + WMain.Instance.randMatrix[currentStateBallInserting - 1, 1]))
         {
             // Picks from Length - 1 indices and skips the last one, so the colour always differs
@@ -432,7 +432,7 @@ public class WLevelPath : MonoBehaviour {
             return;
         if (oci_zatvorene) //otvoriti
         {
-            // Eyes stay closed for trajectory trajanje_treptaja, then the blink timer restarts
+            // Eyes stay closed for trajanje_treptaja seconds, then the blink timer restarts
             // from the moment they open.
             if (prethodno_trepnuo.AddSeconds(treptaj_na_svakih+trajanje_treptaja) < DateTime.Now)
             {
@@ -538,7 +538,7 @@ public class WLevelPath : MonoBehaviour {
                 // with 1000 points and the last ball at 900 it sits halfway, at -0.29.
                 usta.transform.localPosition = new Vector3(
                     usta.transform.localPosition.x,
-                    otvorenost_usta_min + (((float)(positionInPathOfLastBall - (this.pathCordinatesArray.Length * 0.8f)) / (float)(this.pathCordinatesArray.Length * 0.2f)) * (otvorenost_usta_max - otvorenost_usta_min)),
+                    otvorenost_usta_min + (((positionInPathOfLastBall - (this.pathCordinatesArray.Length * 0.8f)) / (this.pathCordinatesArray.Length * 0.2f)) * (otvorenost_usta_max - otvorenost_usta_min)),
                     usta.transform.localPosition.z
                 );
             }
