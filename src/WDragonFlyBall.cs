@@ -102,7 +102,7 @@ public class WDragonFlyBall : MonoBehaviour
 
                 // Texture scroll uses a different divisor (40) when detached than when attached
                 // (20).
-                tempBallSpeed = (float)(stepsOfMoving) / 40f;
+                tempBallSpeed = stepsOfMoving / 40f;
 
                 MoveInPath(stepsOfMoving);
             }
@@ -120,10 +120,10 @@ public class WDragonFlyBall : MonoBehaviour
 
     private bool IsLast()
     {
-        WBall ballTemo = attachedBall.myChain.myChainOfChains.myLevelPath.GetLastBallInPath();
-        if (ballTemo != null)
+        WBall lastBall = attachedBall.myChain.myChainOfChains.myLevelPath.GetLastBallInPath();
+        if (lastBall != null)
         {
-            if (ballTemo == attachedBall)
+            if (lastBall == attachedBall)
                 return true;
             else return false;
         }
@@ -139,20 +139,20 @@ public class WDragonFlyBall : MonoBehaviour
         ballBack.material.mainTextureOffset = new Vector2(backOffset.x + ballSpeed * rollingSpeed, 0);
     }
 
-    public void MoveInPath(int stepsOfMoving)
+    public void MoveInPath(int steps)
     {
-        WBall LastBall = myLevelPath.GetLastBallInPath();
-        if (LastBall != null)
+        WBall lastBall = myLevelPath.GetLastBallInPath();
+        if (lastBall != null)
         {
             if (WMain.Instance.IsInSpeedUpMode)
             {
                 // In speed-up mode the dragonfly never lags behind the chain's last ball.
-                if (LastBall.GetBallSpeed() > stepsOfMoving)
-                    stepsOfMoving = LastBall.GetBallSpeed();
+                if (lastBall.GetBallSpeed() > steps)
+                    steps = lastBall.GetBallSpeed();
             }
         }
 
-        attachedBall.positionInPath = attachedBall.positionInPath + stepsOfMoving;
+        attachedBall.positionInPath = attachedBall.positionInPath + steps;
 
         // Past the end of the path array the ball is no longer placed; the fly-away branch runs
         // once, guarded by coroutineCheck.
@@ -174,15 +174,15 @@ public class WDragonFlyBall : MonoBehaviour
                 animator.Play("DrafonFlyAway");
                 dragonflyTarget = GameObject.Find("DragonflyTarget").transform;
                 detached = true;
-                Vector3 temp = noRotationRoot.transform.GetComponentInParent<Transform>().localEulerAngles;
+                Vector3 currentAngles = noRotationRoot.transform.GetComponentInParent<Transform>().localEulerAngles;
 
-                // The level scene flips and rotates the graphic by 180 degrees from its current
-                // angle; other scenes only mirror it.
+                // In portrait the graphic is mirrored and turned 180 degrees from its current
+                // angle; in landscape it is only mirrored.
                 if (WSceneController.Instance.GetState() == WSceneController.ScreenOrientationState.PORTRAIT)
                 {
                     noRotationRoot.transform.GetChild(0).transform.localEulerAngles = new Vector3(0, 0, 90);
                     noRotationRoot.transform.localScale = new Vector3(-1, 1, 1);
-                    noRotationRoot.transform.localEulerAngles = new Vector3(0, 0, temp.z + 180);
+                    noRotationRoot.transform.localEulerAngles = new Vector3(0, 0, currentAngles.z + 180);
                 }
                 else
                 {
@@ -220,8 +220,7 @@ public class WDragonFlyBall : MonoBehaviour
         float b = Random.Range(-2f, -0.8f);
 
         float[] choices = new float[] { b, a };
-        float RandomNumber = choices[(Random.Range(0, choices.Length))];
-        return RandomNumber;
+        return choices[(Random.Range(0, choices.Length))];
     }
 
     IEnumerator TakePosition()

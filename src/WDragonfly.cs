@@ -80,7 +80,7 @@ public class WDragonfly : MonoBehaviour
     public static void SetNextCreationTime()
     {
         // Delay is drawn between 1 and 2*average+1; e.g. average 5 gives 1 to 11 seconds.
-        nextTime = WMain.Instance.TimerInstance.TimeFORWARD + (float)randomGenerator.GetRandomNumber(1, 2 * WMain.Instance.currentLevel.dragonflyAverageShow + 1);
+        nextTime = WMain.Instance.TimerInstance.TimeFORWARD + randomGenerator.GetRandomNumber(1, 2 * WMain.Instance.currentLevel.dragonflyAverageShow + 1);
     }
 
     public static void DestroyingBall(WBall ball)
