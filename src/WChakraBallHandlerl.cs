@@ -36,7 +36,7 @@ public class WChakraBallHandlerl : MonoBehaviour
 
 		if (!miss)
 		{
-			GameObject exp = GameObject.Instantiate(WTextureResources.instance.ChakraBlowExplosion) as GameObject;
+			GameObject exp = GameObject.Instantiate(WTextureResources.instance.ChakraBlowExplosion);
 			exp.transform.position = gameObject.transform.position;
 			Destroy(exp, 1);
 		}

@@ -28,13 +28,13 @@ public class WFlyingGummy : MonoBehaviour
         // random non-special ball on a random path.
         if (FlyToBall.transform.position == WGameSettings.positionOfDeadBalls)
         {
-            int number = UnityEngine.Random.Range(0, WMain.Instance.levelPaths.Length);
+            int pathIndex = UnityEngine.Random.Range(0, WMain.Instance.levelPaths.Length);
             // If the chosen path is empty, the target stays the same and the projectile keeps
             // flying toward the dead position.
-            if (WMain.Instance.levelPaths[number].chainOfAllBalls.Count() != 0)
+            if (WMain.Instance.levelPaths[pathIndex].chainOfAllBalls.Count() != 0)
             {
 
-                WBall ball = WMain.Instance.levelPaths[number].chainOfAllBalls.GetRandomNonspecialBall();
+                WBall ball = WMain.Instance.levelPaths[pathIndex].chainOfAllBalls.GetRandomNonspecialBall();
                 if (ball == null)
                 {
                     Destroy(gameObject);

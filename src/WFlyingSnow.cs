@@ -27,11 +27,11 @@ public class WFlyingSnow : MonoBehaviour
         // parked at positionOfDeadBalls.
         if (FlyToBall.transform.position == WGameSettings.positionOfDeadBalls)
         {
-            int number = UnityEngine.Random.Range(0, WMain.Instance.levelPaths.Length);
-            if (WMain.Instance.levelPaths[number].chainOfAllBalls.Count() != 0)
+            int pathIndex = UnityEngine.Random.Range(0, WMain.Instance.levelPaths.Length);
+            if (WMain.Instance.levelPaths[pathIndex].chainOfAllBalls.Count() != 0)
             {
 
-                WBall ball = WMain.Instance.levelPaths[number].chainOfAllBalls.GetRandomNonspecialBall();
+                WBall ball = WMain.Instance.levelPaths[pathIndex].chainOfAllBalls.GetRandomNonspecialBall();
                 if (ball == null)
                 {
                     Destroy(gameObject);
@@ -55,7 +55,7 @@ public class WFlyingSnow : MonoBehaviour
 
             // The hit effect is parented to the ball so it follows it, and it is destroyed after
             // one cycle of its particle system.
-            GameObject snow = (GameObject)Instantiate(snowHIT, FlyToBall.transform);
+            GameObject snow = Instantiate(snowHIT, FlyToBall.transform);
 
 
             ParticleSystem ps = snow.GetComponent<ParticleSystem>();

@@ -32,18 +32,18 @@ public class WGummyHole : MonoBehaviour
     {
         if (nextTime < WMain.Instance.TimerInstance.Time)
         {
-            int number = UnityEngine.Random.Range(0, WMain.Instance.levelPaths.Length);
-            if (WMain.Instance.levelPaths[number].chainOfAllBalls.Count() != 0)
+            int pathIndex = UnityEngine.Random.Range(0, WMain.Instance.levelPaths.Length);
+            if (WMain.Instance.levelPaths[pathIndex].chainOfAllBalls.Count() != 0)
             {
 
-                WBall ball = WMain.Instance.levelPaths[number].chainOfAllBalls.GetRandomNonspecialBall();
+                WBall ball = WMain.Instance.levelPaths[pathIndex].chainOfAllBalls.GetRandomNonspecialBall();
                 if (ball == null)
                 {
                     // Returning here skips resetting nextTime, so a throw is tried again on the
                     // next tick. It also skips the hole update below for this tick.
                     return;
                 }
-                GameObject flyingGummy = (GameObject)Instantiate(WTextureResources.instance.flyingGummy);
+                GameObject flyingGummy = Instantiate(WTextureResources.instance.flyingGummy);
                 flyingGummy.transform.position = this.transform.position;
                 flyingGummy.GetComponent<WFlyingGummy>().FlyToBall = ball;
             }
@@ -55,17 +55,16 @@ public class WGummyHole : MonoBehaviour
         // Assumes this component sits under a WLevelPath.
         WLevelPath lp = this.gameObject.transform.parent.GetComponent<WLevelPath>();
 
-        int number_of_positions = 0;
-        number_of_positions = lp.GetPositionOfLastBallInPath();
+        int lastBallPosition = lp.GetPositionOfLastBallInPath();
 
 
         // Below 80% of the path the sprite is hidden; from 80% to 90% it sits at y 0.03; past 90%
         // it drops to y -0.06.
-        if (number_of_positions < 0.8f * lp.pathCordinatesArray.Length)
+        if (lastBallPosition < 0.8f * lp.pathCordinatesArray.Length)
         {
             gummyHole.SetActive(false);
         }
-        else if (number_of_positions < 0.9f * lp.pathCordinatesArray.Length)
+        else if (lastBallPosition < 0.9f * lp.pathCordinatesArray.Length)
         {
             Vector3 transform_position = gummyHole.transform.localPosition;
             gummyHole.transform.localPosition = new Vector3(transform_position.x, 0.03f, transform_position.z);

@@ -31,18 +31,18 @@ public class WSnowBallHole : MonoBehaviour
     {
         if (nextTime < WMain.Instance.TimerInstance.Time)
         {
-            int number = UnityEngine.Random.Range(0, WMain.Instance.levelPaths.Length);
-            if (WMain.Instance.levelPaths[number].chainOfAllBalls.Count() != 0)
+            int pathIndex = UnityEngine.Random.Range(0, WMain.Instance.levelPaths.Length);
+            if (WMain.Instance.levelPaths[pathIndex].chainOfAllBalls.Count() != 0)
             {
 
-                WBall ball = WMain.Instance.levelPaths[number].chainOfAllBalls.GetRandomNonspecialBall();
+                WBall ball = WMain.Instance.levelPaths[pathIndex].chainOfAllBalls.GetRandomNonspecialBall();
                 if (ball == null) {
                     // An early return keeps nextTime unchanged, so the throw is tried again on the
                     // next frame.
                     return;
                 }
 
-                GameObject flyingSnow = (GameObject)Instantiate(WTextureResources.instance.flyingSnow);
+                GameObject flyingSnow = Instantiate(WTextureResources.instance.flyingSnow);
                 flyingSnow.transform.position = this.transform.position;
                 flyingSnow.GetComponent<WFlyingSnow>().levelToAdd = SnowBallHoleLevel;
                 flyingSnow.GetComponent<WFlyingSnow>().FlyToBall = ball;
