@@ -126,10 +126,10 @@ public class WFlowers : MonoBehaviour {
     /// Returns true when any chain segment crosses the shooter-to-spot line. Chains with one ball
     /// or none are ignored.
     /// </summary>
-    private static bool AreBallsBlockingFlower(int  tempRndFlowerPlace)
+    private static bool AreBallsBlockingFlower(int spotIndex)
     {
         Vector2 a1 = new Vector2(WShooter.instance.transform.position.x, WShooter.instance.transform.position.y);
-        Vector2 b1 = new Vector2(WMetaData.flowerCordinates[tempRndFlowerPlace].x, WMetaData.flowerCordinates[tempRndFlowerPlace].y);
+        Vector2 b1 = new Vector2(WMetaData.flowerCordinates[spotIndex].x, WMetaData.flowerCordinates[spotIndex].y);
         for (int i = 0; i < WMain.Instance.levelPaths.Length; i++)// za sve staze (putanje loptica)
         {
            

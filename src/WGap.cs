@@ -60,10 +60,10 @@ public class WGap
 							Vector2 snapshotleft = new Vector2(path.pathCordinatesArray[i][0],
 							                                   path.pathCordinatesArray[i][1]);
 						
-							int tmp = (i + gapStep > right) ? right : i + gapStep;
+							int segmentEnd = (i + gapStep > right) ? right : i + gapStep;
 							
-							Vector2 snapshotright = new Vector2(path.pathCordinatesArray[tmp][0],
-							                                    path.pathCordinatesArray[tmp][1]);
+							Vector2 snapshotright = new Vector2(path.pathCordinatesArray[segmentEnd][0],
+							                                    path.pathCordinatesArray[segmentEnd][1]);
 						
 							listOfGaps.Add(new GapData(){left = snapshotleft, right = snapshotright, distance = distance});
 						}
