@@ -29,12 +29,12 @@ public class WSceneControllerGame : MonoBehaviour {
             popupRoot.GetChild(0).rotation = new Quaternion(0, 0, 0, 0);
         }
        
-        WSceneController.ScreenOrientationState tempState = WSceneController.Instance.GetState();
+        WSceneController.ScreenOrientationState nextState = WSceneController.Instance.GetState();
         // Acts only on a change, so the rotations below run once per switch; the initial LANDSCAPE
         // value means a game starting in landscape applies no change.
-        if (currState != tempState)
+        if (currState != nextState)
         {
-            currState = tempState;
+            currState = nextState;
             OnChangeState(currState);
         }
     }
@@ -57,8 +57,8 @@ public class WSceneControllerGame : MonoBehaviour {
             Cam.transform.Rotate(0, 0, 90);
             // Ratio of the longer to the shorter side, e.g. 1920x1080 gives 1.78, so a 3.84 size
             // grows to about 6.83.
-            float a = Screen.width > Screen.height ? (float)Screen.width / Screen.height : (float)Screen.height / Screen.width;
-            Cam.GetComponent<Camera>().orthographicSize *= a;
+            float aspectRatio = Screen.width > Screen.height ? (float)Screen.width / Screen.height : (float)Screen.height / Screen.width;
+            Cam.GetComponent<Camera>().orthographicSize *= aspectRatio;
             ResetScreenWorldWH(true);
             WChakraNew.OrientationChanged(state);
         }
@@ -80,10 +80,10 @@ public class WSceneControllerGame : MonoBehaviour {
     }
 
     /// <summary>
-    /// The flag is ignored; the stored world size is swapped only when height exceeds width, so
+    /// isPortrait is ignored; the stored world size is swapped only when height exceeds width, so
     /// width always ends up the larger value.
     /// </summary>
-    public void ResetScreenWorldWH(bool flag)
+    public void ResetScreenWorldWH(bool isPortrait)
     {
 
         float width = WMetaData.ScreenWorldWidth;
@@ -103,13 +103,13 @@ public class WSceneControllerGame : MonoBehaviour {
         
         if (state == WSceneController.ScreenOrientationState.PORTRAIT)
         {
-            Cam.GetComponent<Camera>().orthographicSize *= (float)Screen.width / (float)Screen.height;
+            Cam.GetComponent<Camera>().orthographicSize *= (float)Screen.width / Screen.height;
             Cam.transform.Rotate(new Vector3(0,0,90));
             WDebug.Log("ChangeHUDState - PORTRAIT");
         }
         else if (state == WSceneController.ScreenOrientationState.LANDSCAPE)
         {
-            Cam.GetComponent<Camera>().orthographicSize *= (float)Screen.width / (float)Screen.height;
+            Cam.GetComponent<Camera>().orthographicSize *= (float)Screen.width / Screen.height;
             Cam.transform.Rotate(new Vector3(0, 0, -90));
             WDebug.Log("ChangeHUDState - LANDSCAPE");
         }
