@@ -196,7 +196,7 @@ public class WChakraNew : MonoBehaviour
 			{
 				foreach (WChain chain in levelPath.chainOfAllBalls.linkedListImplementation)
 				{
-					if ((int)chain.causeOfMovement > (int)WChain.CauseOfMovement.BOOSTERACTIVATED)
+					if (chain.causeOfMovement > WChain.CauseOfMovement.BOOSTERACTIVATED)
 					{
 						shouldStop = false;
 						break;
@@ -298,8 +298,7 @@ public class WChakraNew : MonoBehaviour
 	public IEnumerator ShowTutorial()
 	{
 		List<string> tutorials = new List<string>();
-		bool hasVal = WGameSettings.tutorialLevels.TryGetValue(WMetaData.currentLevel, out tutorials);
-		if (hasVal)
+		if (WGameSettings.tutorialLevels.TryGetValue(WMetaData.currentLevel, out tutorials))
 		{
 			yield return new WaitForSeconds(0.7f);
 			// Expects at least two tutorial entries for this level; index 1 is used.

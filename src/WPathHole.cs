@@ -59,7 +59,7 @@ public class WPathHole : MonoBehaviour
 
             // Hole parts shake only past 80% of the path; the offset grows up to 90% and then
             // holds.
-            if ((float)myLevelPath.GetPositionOfLastBall() / (float)myLevelPath.pathCordinatesArray.Length > 0.8f)
+            if ((float)myLevelPath.GetPositionOfLastBall() / myLevelPath.pathCordinatesArray.Length > 0.8f)
 
             {
 

@@ -120,7 +120,7 @@ public class WStartLevelAnimation : MonoBehaviour
     {
         // Z drops by the fraction of the path covered, so a ball at point 500 of 1000 sits 0.5
         // nearer the camera than its base position.
-        transform.position = new Vector3(positionOfBall.x, positionOfBall.y, positionOfBall.z - ((float)positionInPath / (float)pathLevel.pathCordinatesArray.Length));
+        transform.position = new Vector3(positionOfBall.x, positionOfBall.y, positionOfBall.z - ((float)positionInPath / pathLevel.pathCordinatesArray.Length));
         // Draws the track only up to this ball, one vertex per 100 points, all at depth 0.
         pathLevel.pathPatternLine.SetVertexCount(positionInPath/100);
         for (int i = 0; i < positionInPath / 100; i++)
