@@ -155,7 +155,7 @@ public class WMetaData : WScene {
 		SetRandomesFactorMatrix();
 		// A speed of 0 selects the fixed default table. Any other value derives every speed from
 		// it. For example, a speed of 30 gives Slow 15, Start 450, End 360 and increases of 20;
-		// the increases use integer division if the type is int.
+		// the increases use integer division.
 		SetSpeed(WMain.Instance.currentLevel.speedOfBallInPath == 0);					// postavlja speed ako je default zadate 0
 	}
 
