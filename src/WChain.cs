@@ -284,7 +284,6 @@ public class WChain : WLinkedList<WBall> {
 		}
 		double bSiPP = WMain.GetBallSizeInPath();
 		WBall collidedBall = WMain.Instance.collidedBallsNode.Value;
-		WBall collidedBall_1 = WMain.Instance.oppositeCollidedBall; 
 
 		// Target slot is one ball length after or before the collided ball, depending on which
 		// side the shot landed.

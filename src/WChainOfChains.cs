@@ -127,8 +127,8 @@ public class WChainOfChains : WLinkedList<WChain>
     }
 
     /// <summary>
-    /// First pass checks if collision started in this chain of chains, second pass, does the flying ball rotating if the collision 
-    /// started in previous prior firstpass, does rotation and flying If the firstPass was not activated, if the ball is not idle
+    /// Checks whether the flying ball has hit a ball of this chain of chains; a hit starts the ball's effect or its insertion,
+    /// otherwise the ball flies on. Only the first pass of a tick moves the ball and fires the mega fire ball
     /// </summary>
     /// <param name="firstPass">true on the first pass</param>
     public void CheckIfFlyingBallStartedColiding(bool firstPass)
@@ -289,9 +289,8 @@ public class WChainOfChains : WLinkedList<WChain>
         }
         else //was alone
         {
-            int oppositeCordinate2 = WChainOfChains.addingAfter ? collidedBall.positionInPath + 640 : collidedBall.positionInPath - 640;
-            oppositeCordinate = oppositeCordinate2;
-            targetCordinate = oppositeCordinate2;
+            oppositeCordinate = WChainOfChains.addingAfter ? collidedBall.positionInPath + 640 : collidedBall.positionInPath - 640;
+            targetCordinate = oppositeCordinate;
         }
 
         // Returns 0 without touching the flying ball when the midpoint falls off the path.
