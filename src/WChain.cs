@@ -228,7 +228,7 @@ public class WChain : WLinkedList<WBall> {
 			Speed = -140;
 		}
 		this.goalSpeed = goalSpeed;
-		timeToWaitAfterNoCombo = 0;
+		timeToWaitAfterNoCombo = WGameSettings.TimeToWaitAfterNoCombo;
 
 		SetFixedUpdateBeforeDelegate(SetSetBackwardAfterNoCOMBONewUpdateBefore);
 		SetFixedUpdateAfterDelegate(SetSetBackwardAfterNoCOMBONewUpdateAfter);
@@ -236,7 +236,7 @@ public class WChain : WLinkedList<WBall> {
 	public void SetSetBackwardAfterNoCOMBONewUpdateBefore() {
 		// While the speed is about to cross zero from below and wait time is left, the chain is
 		// held at 0. The wait is counted down with frame time. timeToWaitAfterNoCombo is reset to
-		// 0 on entry, so no pause happens unless it is set elsewhere.
+		// WGameSettings.TimeToWaitAfterNoCombo (0) on entry, so no pause happens unless it is set elsewhere.
 		if (Speed <= 0 && Speed + decrease >= 0 && timeToWaitAfterNoCombo > 0) {
 			Speed = 0;
 			timeToWaitAfterNoCombo -= Time.deltaTime;

@@ -156,7 +156,7 @@ public class WChainOfChains : WLinkedList<WChain>
             switch (ballA.Type)
             {
                 case WBallType.thunder_ball:
-                    WBallsDestroyer.DestroyInAngle(ballA.transform.position, 10);
+                    WBallsDestroyer.DestroyInAngle(ballA.transform.position, WGameSettings.ThunderAngle);
                     WBallPool.InstanceShooter.Add(ballA); //add to pool
                     WMain.Instance.shooterFlyingBall = null; //ball is null, so new one is selected
                     break;

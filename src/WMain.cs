@@ -855,7 +855,7 @@ public class WMain : MonoBehaviour
 		expl.transform.parent = Background.transform;
 		expl.transform.position = ball.gameObject.transform.position;
 
-		WBallsDestroyer.DestroyInRadius(ball.transform.position, 2.5);
+		WBallsDestroyer.DestroyInRadius(ball.transform.position, WGameSettings.radiusOfBombBallPowerUp);
 		WHUD.instance.ActivateBoosterCancelButton(false);
 		WBallPool.InstanceShooter.Add(ball);
 		Instance.shooterFlyingBall = null;
