@@ -301,14 +301,14 @@ public class WChain : WLinkedList<WBall> {
 		double ball2r = 
 			ball1r;
 
-		double iksdaj = 
+		double cosAlphaNumerator = 
 			System.Math.Pow(ball1r, 2) + 
 			System.Math.Pow(ball2r, 2) - 
 			System.Math.Pow(Vector2.Distance(ball.transform.position, whereHeShouldBeV2),2);
 		// Law of cosines over two balls of radius ball1r: cosAlpha is the cosine of the angle at
 		// the collided ball between the flying ball and the slot it will occupy. When the flying
 		// ball sits exactly on the slot the distance is 0 and cosAlpha is 1.
-		double cosAlpha = iksdaj/(2*ball1r*ball2r);
+		double cosAlpha = cosAlphaNumerator/(2*ball1r*ball2r);
 
 		// Below 0.5 the angle is wider than 60 degrees, so the ball is still far from its slot.
 		// The chain head is held at the collided ball's position instead of being opened.
