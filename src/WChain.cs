@@ -228,7 +228,7 @@ public class WChain : WLinkedList<WBall> {
 			Speed = -140;
 		}
 		this.goalSpeed = goalSpeed;
-		timeToWaitAfterNoCombo = 0;
+		timeToWaitAfterNoCombo = WGameSettings.TimeToWaitAfterNoCombo;
 
 		SetFixedUpdateBeforeDelegate(SetSetBackwardAfterNoCOMBONewUpdateBefore);
 		SetFixedUpdateAfterDelegate(SetSetBackwardAfterNoCOMBONewUpdateAfter);
@@ -236,7 +236,7 @@ public class WChain : WLinkedList<WBall> {
 	public void SetSetBackwardAfterNoCOMBONewUpdateBefore() {
 		// While the speed is about to cross zero from below and wait time is left, the chain is
 		// held at 0. The wait is counted down with frame time. timeToWaitAfterNoCombo is reset to
-		// 0 on entry, so no pause happens unless it is set elsewhere.
+		// WGameSettings.TimeToWaitAfterNoCombo (0) on entry, so no pause happens unless it is set elsewhere.
 		if (Speed <= 0 && Speed + decrease >= 0 && timeToWaitAfterNoCombo > 0) {
 			Speed = 0;
 			timeToWaitAfterNoCombo -= Time.deltaTime;
@@ -284,7 +284,6 @@ public class WChain : WLinkedList<WBall> {
 		}
 		double bSiPP = WMain.GetBallSizeInPath();
 		WBall collidedBall = WMain.Instance.collidedBallsNode.Value;
-		WBall collidedBall_1 = WMain.Instance.oppositeCollidedBall; 
 
 		// Target slot is one ball length after or before the collided ball, depending on which
 		// side the shot landed.
@@ -302,14 +301,14 @@ public class WChain : WLinkedList<WBall> {
 		double ball2r = 
 			ball1r;
 
-		double iksdaj = 
+		double cosAlphaNumerator = 
 			System.Math.Pow(ball1r, 2) + 
 			System.Math.Pow(ball2r, 2) - 
-			System.Math.Pow((double)Vector2.Distance(ball.transform.position, whereHeShouldBeV2),2);
+			System.Math.Pow(Vector2.Distance(ball.transform.position, whereHeShouldBeV2),2);
 		// Law of cosines over two balls of radius ball1r: cosAlpha is the cosine of the angle at
 		// the collided ball between the flying ball and the slot it will occupy. When the flying
 		// ball sits exactly on the slot the distance is 0 and cosAlpha is 1.
-		double cosAlpha = iksdaj/(2*ball1r*ball2r);
+		double cosAlpha = cosAlphaNumerator/(2*ball1r*ball2r);
 
 		// Below 0.5 the angle is wider than 60 degrees, so the ball is still far from its slot.
 		// The chain head is held at the collided ball's position instead of being opened.

@@ -127,8 +127,8 @@ public class WChainOfChains : WLinkedList<WChain>
     }
 
     /// <summary>
-    /// First pass checks if collision started in this chain of chains, second pass, does the flying ball rotating if the collision 
-    /// started in previous prior firstpass, does rotation and flying If the firstPass was not activated, if the ball is not idle
+    /// Checks whether the flying ball has hit a ball of this chain of chains; a hit starts the ball's effect or its insertion,
+    /// otherwise the ball flies on. Only the first pass of a tick moves the ball and fires the mega fire ball
     /// </summary>
     /// <param name="firstPass">true on the first pass</param>
     public void CheckIfFlyingBallStartedColiding(bool firstPass)
@@ -156,7 +156,7 @@ public class WChainOfChains : WLinkedList<WChain>
             switch (ballA.Type)
             {
                 case WBallType.thunder_ball:
-                    WBallsDestroyer.DestroyInAngle(ballA.transform.position, 10);
+                    WBallsDestroyer.DestroyInAngle(ballA.transform.position, WGameSettings.ThunderAngle);
                     WBallPool.InstanceShooter.Add(ballA); //add to pool
                     WMain.Instance.shooterFlyingBall = null; //ball is null, so new one is selected
                     break;
@@ -289,9 +289,8 @@ public class WChainOfChains : WLinkedList<WChain>
         }
         else //was alone
         {
-            int oppositeCordinate2 = WChainOfChains.addingAfter ? collidedBall.positionInPath + 640 : collidedBall.positionInPath - 640;
-            oppositeCordinate = oppositeCordinate2;
-            targetCordinate = oppositeCordinate2;
+            oppositeCordinate = WChainOfChains.addingAfter ? collidedBall.positionInPath + 640 : collidedBall.positionInPath - 640;
+            targetCordinate = oppositeCordinate;
         }
 
         // Returns 0 without touching the flying ball when the midpoint falls off the path.
@@ -523,7 +522,7 @@ public class WChainOfChains : WLinkedList<WChain>
 
         // MaxSpeed of the right segment is saved before merging. It is passed to
         // SetSetBackwardAfterNoCOMBO as its first argument.
-        int ballPositionTemp = chain.Next.Value.MaxSpeed;
+        int nextChainMaxSpeed = chain.Next.Value.MaxSpeed;
 
         if ((!afterCOMBO || specialCase))
         {
@@ -583,7 +582,7 @@ public class WChainOfChains : WLinkedList<WChain>
             }
             if (afterCOMBO && chain.Value.causeOfMovement != WChain.CauseOfMovement.BALLINSERTING)
             {
-                chain.Value.SetSetBackwardAfterNoCOMBO(ballPositionTemp, WMain.ForwardSpeed);
+                chain.Value.SetSetBackwardAfterNoCOMBO(nextChainMaxSpeed, WMain.ForwardSpeed);
             }
             WRechainer.SomethingDestroyed(destroyed, 0, 0, position); //combo haappened
         }
@@ -605,7 +604,7 @@ public class WChainOfChains : WLinkedList<WChain>
 
                     if (afterCOMBO)
                     {
-                        chain.Value.SetSetBackwardAfterNoCOMBO(ballPositionTemp, speed);
+                        chain.Value.SetSetBackwardAfterNoCOMBO(nextChainMaxSpeed, speed);
                     }
                     else if (chain.Value == chain.Value.myChainOfChains.First.Value)
                     {
@@ -616,7 +615,7 @@ public class WChainOfChains : WLinkedList<WChain>
                     CombineWithNext(chain);
                     if (afterCOMBO)
                     {
-                        chain.Value.SetSetBackwardAfterNoCOMBO(ballPositionTemp, 0);
+                        chain.Value.SetSetBackwardAfterNoCOMBO(nextChainMaxSpeed, 0);
                     }
                     break;
                 case WMain.GameFlow.SLOW:
@@ -624,7 +623,7 @@ public class WChainOfChains : WLinkedList<WChain>
                     speed = chain.Value == chain.Value.myChainOfChains.First.Value ? WMain.SlowSpeed : 0;
                     if (afterCOMBO)
                     {
-                        chain.Value.SetSetBackwardAfterNoCOMBO(ballPositionTemp, speed);
+                        chain.Value.SetSetBackwardAfterNoCOMBO(nextChainMaxSpeed, speed);
                     }
                     else if (chain.Value == chain.Value.myChainOfChains.First.Value)
                     {
@@ -639,7 +638,7 @@ public class WChainOfChains : WLinkedList<WChain>
 
                     if (afterCOMBO)
                     {
-                        chain.Next.Value.SetSetBackwardAfterNoCOMBO(ballPositionTemp, speed);
+                        chain.Next.Value.SetSetBackwardAfterNoCOMBO(nextChainMaxSpeed, speed);
                     }
                     else if (chain.Next.Value == chain.Value.myChainOfChains.Last.Value)
                     {
@@ -732,7 +731,7 @@ public class WChainOfChains : WLinkedList<WChain>
                 ball.positionInPath = position;
                 // A failed move, such as running past the path end, marks the ball for destruction
                 // and requests a rechain.
-                if (!ball.MoveInPath((int)chain.Speed))
+                if (!ball.MoveInPath(chain.Speed))
                 {
                     ball.IsForDestroying = true;
                     WRechainer.SomethingDestroyed(0, 0, 0, Vector3.zero);
@@ -750,7 +749,7 @@ public class WChainOfChains : WLinkedList<WChain>
     public void SplitRightAfter(WChain chain, WBall ball)
     {
         newChainRight = new WChain(this);
-        // Balls are peeled from the tail until ballB is last. If ball is not in the segment, the
+        // Balls are peeled from the tail until ball is last. If ball is not in the segment, the
         // whole segment moves over.
         while (chain.Count() > 0 && chain.Last.Value != ball)
         {
@@ -893,13 +892,11 @@ public class WChainOfChains : WLinkedList<WChain>
     {
         // The class's one generator is shared, so calls in quick succession do not repeat their
         // picks. Only segments holding balls are chosen, and null is returned when there is none.
-        System.Random rand = randomGenerator;
-
         WChain[] chains = Array.FindAll(ToArray(), chain => chain.Count() > 0);
         if (chains.Length == 0) return null;
-        int chainIndex = rand.Next(chains.Length);
+        int chainIndex = randomGenerator.Next(chains.Length);
         WChain randomChain = chains[chainIndex];
-        int ballIndex = rand.Next(randomChain.Count());
+        int ballIndex = randomGenerator.Next(randomChain.Count());
         WBall randomBall = randomChain.ToArray()[ballIndex];
 
         return randomBall;

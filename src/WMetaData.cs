@@ -133,12 +133,12 @@ public class WMetaData : WScene {
         // When the world height exceeds the width, both are rescaled by the pixel height/width
         // ratio and swapped across.
         if (ScreenWorldHeight > ScreenWorldWidth) {
-            float tc = ScreenWorldHeight;
-            float tw = ScreenWorldWidth;
-            float ratio = (float)Screen.height / (float)Screen.width;
+            float oldHeight = ScreenWorldHeight;
+            float oldWidth = ScreenWorldWidth;
+            float ratio = (float)Screen.height / Screen.width;
             WDebug.Log("SetMainCamera2 - tempRatio: " + ratio);
-            ScreenWorldHeight = tw * ratio;
-            ScreenWorldWidth = tc * ratio;
+            ScreenWorldHeight = oldWidth * ratio;
+            ScreenWorldWidth = oldHeight * ratio;
             WDebug.Log("SetMainCamera3 - ScreenWorldWidth: " + ScreenWorldWidth + ", ScreenWorldHeight: " + ScreenWorldHeight);
         }
     }
@@ -155,31 +155,31 @@ public class WMetaData : WScene {
 		SetRandomesFactorMatrix();
 		// A speed of 0 selects the fixed default table. Any other value derives every speed from
 		// it. For example, a speed of 30 gives Slow 15, Start 450, End 360 and increases of 20;
-		// the increases use integer division if the type is int.
-		SetSpeed((WMain.Instance.currentLevel.speedOfBallInPath == 0) ? true : false);					// postavlja speed ako je default zadate 0
+		// the increases use integer division.
+		SetSpeed(WMain.Instance.currentLevel.speedOfBallInPath == 0);					// postavlja speed ako je default zadate 0
 	}
 
 	// postavlja uspavanje kada je zadati speed 0 za te nivoe se postavlja default speed
 	public void SetSpeed (bool defaultSpeed) {
 		if (WMain.Instance.currentLevel.speedOfBallInPath == 0) {
-			WMain.ForwardSpeed = 30;  
-			WMain.BackwardSpeed = -30;  
-			WMain.SlowSpeed = 15;  
-			WMain.RewindSpeed = -160;  
-			WMain.BackwardAfterInsertSpeed = -150;  
-			WMain.BackwardAfterNoComboSpeed = -60;  
-			WMain.StartGameSpeed = 500;  
-			WMain.EndGameSpeed	= 375; 
-			WMain.InsertBallIncreaseSpeed = 20;  
-			WMain.NoComboIncrease = 20; 
-			WMain.ComboBackwardDecreaseSpeed = 20; 
-			WMain.ComboBackwardMinSpeed = -275;
+			WMain.ForwardSpeed = WGameSettings.ForwardSpeedDefault;  
+			WMain.BackwardSpeed = WGameSettings.BackwardSpeedDefault;  
+			WMain.SlowSpeed = WGameSettings.SlowSpeedDefault;  
+			WMain.RewindSpeed = WGameSettings.RewindSpeedDefault;  
+			WMain.BackwardAfterInsertSpeed = WGameSettings.BackwardAfterInsertSpeedDefault;  
+			WMain.BackwardAfterNoComboSpeed = WGameSettings.BackwardAfterNoComboSpeedDefault;  
+			WMain.StartGameSpeed = WGameSettings.StartGameSpeedDefault;  
+			WMain.EndGameSpeed	= WGameSettings.EndGameSpeedDefault; 
+			WMain.InsertBallIncreaseSpeed = WGameSettings.InsertBallIncreaseSpeedDefault;  
+			WMain.NoComboIncrease = WGameSettings.NoComboIncreaseDefault; 
+			WMain.ComboBackwardDecreaseSpeed = WGameSettings.ComboBackwardDecreaseSpeedDefault; 
+			WMain.ComboBackwardMinSpeed = WGameSettings.ComboBackwardMinSpeedDefault;
 		}
 		else {
 			WMain.ForwardSpeed 				 = WMain.Instance.currentLevel.speedOfBallInPath;
 			WMain.BackwardSpeed 			 = -WMain.Instance.currentLevel.speedOfBallInPath;
 			WMain.SlowSpeed 				 = WMain.Instance.currentLevel.speedOfBallInPath / 2;
-			WMain.RewindSpeed 				 = -160;  
+			WMain.RewindSpeed 				 = WGameSettings.RewindSpeedDefault;  
 			WMain.BackwardAfterInsertSpeed   = -5 * WMain.Instance.currentLevel.speedOfBallInPath;
 			WMain.BackwardAfterNoComboSpeed  = -2 * WMain.Instance.currentLevel.speedOfBallInPath;
 			WMain.StartGameSpeed 			 = 15 * WMain.Instance.currentLevel.speedOfBallInPath;
@@ -187,7 +187,7 @@ public class WMetaData : WScene {
 			WMain.InsertBallIncreaseSpeed    = 2 * (WMain.Instance.currentLevel.speedOfBallInPath / 3);
 			WMain.NoComboIncrease 			 = 2 * (WMain.Instance.currentLevel.speedOfBallInPath / 3);
 			WMain.ComboBackwardDecreaseSpeed = 2 * (WMain.Instance.currentLevel.speedOfBallInPath / 3);
-			WMain.ComboBackwardMinSpeed 	 = -275; 
+			WMain.ComboBackwardMinSpeed 	 = WGameSettings.ComboBackwardMinSpeedDefault; 
 		}		
 	}
 
@@ -205,13 +205,12 @@ public class WMetaData : WScene {
 			// {1,1,2,3} gives counts 2,1,1 in rows 0..2.
 			WMain.Instance.randMatrix[randFactorArray[i] - 1, 0]++;
 		}
-		int tempNum = 0;
-        int tempMatrixLength = randFactorArray[randFactorArray.Length - 1];
+		int countBelow = 0;
 		// Column 1 is filled from the bottom up with the total count of all rows below. For the
 		// {1,1,2,3} example this gives row 2 = 0, row 1 = 1, row 0 = 2.
 		for (int i = WMain.Instance.matrixLength - 1; i >= 0; i--) {						
-			WMain.Instance.randMatrix[i, 1] = tempNum;
-			tempNum = tempNum + WMain.Instance.randMatrix[i, 0];
+			WMain.Instance.randMatrix[i, 1] = countBelow;
+			countBelow = countBelow + WMain.Instance.randMatrix[i, 0];
 		}
 	}
 
@@ -225,12 +224,12 @@ public class WMetaData : WScene {
 		WShooter.instance.SetShooterPositions(deserializedLevelData.shooterPositions);
 		shooterCordinates = new Vector3[deserializedLevelData.shooterPositions.Length];
 		for (int i = 0; i < deserializedLevelData.shooterPositions.Length; i++) {
-			shooterCordinates[i] = new Vector3(deserializedLevelData.shooterPositions[i].x * tempMultiply - tempScreenWidth, deserializedLevelData.shooterPositions[i].y * -0.01f + tempScreenHeight);
+			shooterCordinates[i] = new Vector3(deserializedLevelData.shooterPositions[i].x * tempMultiply - tempScreenWidth, deserializedLevelData.shooterPositions[i].y * -tempMultiply + tempScreenHeight);
 		}
 
 		flowerCordinates = new Vector3[deserializedLevelData.flowerCoordinates.Length];
 		for (int i = 0; i < deserializedLevelData.flowerCoordinates.Length; i++) {
-			flowerCordinates[i] = new Vector3(deserializedLevelData.flowerCoordinates[i].x * tempMultiply - tempScreenWidth, deserializedLevelData.flowerCoordinates[i].y * -0.01f + tempScreenHeight);
+			flowerCordinates[i] = new Vector3(deserializedLevelData.flowerCoordinates[i].x * tempMultiply - tempScreenWidth, deserializedLevelData.flowerCoordinates[i].y * -tempMultiply + tempScreenHeight);
 		}
 		BallPath[] listOfPaths = deserializedLevelData.paths;
 		WMain.Instance.levelPaths = new WLevelPath[listOfPaths.Length];
@@ -254,8 +253,8 @@ public class WMetaData : WScene {
     }
 
 	// funkcija vrati array svaki clan koje je array float od 2 elementa (x i y cordinata) od pocetne tacke do zavrsne
-	private float[][] GetPathCordinatesArray(BallPath listOfPaths, int pathIndex) {
-		List<Vector2> cordinatesFromJson = ProcessJson(listOfPaths);
+	private float[][] GetPathCordinatesArray(BallPath ballPath, int pathIndex) {
+		List<Vector2> cordinatesFromJson = ProcessJson(ballPath);
 		return SetPointsOfPath(cordinatesFromJson);
 	}
 
@@ -512,11 +511,10 @@ public class WMetaData : WScene {
 
 			// GetSteps is called before getAnchorPoint in every segment; the loop takes the
 			// anchors for the current segment by step number.
-			float steps = WMaths.GetSteps(StartPoint, ControlPoint, EndPoint, 0.001f);
+			float steps = WMaths.GetSteps(StartPoint, ControlPoint, EndPoint, WGameSettings.lengthOfOneStepInPath);
 
 			for (int i = 1; i <= steps; i++) {
-				float[] ftrn = WMaths.getAnchorPoint(i);
-				points.Add(ftrn);
+				points.Add(WMaths.getAnchorPoint(i));
 			}
 		}
 		return points.ToArray();
@@ -524,13 +522,13 @@ public class WMetaData : WScene {
 
 	// met predefinisanih nivoa
 	// funckija procesira json level sa kojim se ulazi u level
-	private List<Vector2> ProcessJson(BallPath listOfParms) {		
+	private List<Vector2> ProcessJson(BallPath ballPath) {		
 		List<Vector2> tempPoints = new List<Vector2>();
-		for (int i = 0; i < listOfParms.points.Length; i++) {
+		for (int i = 0; i < ballPath.points.Length; i++) {
 			// Source pixels are turned into world units: x*0.01 - 6.83 and -y*0.01 + 3.84. For
 			// example, (683, 384) maps to the origin. The y axis is flipped because the data grows
 			// downward.
-			tempPoints.Add(new Vector2(listOfParms.points[i].x * tempMultiply - tempScreenWidth, listOfParms.points[i].y  * -0.01f + tempScreenHeight));
+			tempPoints.Add(new Vector2(ballPath.points[i].x * tempMultiply - tempScreenWidth, ballPath.points[i].y  * -tempMultiply + tempScreenHeight));
 		}
 		return tempPoints;
 	}
@@ -568,7 +566,7 @@ public class WMetaData : WScene {
 			// then scales them by width/1366 onto the grid. For example, world x 0 gives 683 px,
 			// which becomes cell 160 when width is 320.
 			tpx = (int)((testPutanja[i][0] + tempScreenWidth) / tempMultiply * ratioWidth);
-			tpy = (int)((testPutanja[i][1] - tempScreenHeight) / -0.01f * ratioWidth);
+			tpy = (int)((testPutanja[i][1] - tempScreenHeight) / -tempMultiply * ratioWidth);
 			// Consecutive samples that stay in the same cell are skipped, so a path does not count
 			// a crossing with itself while it lingers in one cell.
 			if ((tpx != oldTpx) || (tpy != oldTpy)) { 																				// sug ige iste lokacije ne provjerava
@@ -679,13 +677,13 @@ public class WMetaData : WScene {
         if (rndCount <= 0) {
             rndCount = tempFactor[Random.Range(0, tempFactor.Length)];
             rndCount--;
-            int ranTemper = Random.Range(0, WMain.Instance.currentLevel.typeOfballs.Length);
+            int randomIndex = Random.Range(0, WMain.Instance.currentLevel.typeOfballs.Length);
             // Redraws until the type differs from the previous one; with a single type the
             // previous one is allowed again.
-            while (ranTemper == lastBallRandom && WMain.Instance.currentLevel.typeOfballs.Length > 1) {
-                ranTemper = Random.Range(0, WMain.Instance.currentLevel.typeOfballs.Length);
+            while (randomIndex == lastBallRandom && WMain.Instance.currentLevel.typeOfballs.Length > 1) {
+                randomIndex = Random.Range(0, WMain.Instance.currentLevel.typeOfballs.Length);
             }
-            lastBallRandom = ranTemper;
+            lastBallRandom = randomIndex;
             return WMain.Instance.currentLevel.typeOfballs[lastBallRandom];
         }
         else {
