@@ -1,6 +1,6 @@
 /// <summary>
 /// Numbers follow the comparisons in the code:
-/// any is 0 ((WBallType)0). The plain colours are the texture indexes 1..6 (GetBallNameFromIndex), and
+/// any is 0. The plain colours are the texture indexes 1..6 (GetBallNameFromIndex), and
 /// ice closes them: the shooter swaps only balls up to ice (WShooter), so the boosters lie above it.
 /// Everything after power_up is special (IsSpecial). Fireflies are colour + 10 (WBall.MoveInPath,
 /// WLevelPath), so they are special but below 20, where HandleSpecialBehaviour does nothing.

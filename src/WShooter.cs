@@ -117,10 +117,10 @@ public class WShooter : MonoBehaviour
 
     private bool CheckSpecialBehaviours()
     {
-        var magneticBall = currentBallToShoot.transform.Find("MegaCylevexLightBolt");
-        if (magneticBall != null)
+        var lightBolt = currentBallToShoot.transform.Find("MegaCylevexLightBolt");
+        if (lightBolt != null)
         {
-            Destroy(magneticBall.gameObject);
+            Destroy(lightBolt.gameObject);
             // Restores the plain ball look: child 0 shown, child 3 hidden with its sprite cleared.
             // Relies on that child order.
             currentBallToShoot.transform.GetChild(0).gameObject.SetActive(true);
@@ -129,7 +129,7 @@ public class WShooter : MonoBehaviour
             // Destroys balls within a width of 4 along the line from the shooter to the ball.
             WBallsDestroyer.DestroyInWidth(transform.position, currentBallToShoot.transform.position, 4f);
 
-            var boom = Instantiate(LightPrefab, transform);
+            Instantiate(LightPrefab, transform);
 
             WMain.Instance.comboCounter = 0;
             WHUD.instance.ActivateBoosterCancelButton(false);
@@ -137,12 +137,12 @@ public class WShooter : MonoBehaviour
             return false;
         }
 
-        var lightBall = currentBallToShoot.transform.Find("MegaCylevexThunderBolt");
-        if (lightBall != null)
+        var thunderBolt = currentBallToShoot.transform.Find("MegaCylevexThunderBolt");
+        if (thunderBolt != null)
         {
             // Blocks shooting and rotation until something clears boosterBlocking.
             instance.boosterBlocking = true;
-            Destroy(lightBall.gameObject);
+            Destroy(thunderBolt.gameObject);
             currentBallToShoot.transform.GetChild(0).gameObject.SetActive(true);
             currentBallToShoot.transform.GetChild(3).gameObject.SetActive(false);
             currentBallToShoot.gameObject.transform.GetChild(3).GetComponent<SpriteRenderer>().sprite = null;
@@ -233,7 +233,7 @@ public class WShooter : MonoBehaviour
                 nextBallToShoot.Type = balls[0];
             }
         }
-        nextBallToShoot.transform.position = new Vector3(0, -0, -3f);
+        nextBallToShoot.transform.position = new Vector3(0, 0, -3f);
         nextBallToShoot.transform.rotation = this.transform.rotation;
         nextBallToShoot.transform.parent = nextBallToShootRoot;
         string ballNameFromIndex = WTextureResources.GetBallNameFromIndex((int)nextBallToShoot.Type);
@@ -253,8 +253,8 @@ public class WShooter : MonoBehaviour
         // targetPosition is in screen space, so the shooter's position is converted to match.
         Vector3 diff = targetPosition - Camera.main.WorldToScreenPoint(this.transform.position);
 
-        // In the LEVEL state the angle gets 90 degrees added.
-        float angle = Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg + ((int)WSceneController.Instance.GetState() == (int)WSceneController.ScreenOrientationState.PORTRAIT ? 90 : 0);
+        // In portrait the angle gets 90 degrees added.
+        float angle = Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg + (WSceneController.Instance.GetState() == WSceneController.ScreenOrientationState.PORTRAIT ? 90 : 0);
         this.transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
 
         // The base stays upright while the shooter turns.
@@ -274,7 +274,7 @@ public class WShooter : MonoBehaviour
                 {
                     // Only types below winterWhite count, and special variants reduce to their
                     // base type, so one colour appears once.
-                    if ((int)ball.Type < (int)WBallType.winterWhite)
+                    if (ball.Type < WBallType.winterWhite)
                     {
                         WBallType type = WBall.UnspecialType(ball.type);
                         ballsOnScreen.Add(type);
@@ -304,13 +304,13 @@ public class WShooter : MonoBehaviour
             return;
         }
         // The discarded ball is moved to the dead-ball position, not returned to the pool.
-        if ((int)currentBallToShoot.Type <= (int)WBallType.ice && !balls.Contains(currentBallToShoot.Type))
+        if (currentBallToShoot.Type <= WBallType.ice && !balls.Contains(currentBallToShoot.Type))
         {
             currentBallToShoot.transform.position = WGameSettings.positionOfDeadBalls;
             currentBallToShoot = null;
             CreateBallForShooter();
         }
-        if ((int)nextBallToShoot.Type <= (int)WBallType.ice && !balls.Contains(nextBallToShoot.Type))
+        if (nextBallToShoot.Type <= WBallType.ice && !balls.Contains(nextBallToShoot.Type))
         {
             nextBallToShoot.transform.position = WGameSettings.positionOfDeadBalls;
             nextBallToShoot = null;
@@ -425,7 +425,7 @@ public class WShooter : MonoBehaviour
             if (distanceFromStart > distanceBetweenShooterPositions / 2)
                 distanceFromStart = distanceBetweenShooterPositions - distanceFromStart;
             // Scale goes from 1 at each end to 1.5 at the midpoint, then resets to 1 on arrival.
-            float scale = 1f + ((distanceFromStart) / (distanceBetweenShooterPositions / 2)) * 0.5f;
+            float scale = minScale + ((distanceFromStart) / (distanceBetweenShooterPositions / 2)) * (maxScale - minScale);
             transform.localScale = new Vector3(scale, scale, 1);
         }
     }

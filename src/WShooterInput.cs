@@ -14,8 +14,8 @@ public class WShooterInput : MonoBehaviour
                 shooter.SetRotationOfShooter(Input.GetTouch(0).position);
             }
             // Right mouse release plays the swap animation, but not during the tutorial or when
-            // the next ball has type 0.
-            if (Input.GetMouseButtonUp(1) && !WPopupLevelTutorial.tutorialON && shooter.nextBallToShoot.Type != (WBallType)0)
+            // the next ball has type any.
+            if (Input.GetMouseButtonUp(1) && !WPopupLevelTutorial.tutorialON && shooter.nextBallToShoot.Type != WBallType.any)
             {
                 shooter.GetComponent<Animator>().Play("Shooter_SwapBalls");
             }
