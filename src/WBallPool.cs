@@ -237,7 +237,7 @@ public class WQueue
         GameObject newGO;
 
         newGO = GameObject.Instantiate(WMain.Instance.ballPrefab,
-            WGameSettings.positionOfDeadBalls, Quaternion.identity) as GameObject;
+            WGameSettings.positionOfDeadBalls, Quaternion.identity);
 
         newGO.transform.parent = WMain.Instance.BallsRoot.transform;
 

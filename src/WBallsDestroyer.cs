@@ -113,7 +113,7 @@ public class WBallsDestroyer: MonoBehaviour {
 	{
 		if(counter++ % 2 == 1)
 		{
-			GameObject lighningBolt = Instantiate(WMain.Instance.LighningBoltPrefab, ball.specialBallSprite.gameObject.transform.position, Quaternion.identity);
+			Instantiate(WMain.Instance.LighningBoltPrefab, ball.specialBallSprite.gameObject.transform.position, Quaternion.identity);
 			return true;
 		}
 		return false;

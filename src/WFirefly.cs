@@ -119,7 +119,7 @@ public class WFirefly : MonoBehaviour
 
     private static void SetNextCreationTime()
     {
-        nextTime = WMain.Instance.TimerInstance.TimeFORWARD + (float)randomGenerator.GetRandomNumber(1, 2 * WMain.Instance.currentLevel.fireflyAverageShow + 1);
+        nextTime = WMain.Instance.TimerInstance.TimeFORWARD + randomGenerator.GetRandomNumber(1, 2 * WMain.Instance.currentLevel.fireflyAverageShow + 1);
     }
 
     public static void DestroyingBall(WBall ball)
@@ -145,7 +145,7 @@ public class WFirefly : MonoBehaviour
         {
             WBall Ball = WMain.Instance.levelPaths[path].chainOfAllBalls.GetRandomNonspecialBall();
             if (Ball == null) return;
-            GameObject flyingFirefly = (GameObject)MonoBehaviour.Instantiate(WTextureResources.instance.flyingFirefly);
+            GameObject flyingFirefly = MonoBehaviour.Instantiate(WTextureResources.instance.flyingFirefly);
             flyingFirefly.transform.position = startPosition;
             WFlyingFirefly temp = flyingFirefly.GetComponent<WFlyingFirefly>();
             temp.FlyToBall = Ball;

@@ -83,7 +83,7 @@ public class WLineRendererBolt : MonoBehaviour
         {
             if (i <= (float)_sum / Ziggz)
             {
-                sineArray[i] += (int)i;
+                sineArray[i] += i;
             }
             if (i > (float)_sum / Ziggz)
             {
@@ -173,7 +173,7 @@ public class WLineRendererBolt : MonoBehaviour
         if (!tutorial)
         {
             yield return new WaitForSeconds(1.5f);
-            GameObject explSpec = Instantiate(ballExplosionSpecial) as GameObject;
+            GameObject explSpec = Instantiate(ballExplosionSpecial);
             explSpec.transform.localPosition = this.gameObject.transform.localPosition;
             Destroy(this.gameObject);
         }

@@ -166,7 +166,7 @@ public class WMine : MonoBehaviour {
 	/// This only spawns the effect at the ball's pose and destroys nothing itself.
 	/// </summary>
 	public static void DoMineExplosion (Transform ballTransform) {
-		GameObject explosion = GameObject.Instantiate(WTextureResources.instance.mineExplodeFX) as GameObject;
+		GameObject explosion = GameObject.Instantiate(WTextureResources.instance.mineExplodeFX);
 		explosion.transform.position = ballTransform.position;
 		explosion.transform.rotation = ballTransform.rotation;
 	}

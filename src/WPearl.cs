@@ -114,7 +114,7 @@ public class WPearl : MonoBehaviour {
 		if (bt != WBallType.pearl_ball) {
 			WMain.Instance.stats.AddDestroyedBall (WBallType.pearl_ball);
 
-			GameObject fill = GameObject.Instantiate (WTextureResources.instance.pearlBallColorFillFX, ball.transform) as GameObject;
+			GameObject fill = GameObject.Instantiate (WTextureResources.instance.pearlBallColorFillFX, ball.transform);
 			fill.transform.localPosition = new Vector3(0f, 0f, -2f);
 			fill.transform.GetChild (0).transform.GetChild (0).gameObject.GetComponent<SpriteRenderer> ().color = WTextureResources.instance.GetColorByBallType(bt);
 

@@ -56,7 +56,7 @@ public class WSkull : MonoBehaviour {
 		ball.ballRollTexture.gameObject.SetActive (false);
 		ball.ballRollTexture.GetComponent<Renderer> ().material.SetFloat ("_ShadowActive", 0.0f);
 		ball.ballShadowTexture.gameObject.SetActive (false);
-		GameObject skull = GameObject.Instantiate (WTextureResources.instance.SkullBall, ball.transform) as GameObject;
+		GameObject skull = GameObject.Instantiate (WTextureResources.instance.SkullBall, ball.transform);
 		skull.transform.localPosition = new Vector3(0f, 0f, 0f);
 	}
 
@@ -151,7 +151,7 @@ public class WSkull : MonoBehaviour {
 	public static void InstantiateFX (WBall _ball)
 	{
 
-		GameObject obj = GameObject.Instantiate (WTextureResources.instance.ScullExplodeFX) as GameObject;
+		GameObject obj = GameObject.Instantiate (WTextureResources.instance.ScullExplodeFX);
 		// Portrait mode rotates the effect 90 degrees so that it lines up with the turned
 		// playfield.
 		if (WSceneController.Instance.GetState () == WSceneController.ScreenOrientationState.PORTRAIT) {

@@ -100,7 +100,7 @@ public class WTextureResources : MonoBehaviour
     public void InstantiateExplosion(Vector3 position, WBallType ballType)
     {
         // z = -2 places the effect in front of the balls; the incoming z is dropped.
-        GameObject explosion = Instantiate(ballExplosionParticleCommon, new Vector3(position.x, position.y, -2f), Quaternion.identity) as GameObject;
+        GameObject explosion = Instantiate(ballExplosionParticleCommon, new Vector3(position.x, position.y, -2f), Quaternion.identity);
         // A booster explosion component takes the ball type and colours itself, so it returns
         // before the colour switch and never reaches the timed Destroy below.
         if (explosion.GetComponent<WBooster3BallExplosion>() != null)
