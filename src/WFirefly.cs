@@ -62,7 +62,7 @@ public class WFirefly : MonoBehaviour
         float distance = Vector2.Distance(new Vector3(0, 0, 0), new Vector3(fireflyGraphic.transform.localPosition.x, fireflyGraphic.transform.localPosition.y, 0));
         // A new direction is picked only once the graphic has left the circle; GetRandomVector
         // always points back toward the centre on each axis.
-        if (Vector2.Distance(new Vector3(0, 0, 0), new Vector3(fireflyGraphic.transform.localPosition.x, fireflyGraphic.transform.localPosition.y, 0)) > R_minus_r)
+        if (distance > R_minus_r)
         {
             dirrectionMovement = GetRandomVector();
         }
@@ -88,7 +88,7 @@ public class WFirefly : MonoBehaviour
         return new Vector3(x, y, 0);
     }
 
-    public static bool AddFireifySprite(WBall ball, bool flag = false)
+    public static bool AddFireifySprite(WBall ball, bool forceFirefly = false)
     {
         if (WMain.Instance.currentLevel.fireflyAverageShow == 0)
             return false;
@@ -96,9 +96,9 @@ public class WFirefly : MonoBehaviour
         if (ball.IsSpecialEffectAttached)
             return false;
 
-        // flag forces a firefly, skipping the predefined and random checks but not the
+        // forceFirefly forces a firefly, skipping the predefined and random checks but not the
         // zero-average or existing-effect checks.
-        if (flag)
+        if (forceFirefly)
         {
             ball.fireflySprite.gameObject.SetActive(true);
             ball.IsSpecialEffectAttached = true;
@@ -143,12 +143,11 @@ public class WFirefly : MonoBehaviour
         int path = UnityEngine.Random.Range(0, WMain.Instance.levelPaths.Length);
         if (WMain.Instance.levelPaths[path].chainOfAllBalls.Count() != 0)
         {
-            WBall Ball = WMain.Instance.levelPaths[path].chainOfAllBalls.GetRandomNonspecialBall();
-            if (Ball == null) return;
+            WBall targetBall = WMain.Instance.levelPaths[path].chainOfAllBalls.GetRandomNonspecialBall();
+            if (targetBall == null) return;
             GameObject flyingFirefly = MonoBehaviour.Instantiate(WTextureResources.instance.flyingFirefly);
             flyingFirefly.transform.position = startPosition;
-            WFlyingFirefly temp = flyingFirefly.GetComponent<WFlyingFirefly>();
-            temp.FlyToBall = Ball;
+            flyingFirefly.GetComponent<WFlyingFirefly>().FlyToBall = targetBall;
         }
 
     }

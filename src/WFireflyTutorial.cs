@@ -49,7 +49,7 @@ public class WFireflyTutorial : MonoBehaviour {
 
 		var dist = Vector2.Distance(new Vector3(), new Vector3(transform.localPosition.x, transform.localPosition.y, 0));
 		// Outside the circle, a new direction points back toward the centre on both axes.
-		if (Vector2.Distance(new Vector3(), new Vector3(transform.localPosition.x, transform.localPosition.y, 0)) > R_minus_r) {
+		if (dist > R_minus_r) {
 			dirrectionMovement = GetRandomVector ();
 		}
 		transform.localPosition += dirrectionMovement;

@@ -27,13 +27,13 @@ public class WFlyingFirefly : MonoBehaviour
             int path = Random.Range(0, WMain.Instance.levelPaths.Length);
             if (WMain.Instance.levelPaths[path].chainOfAllBalls.Count() != 0)
             {
-                WBall Ball = WMain.Instance.levelPaths[path].chainOfAllBalls.GetRandomNonspecialBall();
-                if (Ball == null)
+                WBall newTarget = WMain.Instance.levelPaths[path].chainOfAllBalls.GetRandomNonspecialBall();
+                if (newTarget == null)
                 {
                     Destroy(gameObject);
                     return;
                 }
-                FlyToBall = Ball;
+                FlyToBall = newTarget;
             }
         }
 
@@ -95,9 +95,8 @@ public class WFlyingFirefly : MonoBehaviour
 
         else
         {
-            Vector3 temp1 = FlyToBall.transform.position;
             // Moves at most 0.15 units per fixed step.
-            transform.localPosition = Vector3.MoveTowards(transform.position, temp1, 0.15f);
+            transform.localPosition = Vector3.MoveTowards(transform.position, FlyToBall.transform.position, 0.15f);
         }
     }
 }
