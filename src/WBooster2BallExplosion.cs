@@ -9,11 +9,11 @@ public class WBooster2BallExplosion : MonoBehaviour
     {
     }
 
-    private void SetParticleColor(Color32 _color)
+    private void SetParticleColor(Color32 color)
     {
         // Relies on a fixed child layout in the prefab; changing the hierarchy breaks the path to
         // the particle system.
-        this.gameObject.transform.GetChild(0).GetChild(0).GetChild(1).GetComponent<ParticleSystem>().startColor = _color;
+        this.gameObject.transform.GetChild(0).GetChild(0).GetChild(1).GetComponent<ParticleSystem>().startColor = color;
     }
 
     void LateUpdate()

@@ -8,11 +8,11 @@ public class WBooster3BallExplosion : MonoBehaviour
     {
     }
 
-    private void SetParticleColor(Color32 _color)
+    private void SetParticleColor(Color32 color)
     {
         // Particle system path is fixed to child 0, then child 1; it differs from the booster 2
         // prefab.
-        this.gameObject.transform.GetChild(0).GetChild(1).GetComponent<ParticleSystem>().startColor = _color;
+        this.gameObject.transform.GetChild(0).GetChild(1).GetComponent<ParticleSystem>().startColor = color;
     }
 
     public void OnEnabled3()

@@ -22,8 +22,8 @@ public class WBoosterLightningFlash : MonoBehaviour
     public void DestroyFlash()
     {
         WHUD.instance.SetBoosterButtonsInteractable(true);
-        GameObject s = Instantiate(svici);
-        s.transform.localPosition = new Vector3(WShooter.instance.currentBallToShoot.transform.position.x, WShooter.instance.currentBallToShoot.transform.position.y, -5.5f);
+        GameObject fireflies = Instantiate(svici);
+        fireflies.transform.localPosition = new Vector3(WShooter.instance.currentBallToShoot.transform.position.x, WShooter.instance.currentBallToShoot.transform.position.y, -5.5f);
         Destroy(this.gameObject);
     }
     #endregion

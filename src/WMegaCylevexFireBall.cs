@@ -17,13 +17,13 @@ public class WMegaCylevexFireBall : MonoBehaviour {
         // Radius is 1.5 times the double ball radius around the shooter's flying ball, which must
         // be set here.
         WBallsDestroyer.DestroyInRadius(fireBall.transform.position, WMaths.GetDubleRadiusOfBall() * 1.5f);
-        GameObject Boom = Instantiate(sparks);
-        Boom.transform.position = transform.position;
+        GameObject boom = Instantiate(sparks);
+        boom.transform.position = transform.position;
         WMain.Instance.comboCounter = 0;
         WDebug.Log("Destroy PING!");
         // Unpauses the game, which a pause elsewhere is expected to have set for this effect.
         WMain.isGamePaused = false;
-        Destroy(Boom, 1);
+        Destroy(boom, 1);
     }
     public void DestroyME()
     {

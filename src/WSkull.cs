@@ -80,7 +80,7 @@ public class WSkull : MonoBehaviour {
             return false;
         }
 
-        List<WBall> ballsForTesting = new List<WBall> ();
+        List<WBall> destroyedSkulls = new List<WBall> ();
         int destroyedBalls = 0;
         Vector3 destroyedBallsAvaragePosition =	new Vector3 ();
 
@@ -90,7 +90,7 @@ public class WSkull : MonoBehaviour {
             // checked.
             if (chain.Value.Last.Value.Type == WBallType.skull_ball) {
                 if (chain.Value.Last.Value.Match3DestroyBall (false, 0.0f)) {
-                    ballsForTesting.Add (chain.Value.Last.Value);
+                    destroyedSkulls.Add (chain.Value.Last.Value);
                     destroyedBalls++;
                     destroyedBallsAvaragePosition += chain.Value.Last.Value.transform.position;
                 }
@@ -100,7 +100,7 @@ public class WSkull : MonoBehaviour {
             // Count above one ensures First.Next exists before it is read.
             if (chain.Next.Value.Count () > 1) {
                 if (chain.Next.Value.First.Next.Value.Type == WBallType.skull_ball && chain.Next.Value.First.Next.Value.Match3DestroyBall (false, 0.0f)) {
-                    ballsForTesting.Add (chain.Next.Value.First.Next.Value);
+                    destroyedSkulls.Add (chain.Next.Value.First.Next.Value);
                     destroyedBalls++;
                     destroyedBallsAvaragePosition += chain.Next.Value.First.Next.Value.transform.position;
                 }
@@ -114,7 +114,7 @@ public class WSkull : MonoBehaviour {
             // chain are checked.
             if (chain.Next.Value.First.Value.Type == WBallType.skull_ball) {
                 if (chain.Next.Value.First.Value.Match3DestroyBall (false, 0.0f)) {
-                    ballsForTesting.Add (chain.Next.Value.First.Value);
+                    destroyedSkulls.Add (chain.Next.Value.First.Value);
                     destroyedBalls++;
                     destroyedBallsAvaragePosition += chain.Next.Value.First.Value.transform.position;
                 }
@@ -122,7 +122,7 @@ public class WSkull : MonoBehaviour {
 
             if (chain.Value.Count () > 1) {
                 if (chain.Value.Last.Previous.Value.Type == WBallType.skull_ball && chain.Value.Last.Previous.Value.Match3DestroyBall (false, 0.0f)) {
-                    ballsForTesting.Add (chain.Value.Last.Previous.Value);
+                    destroyedSkulls.Add (chain.Value.Last.Previous.Value);
                     destroyedBalls++;
                     destroyedBallsAvaragePosition += chain.Value.Last.Previous.Value.transform.position;
                 }
@@ -134,7 +134,7 @@ public class WSkull : MonoBehaviour {
             WRechainer.SomethingDestroyed (0, destroyedBalls, 0, destroyedBallsAvaragePosition);
             // Effects are spawned only after the destruction has been reported, one for each skull
             // destroyed.
-            foreach (WBall ball in ballsForTesting) {
+            foreach (WBall ball in destroyedSkulls) {
                 InstantiateFX (ball);
             }
 
@@ -148,18 +148,18 @@ public class WSkull : MonoBehaviour {
 
     }
 
-	public static void InstantiateFX (WBall _ball)
+	public static void InstantiateFX (WBall ball)
 	{
 
-		GameObject obj = GameObject.Instantiate (WTextureResources.instance.ScullExplodeFX);
+		GameObject explosion = GameObject.Instantiate (WTextureResources.instance.ScullExplodeFX);
 		// Portrait mode rotates the effect 90 degrees so that it lines up with the turned
 		// playfield.
 		if (WSceneController.Instance.GetState () == WSceneController.ScreenOrientationState.PORTRAIT) {
-			obj.transform.localEulerAngles = new Vector3 (0.0f, 0.0f, 90.0f);
+			explosion.transform.localEulerAngles = new Vector3 (0.0f, 0.0f, 90.0f);
 		} else {
-			obj.transform.localEulerAngles = new Vector3 (0.0f, 0.0f, 0.0f);
+			explosion.transform.localEulerAngles = new Vector3 (0.0f, 0.0f, 0.0f);
 		}
-		obj.transform.position = _ball.transform.position;
+		explosion.transform.position = ball.transform.position;
 		Debug.Log ("Scull DESTROYED");
 	}
 

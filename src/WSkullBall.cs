@@ -27,16 +27,16 @@ public class WSkullBall : MonoBehaviour {
 
 	private void SetEdgesColors(){
 		// Find scans the chain in linear time and returns null if the ball has left the chain.
-		LinkedListNode<WBall> nextBalls = parentBall.myChain.Find (parentBall);
+		LinkedListNode<WBall> ballNode = parentBall.myChain.Find (parentBall);
 		WBall leftBall = null;
 
-		if (nextBalls.Previous != null && nextBalls.Previous.Value != null) {
-			leftBall = nextBalls.Previous.Value;
+		if (ballNode.Previous != null && ballNode.Previous.Value != null) {
+			leftBall = ballNode.Previous.Value;
 		}
 
 		WBall rightBall = null;
-		if (nextBalls.Next != null && nextBalls.Next.Value != null) {
-			rightBall = nextBalls.Next.Value;
+		if (ballNode.Next != null && ballNode.Next.Value != null) {
+			rightBall = ballNode.Next.Value;
 		}
 
 		if (leftBall != null) {
