@@ -637,11 +637,9 @@ public class WHUD : MonoBehaviour
 
 	public void CreateScoreLabel(int points, Vector3 positionOfScoreLabel, string additionalStringForLabel, Color32 additionalTextColor, string fromWhere)
 	{
-		var pointsConstant = points;
-
 		var additionalPointsString = string.Empty;
 		// A zero award shows only the additional text, with no "+0" line.
-		if (pointsConstant != 0)
+		if (points != 0)
 		{
 			additionalPointsString = "\n+" + points;
 		}
@@ -650,7 +648,7 @@ public class WHUD : MonoBehaviour
 		// label in front.
 		var newLabelPosition = new Vector3(positionOfScoreLabel.x * 100, positionOfScoreLabel.y * 100, -2f);
 
-		string posString = additionalStringForLabel + additionalPointsString;
+		string labelText = additionalStringForLabel + additionalPointsString;
 		string playType = "playUp";
 
 		if (fromWhere == "strike")
@@ -658,7 +656,7 @@ public class WHUD : MonoBehaviour
 			playType = "playUpFast";
 		}
 
-		StartCoroutine(PopScoreOnMatch3(posString, newLabelPosition, additionalTextColor));
+		StartCoroutine(PopScoreOnMatch3(labelText, newLabelPosition, additionalTextColor));
 	}
 
 	public IEnumerator PopScoreOnMatch3(string lblText = "", Vector3 lblPosition = new Vector3(), Color lblOutlineColor = new Color())
@@ -715,15 +713,15 @@ public class WHUD : MonoBehaviour
 		// it blue.
 		if (lblColor.ToString() == new Color32(0, 0, 0, 0).ToString())
 		{
-			lbl.transform.transform.GetChild(0).GetComponent<Text>().color = Color.red;
+			lbl.transform.GetChild(0).GetComponent<Text>().color = Color.red;
 		}
 		else
 		{
 			lbl.transform.GetChild(0).GetComponent<Text>().color = Color.blue;
 		}
 
-		lbl.transform.transform.GetChild(0).GetComponent<Text>().fontSize = lblFontSize;
-		lbl.transform.transform.GetChild(0).GetComponent<Text>().resizeTextMaxSize = lblFontSize;
+		lbl.transform.GetChild(0).GetComponent<Text>().fontSize = lblFontSize;
+		lbl.transform.GetChild(0).GetComponent<Text>().resizeTextMaxSize = lblFontSize;
 		lbl.transform.SetParent(transform);
 		lbl.transform.SetAsLastSibling();
 		lbl.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -736,7 +734,7 @@ public class WHUD : MonoBehaviour
 
 			var delta = Screen.width > Screen.height ? (float)Screen.width / Screen.height : (float)Screen.height / Screen.width;	
 			lbl.transform.localPosition = new Vector3(lblPosition.y / delta, -lblPosition.x / delta, -2f);
-			lbl.transform.transform.localScale = new Vector3(0.65f, 0.65f, 1f);
+			lbl.transform.localScale = new Vector3(0.65f, 0.65f, 1f);
 		}
 		else
 		{
@@ -745,7 +743,7 @@ public class WHUD : MonoBehaviour
 
 		if (lblPlay)
 		{
-			lbl.transform.transform.GetChild(0).GetComponent<Animator>().SetTrigger(lblPlayType);
+			lbl.transform.GetChild(0).GetComponent<Animator>().SetTrigger(lblPlayType);
 		}
 
 		Destroy(lbl, lblDieTime);
@@ -940,9 +938,9 @@ public class WHUD : MonoBehaviour
 
 		if (WMain.Instance.listOfCreatedBoosters != null)
 		{
-			foreach (GameObject obj in WMain.Instance.listOfCreatedBoosters)
+			foreach (GameObject booster in WMain.Instance.listOfCreatedBoosters)
 			{
-				Destroy(obj);
+				Destroy(booster);
 			}
 		}
 		WMain.Instance.listOfCreatedBoosters.Clear();
