@@ -36,8 +36,8 @@ public class WBoosterLightningFlash : MonoBehaviour
         flash.transform.position = lightningTarget.transform.position;
         WHUD.instance.SetBoosterButtonsInteractable(false);
 
-        // Viewport corner mapping depends on orientation: in Normal, Corners[0] gets the top-right
-        // corner, while rotated (and any other) states assign the corners in a different order. A
+        // Viewport corner mapping depends on orientation: in portrait, Corners[0] gets the top-right
+        // corner, while landscape (and any other) states assign the corners in a different order. A
         // depth of 1 places them 1 unit in front of the camera.
         WSceneController.ScreenOrientationState sState = WSceneController.Instance.GetState();
 

@@ -417,8 +417,8 @@ public class WTextureResources : MonoBehaviour
     }
 
     /// <summary>
-    /// The first instance wins; later copies leave the static reference pointing at the first, even
-    /// after it is destroyed only if Unity's null check makes it false.
+    /// The first instance wins; a later one takes its place only once the first is destroyed, as
+    /// Unity's null check then counts the destroyed one as missing.
     /// </summary>
     private void Awake()
     {
