@@ -189,7 +189,7 @@ public class WBall : MonoBehaviour {
 	public void FirstRotateToPositionInPath(bool isAfterBall){
 		WBall tempUnmovedBall = WMain.Instance.collidedBallWithTheOneFromShooter;
 		WBall tempOppositeBall = WMain.Instance.oppositeCollidedBall;
-		float rv = WMaths.GetDubleRadiusOfBall ();
+		float orbitRadius = WMaths.GetDubleRadiusOfBall ();
 		Vector2 position = transform.position;					//x of shooter ball
 		Vector2 center = tempUnmovedBall.transform.position;	//x without shooter ball
 		double ang = System.Math.Atan2(position.y-center.y, position.x-center.x);
@@ -232,9 +232,9 @@ public class WBall : MonoBehaviour {
 	}
 
 	public void RotateToPositionInPath(Vector2 center){
-		float rv = WMaths.GetDubleRadiusOfBall ();
-		transform.localPosition = new Vector3 ((float)(center.x + rv*System.Math.Cos(currentAngle + currentAngleToAdd)), 
-			(float)(center.y + rv*System.Math.Sin(currentAngle + currentAngleToAdd)), 0.0f);
+		float orbitRadius = WMaths.GetDubleRadiusOfBall ();
+		transform.localPosition = new Vector3 ((float)(center.x + orbitRadius*System.Math.Cos(currentAngle + currentAngleToAdd)), 
+			(float)(center.y + orbitRadius*System.Math.Sin(currentAngle + currentAngleToAdd)), 0.0f);
 		currentAngle += currentAngleToAdd;
 	}
 
@@ -464,10 +464,10 @@ public class WBall : MonoBehaviour {
 	}
 
 	public void SpawnFrozenFX() {
-		var pc = GameObject.Instantiate(WTextureResources.instance.IceShatterFX, gameObject.transform);
-		pc.transform.localPosition = new Vector3(0, 0, -1.0f);
+		var shatter = GameObject.Instantiate(WTextureResources.instance.IceShatterFX, gameObject.transform);
+		shatter.transform.localPosition = new Vector3(0, 0, -1.0f);
 		// The effect lives as long as its first child's particle duration.
-		Destroy(pc, pc.transform.GetChild(0).gameObject.GetComponent<ParticleSystem>().duration);
+		Destroy(shatter, shatter.transform.GetChild(0).gameObject.GetComponent<ParticleSystem>().duration);
 	}
 
 	public void SetGummySprite() {
