@@ -103,7 +103,7 @@ public class WPopupChapters : WPopup
 				obj = Instantiate(chapterInProgress);
 				// Fill ratio for the progress bar, e.g. 12 of 30 stars gives 0.4. Equal counts
 				// take the completed branch, so this is never 1 here.
-				float tempScrollbarValue = (float)chapter.starsCollected/(float)chapter.starsAvailable;
+				float tempScrollbarValue = (float)chapter.starsCollected/chapter.starsAvailable;
 				obj.GetComponent<WChapter>().SetChapterScroolbar(tempScrollbarValue);
 				obj.GetComponent<WChapter>().SetChapterProgress(chapter.starsCollected + "/" + chapter.starsAvailable);
 				AddActionListener(chapterNumber, obj.GetComponent<WChapter>().chapterenterButton); 
@@ -117,7 +117,7 @@ public class WPopupChapters : WPopup
 			obj.transform.localScale = new Vector3 (1f, 1f, 1f);
 			obj.transform.localPosition = new Vector3 (0f, 0f, 0f);
 			SetChapterSelectButton(obj.GetComponent<WChapter>(), i);
-			ChaptersObjects [i-1] = obj as GameObject;
+			ChaptersObjects [i-1] = obj;
 		}
 
 		for (int i = lastChapterWithStarts + 1; i <= WPlayer.GetChapters().Count; i++) {
@@ -129,7 +129,7 @@ public class WPopupChapters : WPopup
 			obj.transform.localScale = new Vector3 (1f, 1f, 1f);
 			obj.transform.localPosition = new Vector3 (0f, 0f, 0f);
 			SetChapterSelectButton(obj.GetComponent<WChapter>(), i);
-			ChaptersObjects [i-1] = obj as GameObject;
+			ChaptersObjects [i-1] = obj;
 		}
 	}
 

@@ -61,7 +61,7 @@ public class WPopupLevelComplete : WPopup
 		float scrollViewWidth = scrollViewRoot.GetComponent<RectTransform> ().rect.width / 2;
 		for (int i = 0; i < friendsRoot.transform.childCount; i++) {
 			
-			float scrollCenterX =  scrollViewRoot.transform.transform.localPosition.x;
+			float scrollCenterX =  scrollViewRoot.transform.localPosition.x;
 			float curentFriendX = scrollViewRoot.transform.InverseTransformPoint(friendsRoot.transform.GetChild (i).transform.position).x;
 			float distance = Math.Abs (scrollCenterX - curentFriendX);
 
@@ -836,14 +836,14 @@ public class WPopupLevelComplete : WPopup
 
             if (sortedList[i].Equals(WPlayer.myFBUser))
             {
-                item = Instantiate(mePrefab) as GameObject;
+                item = Instantiate(mePrefab);
                 WDebug.Log("me = " + (i + 1));
                 friendIndex = i;
             }
 
             else
             {
-                item = Instantiate(friendPrefab) as GameObject;
+                item = Instantiate(friendPrefab);
             }
 
             Sprite avatarSprite = new Sprite();
