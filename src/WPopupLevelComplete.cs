@@ -58,7 +58,7 @@ public class WPopupLevelComplete : WPopup
 	/// the view width, fading linearly to zero at one full width.
 	/// </summary>
 	void FadeEndFriends(){
-		float scrollViewWidth = scrollViewRoot.GetComponent<RectTransform> ().rect.width / 2;
+		float scrollViewHalfWidth = scrollViewRoot.GetComponent<RectTransform> ().rect.width / 2;
 		for (int i = 0; i < friendsRoot.transform.childCount; i++) {
 			
 			float scrollCenterX =  scrollViewRoot.transform.localPosition.x;
@@ -68,12 +68,12 @@ public class WPopupLevelComplete : WPopup
 			float alpha = 0;
 			// With half-width 200: distance 100 gives alpha 1, 300 gives (300-400)/200*-1 = 0.5,
 			// and anything past 400 gives 0.
-			if (distance - scrollViewWidth < 0) {
+			if (distance - scrollViewHalfWidth < 0) {
 				alpha = 1;
-			} else if (distance - scrollViewWidth * 2 > 0) {
+			} else if (distance - scrollViewHalfWidth * 2 > 0) {
 				alpha = 0;
 			} else {
-				alpha = (distance - scrollViewWidth * 2)/scrollViewWidth * -1;
+				alpha = (distance - scrollViewHalfWidth * 2)/scrollViewHalfWidth * -1;
 			}
 			friendsRoot.transform.GetChild (i).GetComponent<CanvasGroup> ().alpha = alpha;
 
@@ -162,17 +162,17 @@ public class WPopupLevelComplete : WPopup
 
         // Listeners are added on every show; showing this popup again on the same instance stacks
         // extra handlers.
-        UnityEngine.Events.UnityAction a_quitpopupbuttonAction = delegate
+        UnityEngine.Events.UnityAction goToMapAction = delegate
         {
             WSceneLoading.LoadScene("SceneMap", null);
         };
-        okPopupButton.onClick.AddListener(a_quitpopupbuttonAction);
+        okPopupButton.onClick.AddListener(goToMapAction);
 
-        UnityEngine.Events.UnityAction b_playpopupbuttonAction = delegate
+        UnityEngine.Events.UnityAction retryAction = delegate
         {
             RetryLevel();
         };
-        retryPopupButton.onClick.AddListener(b_playpopupbuttonAction);
+        retryPopupButton.onClick.AddListener(retryAction);
 
         WDebug.Log("OnSHow PopupLevelComplete");
 
@@ -307,7 +307,7 @@ public class WPopupLevelComplete : WPopup
 
         List<WBall> ballsOnScreen = WMain.Instance.GetAllBallsOnScreen();
         List<Transform> ballsPositions = new List<Transform>();
-        List<float> rndIndex = new List<float>();
+        List<float> speedFactors = new List<float>();
 
         for (int i = 0; i < ballsOnScreen.Count; i++)
         {
@@ -315,7 +315,7 @@ public class WPopupLevelComplete : WPopup
             ballsPositions.Add(ballsOnScreen[i].gameObject.transform);
             // Per-ball speed factor of 1.2 to 4 makes balls reach the hole at different times; the
             // Lerp t goes past 1 and is clamped there.
-            rndIndex.Add(UnityEngine.Random.Range(1.2f, 4f));
+            speedFactors.Add(UnityEngine.Random.Range(1.2f, 4f));
         }
 
 		float elapsedTime = 0;
@@ -326,7 +326,7 @@ public class WPopupLevelComplete : WPopup
             {
                 // ballsPositions holds the same transforms being moved, so each step lerps from
                 // the ball's current position, giving an ease-out rather than a straight line.
-                ballsOnScreen[i].gameObject.transform.position = Vector3.Lerp(ballsPositions[i].position, WMain.Instance.levelPaths[0].pathHole.gameObject.transform.position, ((elapsedTime / _time)) * rndIndex[i]);
+                ballsOnScreen[i].gameObject.transform.position = Vector3.Lerp(ballsPositions[i].position, WMain.Instance.levelPaths[0].pathHole.gameObject.transform.position, ((elapsedTime / _time)) * speedFactors[i]);
             }
 			elapsedTime += Time.deltaTime;
 			yield return new WaitForFixedUpdate ();
@@ -391,8 +391,8 @@ public class WPopupLevelComplete : WPopup
 
             if (i == 0)
             {
-                float someTime = WTextureResources.AnimationClipLength(groundBallGroup.GetComponent<Animator>(), "GroundBallsExplode");
-                StartCoroutine(PlayMainAnimation(someTime));
+                float explosionLength = WTextureResources.AnimationClipLength(groundBallGroup.GetComponent<Animator>(), "GroundBallsExplode");
+                StartCoroutine(PlayMainAnimation(explosionLength));
             }
         }
     }
@@ -406,12 +406,12 @@ public class WPopupLevelComplete : WPopup
         WSingletoneAudioController.Instance.PlaySound("winPopup");
 
         yield return new WaitForSeconds(animTime);
-        float someTime = 0f;
+        float introLength = 0f;
         _animator.Play("PopupLevelComplete_in", 0);
         _animator.Play("MainBGIdleAnim", 4);
-        someTime = WTextureResources.AnimationClipLength(_animator, "PopupLevelComplete_in");
+        introLength = WTextureResources.AnimationClipLength(_animator, "PopupLevelComplete_in");
         
-        yield return new WaitForSeconds(someTime);
+        yield return new WaitForSeconds(introLength);
         _animator.Play("CloudsLoop", 5);
     }
 
@@ -733,10 +733,10 @@ public class WPopupLevelComplete : WPopup
 
         Dictionary<int, int> tempLevelScore = new Dictionary<int, int>();
         // The player's board score is the better of the stored best and this run.
-        int tempScore = previousScore;
+        int boardScore = previousScore;
         if (previousScore < WMain.Instance.scoreInCurrentLevel)
-            tempScore = WMain.Instance.scoreInCurrentLevel;
-        tempLevelScore.Add(currentLevel, tempScore);
+            boardScore = WMain.Instance.scoreInCurrentLevel;
+        tempLevelScore.Add(currentLevel, boardScore);
 
         WPlayer.myFBUser.levelsScores = tempLevelScore;
 
@@ -747,8 +747,8 @@ public class WPopupLevelComplete : WPopup
         Dictionary<int, LevelData> levelDatas = WMetaData.GetAllLevelsData();
 
         
-        int pointsCounter = levelDatas[WMetaData.currentLevel].scoreStars[0];
-        int maxPoints = tempScore;
+        int minPoints = levelDatas[WMetaData.currentLevel].scoreStars[0];
+        int maxPoints = boardScore;
 
         foreach (KeyValuePair<string, WFBUser> pair in WPlayer.listFBFriendsUsingApp)
         {
@@ -770,7 +770,7 @@ public class WPopupLevelComplete : WPopup
         for (int i = 0; i < numOfPlayersNeeded - numOfFriendsOnTheList; i++)
         {
             if(currentLevel == 11 && previousScore == 0)
-                WPlayer.fakeFriends[i].levelsScores[currentLevel] = (int)rand.GetRandomNumber(pointsCounter, maxPoints);
+                WPlayer.fakeFriends[i].levelsScores[currentLevel] = (int)rand.GetRandomNumber(minPoints, maxPoints);
             
             results.Add(WPlayer.fakeFriends[i]);
             WDebug.Log("fake friend added = " + i);
@@ -830,8 +830,6 @@ public class WPopupLevelComplete : WPopup
 
         for (int i = 0; i < sortedList.Count; i++)
         {
-            int innerIndex = i;
-
             GameObject item;
 
             if (sortedList[i].Equals(WPlayer.myFBUser))
@@ -866,9 +864,9 @@ public class WPopupLevelComplete : WPopup
             var friendHighScore = item.GetComponent<WFriendHighScore>();
 
             friendHighScore.avatarImage.sprite = avatarSprite;
-            friendHighScore.name = sortedList[innerIndex].fbName;
-            friendHighScore.playerName.text = sortedList[innerIndex].fbName;
-            friendHighScore.score.text = sortedList[innerIndex].levelsScores[currentLevel].ToString();
+            friendHighScore.name = sortedList[i].fbName;
+            friendHighScore.playerName.text = sortedList[i].fbName;
+            friendHighScore.score.text = sortedList[i].levelsScores[currentLevel].ToString();
 
             // Ranks below the top 3 add back the removed count so they show true positions.
             if (i >= 3)
@@ -880,7 +878,7 @@ public class WPopupLevelComplete : WPopup
                 friendHighScore.redniBroj.GetComponent<Text>().text = (i + 1).ToString();
             }
 
-            friendHighScore.index = innerIndex;
+            friendHighScore.index = i;
             friendHighScore.SetRank();
 
         }
@@ -971,13 +969,13 @@ public class WPopupLevelComplete : WPopup
 
             delta /= distance;
 
-            float tmptmp = Mathf.Sin(delta * Mathf.PI);
+            float sine = Mathf.Sin(delta * Mathf.PI);
             // The sine is 0 at the start and would never move the list, so a small minimum speed
             // is used.
-            if (tmptmp <= 0f)
-                tmptmp = 0.02f;
+            if (sine <= 0f)
+                sine = 0.02f;
 
-            float speed = tmptmp * acceleration;
+            float speed = sine * acceleration;
 
             friendsRoot.transform.Translate(speed, 0f, 0f);
             yield return new WaitForFixedUpdate();
