@@ -780,7 +780,7 @@ public class WPopupLevelComplete : WPopup
 
         WDebug.Log("friends.Count = " + results.Count);
 
-        List<WFBUser> sortedList = results.OrderByDescending(si => si.levelsScores[currentLevel]).ToList();
+        List<WFBUser> sortedList = results.OrderByDescending(user => user.levelsScores[currentLevel]).ToList();
 
         WDebug.Log("sortedList.Count = " + sortedList.Count);
 

@@ -26,7 +26,7 @@ public class WPopupLevelPlay : WPopup
     public GameObject                   friendsRoot;
     public GameObject                   friendPrefab;
     public GameObject                   mePrefab;
-    private System.Action               bAction;
+    private System.Action               onEndAnimationAction;
     public Image                        levelTypeImage;
     public Sprite[]                     levelTypeSprites;
     WSceneController.ScreenOrientationState currState = WSceneController.ScreenOrientationState.LANDSCAPE;
@@ -37,10 +37,10 @@ public class WPopupLevelPlay : WPopup
     /// </summary>
     void Update()
     {
-        WSceneController.ScreenOrientationState tempState = WSceneController.Instance.GetState();
-        if (currState != tempState)
+        WSceneController.ScreenOrientationState newState = WSceneController.Instance.GetState();
+        if (currState != newState)
         {
-            currState = tempState;
+            currState = newState;
             OnChangeState();
         }
         FadeEndFriends();
@@ -58,26 +58,26 @@ public class WPopupLevelPlay : WPopup
         for (int i = 0; i < friendsRoot.transform.childCount; i++)
         {
             float viewContentCenterPos = friendsScrollViewRoot.transform.localPosition.x;
-            float tempVal = friendsScrollViewRoot.transform.InverseTransformPoint(friendsRoot.transform.GetChild(i).transform.position).x;
-            float tempAbsVal = System.Math.Abs(viewContentCenterPos - tempVal);
-            float tempVal3 = 0;
+            float friendX = friendsScrollViewRoot.transform.InverseTransformPoint(friendsRoot.transform.GetChild(i).transform.position).x;
+            float distance = System.Math.Abs(viewContentCenterPos - friendX);
+            float alpha = 0;
 
-            if (tempAbsVal - viewHalfWidth < 0f)
+            if (distance - viewHalfWidth < 0f)
             {
-                tempVal3 = 1;
+                alpha = 1;
             }
-            else if (tempAbsVal - (viewHalfWidth * 2) > 0)
+            else if (distance - (viewHalfWidth * 2) > 0)
             {
-                tempVal3 = 0;
+                alpha = 0;
             }
             else
             {
                 // Linear ramp from 1 at d = h down to 0 at d = 2h.
-                tempVal3 = (tempAbsVal - (viewHalfWidth * 2)) / viewHalfWidth * -1;
+                alpha = (distance - (viewHalfWidth * 2)) / viewHalfWidth * -1;
             }
 
             // Every child of friendsRoot must carry a CanvasGroup, or this throws.
-            friendsRoot.transform.GetChild(i).GetComponent<CanvasGroup>().alpha = tempVal3;
+            friendsRoot.transform.GetChild(i).GetComponent<CanvasGroup>().alpha = alpha;
         }
     }
 
@@ -89,9 +89,9 @@ public class WPopupLevelPlay : WPopup
     public override void OnEndAnimation()
     {
         WDebug.Log("popupPlay OnEndAnim" + descriptionText.text);
-        // bAction is set by ClosePopup or by the OK button before the out animation plays; if
-        // neither ran, this throws.
-        bAction.Invoke();
+        // onEndAnimationAction is set by ClosePopup or by the OK button before the out animation
+        // plays; if neither ran, this throws.
+        onEndAnimationAction.Invoke();
 
     }
 
@@ -100,9 +100,9 @@ public class WPopupLevelPlay : WPopup
     {
         // On the map the popup is simply hidden; from any other scene closing returns to the map.
         if (SceneManager.GetActiveScene().name == "SceneMap")
-            bAction = BtnClose;
+            onEndAnimationAction = BtnClose;
         else
-            bAction = LoadMap;
+            onEndAnimationAction = LoadMap;
         popUpAnimator.Play("PlayLevelPopup_out2");
     }
 
@@ -152,10 +152,10 @@ public class WPopupLevelPlay : WPopup
     /// </summary>
     void SetStars()
     {
-        LevelStats temp = new LevelStats(0, 0);
-        if (WPlayer.GetLevelScores().TryGetValue(numberOfLevel, out temp))
+        LevelStats levelStats = new LevelStats(0, 0);
+        if (WPlayer.GetLevelScores().TryGetValue(numberOfLevel, out levelStats))
         {
-            for (int i = 0; i < temp.starsCollected; i++)
+            for (int i = 0; i < levelStats.starsCollected; i++)
             {
                 stars.GetChild(i).GetChild(0).gameObject.SetActive(true);
             }
@@ -168,21 +168,19 @@ public class WPopupLevelPlay : WPopup
     /// </summary>
     void SetButtons()
     {
-        UnityEngine.Events.UnityAction tempActionAddFriends = () => {
+        UnityEngine.Events.UnityAction addFriendsAction = () => {
             WSingletoneFacebook.Instance.CallFBLogIn();
             WSceneLoading.LoadScene("ScenePlay", () => { WSingletonePopupController.Instance.HidePopup(WSingletonePopupController.PopupType.PopupLevelPlay); });
         };
         connectText.text = WLocalization.Get("connect");
-        addFriendsButton.onClick.AddListener(tempActionAddFriends);
-        UnityEngine.Events.UnityAction action1 = () => { Hide(); };
-        closePopupButton.onClick.AddListener(action1);
-        // The variable is reused for the OK button's handler; the Add Friends listener already
-        // registered keeps its own delegate.
-        tempActionAddFriends = () => {
+        addFriendsButton.onClick.AddListener(addFriendsAction);
+        UnityEngine.Events.UnityAction closeAction = () => { Hide(); };
+        closePopupButton.onClick.AddListener(closeAction);
+        UnityEngine.Events.UnityAction okAction = () => {
             popUpAnimator.Play("PlayLevelPopup_out2");
-            bAction = BtnGoToGameScene;
+            onEndAnimationAction = BtnGoToGameScene;
         };
-        okPopupButton.onClick.AddListener(tempActionAddFriends);
+        okPopupButton.onClick.AddListener(okAction);
 
         // Add Friends is hidden on the first level or when already logged in.
         if (WMetaData.currentLevel == 1 || WSingletoneFacebook.Instance.IsFbLoggedIn())
@@ -230,16 +228,16 @@ public class WPopupLevelPlay : WPopup
         List<WFBUser> friends = new List<WFBUser>();
 
         foreach (var item in WPlayer.listFBFriendsUsingApp) {
-            int s = 0;
-            if (item.Value.levelsScores.TryGetValue(numberOfLevel, out s)) {
+            int score = 0;
+            if (item.Value.levelsScores.TryGetValue(numberOfLevel, out score)) {
                 friends.Add(item.Value);
             }
         }
 
-        LevelStats temp = new LevelStats(0, 0);
-        if (WPlayer.GetLevelScores().TryGetValue(numberOfLevel, out temp)) {
+        LevelStats myStats = new LevelStats(0, 0);
+        if (WPlayer.GetLevelScores().TryGetValue(numberOfLevel, out myStats)) {
             Dictionary<int, int> tempDict = new Dictionary<int, int>();
-            tempDict.Add(numberOfLevel, temp.pointsCollected);
+            tempDict.Add(numberOfLevel, myStats.pointsCollected);
             // The player's score map is replaced with this one level's score only, which the
             // ordering below needs.
             WPlayer.myFBUser.levelsScores = tempDict;
@@ -258,7 +256,7 @@ public class WPopupLevelPlay : WPopup
 
         int myIndexInOrdered = 0;
         // Every entry must have a score for numberOfLevel or the lookup throws.
-        List<WFBUser> ordered = friends.OrderByDescending(si => si.levelsScores[numberOfLevel]).ToList();
+        List<WFBUser> ordered = friends.OrderByDescending(user => user.levelsScores[numberOfLevel]).ToList();
         myIndexInOrdered = ordered.IndexOf(WPlayer.myFBUser);
 
         // Trims ordered, so the loop below builds the top ten entries.
@@ -269,7 +267,6 @@ public class WPopupLevelPlay : WPopup
         bool isIn = false;
 
         for (int i = 0; i < ordered.Count; i++) {
-            int tempIndex = i;
             GameObject friend;
             // The player's entry is matched by name, so a friend with the same name also gets the
             // player prefab.
@@ -283,7 +280,7 @@ public class WPopupLevelPlay : WPopup
                 friend = Instantiate(friendPrefab);
             }
 
-            Sprite tempSprite = new Sprite();
+            Sprite avatarSprite = new Sprite();
             friend.name = ordered[i].fbName;
             friend.transform.SetParent(friendsRoot.transform);
             friend.transform.localScale = new Vector3(1, 1, 1);
@@ -291,22 +288,22 @@ public class WPopupLevelPlay : WPopup
             friend.transform.localRotation = Quaternion.identity;
 
             if (ordered[i].profilePictureSprite != null)
-                tempSprite = ordered[i].profilePictureSprite;
+                avatarSprite = ordered[i].profilePictureSprite;
             else
-                tempSprite = WAFacebook.GetRandomAvatarImage();
+                avatarSprite = WAFacebook.GetRandomAvatarImage();
 
             WFriendHighScore item = friend.GetComponent<WFriendHighScore>();
-            item.avatarImage.sprite = tempSprite;
-            item.name = ordered[tempIndex].fbName;
-            item.playerName.text = ordered[tempIndex].fbName;
-            item.score.text = ordered[tempIndex].levelsScores[numberOfLevel].ToString();
+            item.avatarImage.sprite = avatarSprite;
+            item.name = ordered[i].fbName;
+            item.playerName.text = ordered[i].fbName;
+            item.score.text = ordered[i].levelsScores[numberOfLevel].ToString();
             item.redniBroj.GetComponent<Text>().text = (i + 1).ToString();
 
             // The player's rank label is taken from their position in the full ordered list.
             if (ordered[i] == WPlayer.myFBUser)
                 friend.GetComponent<WFriendHighScore>().redniBroj.GetComponent<Text>().text = (myIndexInOrdered + 1).ToString();
 
-            item.index = tempIndex;
+            item.index = i;
             item.SetRank();
         }
 
