@@ -108,19 +108,19 @@ public class WPopupMoreLives : WPopup
     /// </summary>
     void CheckTimeOfLives()
     {
-        TimeSpan ts = DateTime.Now.Subtract(DateTime.Parse(last5LivesTime));
-        double duration = ts.TotalSeconds;
-        WDebug.Log("durationInSeconds = " + duration);
+        TimeSpan elapsed = DateTime.Now.Subtract(DateTime.Parse(last5LivesTime));
+        double elapsedSeconds = elapsed.TotalSeconds;
+        WDebug.Log("durationInSeconds = " + elapsedSeconds);
         WDebug.Log("WPlayer.last5LivesTime = " + WPlayer.last5LivesTime);
         // Past the interval, the heart is animated whatever the scene, but the stored life is
         // added only outside SceneMap.
-        if (duration > 1800)
+        if (elapsedSeconds > WGameSettings.newLifeTime)
         {
             if (SceneManager.GetActiveScene().name != "SceneMap")
             {
                 // The stored time moves on by exactly 1800 s, not to now, so time beyond the
                 // interval carries over into the next life.
-                WPlayer.last5LivesTime = DateTime.Parse(WPlayer.last5LivesTime).AddSeconds(1800).ToString();
+                WPlayer.last5LivesTime = DateTime.Parse(WPlayer.last5LivesTime).AddSeconds(WGameSettings.newLifeTime).ToString();
                 WPlayer.AddPlayerLives(1, "time");
             }
 
@@ -138,12 +138,12 @@ public class WPopupMoreLives : WPopup
         // nothing is written and the previous text stays.
         if (currentLivesNum < 5)
         {
-            if ((1800 - duration) > 0)
+            if ((WGameSettings.newLifeTime - elapsedSeconds) > 0)
             {
-                TimeSpan span2 = TimeSpan.FromSeconds(1800 - duration);
+                TimeSpan timeLeft = TimeSpan.FromSeconds(WGameSettings.newLifeTime - elapsedSeconds);
                 // The remaining TimeSpan is turned into a DateTime only to format it as minutes
                 // and seconds, which works because the value stays under an hour.
-                timeLives.text = new DateTime(span2.Ticks).ToString("mm:ss");
+                timeLives.text = new DateTime(timeLeft.Ticks).ToString("mm:ss");
             }
         }
         else
@@ -178,47 +178,47 @@ public class WPopupMoreLives : WPopup
     /// </summary>
     void SetButtons()
     {
-        UnityEngine.Events.UnityAction action = () =>
+        UnityEngine.Events.UnityAction closeAction = () =>
         {
             ClosePopup();
         };
         closePopupButton.onClick.RemoveAllListeners();
-        closePopupButton.onClick.AddListener(action);
+        closePopupButton.onClick.AddListener(closeAction);
 
-        UnityEngine.Events.UnityAction action1 = () =>
+        UnityEngine.Events.UnityAction payAction = () =>
         {
             PayForLives();
         };
         payButton.onClick.RemoveAllListeners();
-        payButton.onClick.AddListener(action1);
+        payButton.onClick.AddListener(payAction);
 
-        UnityEngine.Events.UnityAction action4 = () =>
+        UnityEngine.Events.UnityAction watchAdAction = () =>
         {
             ShowAd();
         };
         watchAdButton.onClick.RemoveAllListeners();
-        watchAdButton.onClick.AddListener(action4);
+        watchAdButton.onClick.AddListener(watchAdAction);
 
-        UnityEngine.Events.UnityAction action2 = () =>
+        UnityEngine.Events.UnityAction acceptAction = () =>
         {
             AcceptLives();
         };
         acceptButton.onClick.RemoveAllListeners();
-        acceptButton.onClick.AddListener(action2);
+        acceptButton.onClick.AddListener(acceptAction);
 
-        UnityEngine.Events.UnityAction action3 = () =>
+        UnityEngine.Events.UnityAction askFriendsAction = () =>
         {
             AskForLives();
         };
         askFriendsButton.onClick.RemoveAllListeners();
-        askFriendsButton.onClick.AddListener(action3);
+        askFriendsButton.onClick.AddListener(askFriendsAction);
 
-        UnityEngine.Events.UnityAction action5 = () =>
+        UnityEngine.Events.UnityAction buyGoldAction = () =>
         {
             BuyGold();
         };
         buyGoldButton.onClick.RemoveAllListeners();
-        buyGoldButton.onClick.AddListener(action5);
+        buyGoldButton.onClick.AddListener(buyGoldAction);
     }
 
     void SetPopup()
@@ -388,19 +388,19 @@ public class WPopupMoreLives : WPopup
     /// </summary>
     IEnumerator FriendsLivesAnimation()
     {
-        List<Transform> friendBox = new List<Transform>();
+        List<Transform> friendBoxes = new List<Transform>();
         foreach (Transform t in friendBoxRoot.transform)
         {
-            friendBox.Add(t);
+            friendBoxes.Add(t);
         }
-        for (int i = 0; i < friendBox.Count; i++)
+        for (int i = 0; i < friendBoxes.Count; i++)
         {
-            Vector3 fbPos = friendBox[i].position;
-            Animator _anim = friendBox[i].gameObject.GetComponent<Animator>();
+            Vector3 fbPos = friendBoxes[i].position;
+            Animator _anim = friendBoxes[i].gameObject.GetComponent<Animator>();
             _anim.Play("FriendBox_destroy");
             yield return new WaitForSeconds(0.25f);
-            GameObject floatH = Instantiate(floatingHeart, backgroundRoot.transform);
-            StartCoroutine(HeartFloat(floatH, fbPos));
+            GameObject heart = Instantiate(floatingHeart, backgroundRoot.transform);
+            StartCoroutine(HeartFloat(heart, fbPos));
             yield return new WaitForSeconds(0.15f);
 
         }
