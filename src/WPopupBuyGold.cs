@@ -38,27 +38,27 @@ public class WPopupBuyGold : WPopup
         {
             openedFrom = param[0].ToString();
         }
-        // Each show adds another close listener, and none of them are removed; FillPackages2 puts
+        // Each show adds another close listener, and none of them are removed; FillPackages puts
         // one buy listener on each package button.
-        UnityAction closeBtnAct2 = () => { GetComponent<Animator>().Play("PopupBuyGold_out"); };
-        closePopupButton.onClick.AddListener(closeBtnAct2);
-        FillPackages2();
+        UnityAction closeAction = () => { GetComponent<Animator>().Play("PopupBuyGold_out"); };
+        closePopupButton.onClick.AddListener(closeAction);
+        FillPackages();
     }
 
    
 
-    private void FillPackages2()
+    private void FillPackages()
     {
         
-        int cnt = 0;
+        int buttonIndex = 0;
 
         // Package N goes to button N. More packages than buttons throws an out-of-range error.
         foreach (string packageID in WStoreController.Instance.ProductGoldPackages)
         {
-            goldPackageButtons[cnt].transform.GetChild(2).GetComponent<Text>().text = WStoreController.Instance.GetGoldAmountByPackageID(packageID).ToString();
-            goldPackageButtons[cnt].transform.GetChild(3).GetChild(0).GetComponent<Text>().text = WStoreController.Instance.GetPackageValueByID(packageID).ToString();
-            AddActionListener(goldPackageButtons[cnt].transform.GetChild(3).GetComponent<Button>(), packageID);
-            cnt++;
+            goldPackageButtons[buttonIndex].transform.GetChild(2).GetComponent<Text>().text = WStoreController.Instance.GetGoldAmountByPackageID(packageID).ToString();
+            goldPackageButtons[buttonIndex].transform.GetChild(3).GetChild(0).GetComponent<Text>().text = WStoreController.Instance.GetPackageValueByID(packageID).ToString();
+            AddActionListener(goldPackageButtons[buttonIndex].transform.GetChild(3).GetComponent<Button>(), packageID);
+            buttonIndex++;
         }
     }
 
