@@ -21,11 +21,11 @@ public class WOreientationControllerPopup : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        WSceneController.ScreenOrientationState nwstate = WSceneController.Instance.GetState();
+        WSceneController.ScreenOrientationState newState = WSceneController.Instance.GetState();
 
-        if (currState != nwstate)
+        if (currState != newState)
         {
-            currState = nwstate;
+            currState = newState;
             OnChangeState(currState);
         }
     }

@@ -66,11 +66,11 @@ public class WPopupClaimReward : WPopup
 
 		SetSpriteAndInfoText(rewardType);
 
-        UnityEngine.Events.UnityAction call = delegate 
+        UnityEngine.Events.UnityAction okAction = delegate 
         {
             GetComponent<Animator>().Play("PopupClaimReward_out"); //out
         };
-        okPopupButton.onClick.AddListener(call);
+        okPopupButton.onClick.AddListener(okAction);
 	 
 
 	}

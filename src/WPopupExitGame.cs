@@ -39,18 +39,18 @@ public class WPopupExitGame : WPopup
 
 	public override void OnShow(object[] param)
 	{
-        UnityEngine.Events.UnityAction callNo = delegate 
+        UnityEngine.Events.UnityAction closeAction = delegate 
         {
             close = true;
             GetComponent<Animator>().Play("PopupExitGame_out"); //out
         };
-        closePopupButton.onClick.AddListener(callNo);
-        noPopupButton.onClick.AddListener(callNo);
+        closePopupButton.onClick.AddListener(closeAction);
+        noPopupButton.onClick.AddListener(closeAction);
         
-        UnityEngine.Events.UnityAction call = delegate {
+        UnityEngine.Events.UnityAction quitAction = delegate {
 			quit = true;
             GetComponent<Animator> ().Play ("PopupExitGame_out");//out
         };
-        okPopupButton.onClick.AddListener (call);
+        okPopupButton.onClick.AddListener (quitAction);
 	}
 }

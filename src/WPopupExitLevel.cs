@@ -69,15 +69,15 @@ public class WPopupExitLevel : WPopup
 
     public override void OnShow(object[] param)
     {
-        UnityEngine.Events.UnityAction callNo = delegate
+        UnityEngine.Events.UnityAction closeAction = delegate
         {
             close = true;
             GetComponent<Animator>().Play("PopupExitLevel_out"); //out
         };
-        closePopupButton.onClick.AddListener(callNo);
-        playPopupButton.onClick.AddListener(callNo);
+        closePopupButton.onClick.AddListener(closeAction);
+        playPopupButton.onClick.AddListener(closeAction);
 
-        UnityEngine.Events.UnityAction call = delegate
+        UnityEngine.Events.UnityAction quitAction = delegate
         {
             // Quests are checked before the flag is set, so progress from the abandoned level
             // still counts.
@@ -85,6 +85,6 @@ public class WPopupExitLevel : WPopup
             quit = true;
             GetComponent<Animator>().Play("PopupExitLevel_out");//out
         };
-        quitPopupButton.onClick.AddListener(call);
+        quitPopupButton.onClick.AddListener(quitAction);
     }
 }

@@ -61,15 +61,15 @@ public class WPopupInfo : WPopup
         this.title.text = param[0].ToString();
         this.info.text = param[1].ToString(); // postavljanje dobavljenog teksta u prazan text label unutar popup-a
         // sakcja za ugasi popup dugme
-        UnityEngine.Events.UnityAction unityAction = () =>
+        UnityEngine.Events.UnityAction closeAction = () =>
         {
             animator.Play("PopupInfo_out");
         };
         // Both buttons only start the out-animation; the popup closes afterwards through Hide.
         closePopupButton.onClick.RemoveAllListeners();
         okPopupButton.onClick.RemoveAllListeners();
-        closePopupButton.onClick.AddListener(unityAction);
-        okPopupButton.onClick.AddListener(unityAction);
+        closePopupButton.onClick.AddListener(closeAction);
+        okPopupButton.onClick.AddListener(closeAction);
         WDebug.Log("OnSHow info Popup");
     }
 }

@@ -25,18 +25,18 @@ public class WPopupRate : WPopup
         animator.Play("PopupRateGame_in");
         animator.Play("PopupRateGame_Idle", 1);
                
-        UnityEngine.Events.UnityAction action1 = () =>
+        UnityEngine.Events.UnityAction cancelAction = () =>
         {
             animator.Play("PopupRateGame_out");
           
         };
-        cancelButton.onClick.AddListener(action1);
+        cancelButton.onClick.AddListener(cancelAction);
 
-        UnityEngine.Events.UnityAction action2 = () =>
+        UnityEngine.Events.UnityAction rateAction = () =>
         {
             rateButtonClicked(); 
         };
-        rateButton.onClick.AddListener(action2);
+        rateButton.onClick.AddListener(rateAction);
 
     }
 
