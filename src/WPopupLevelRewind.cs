@@ -190,7 +190,7 @@ public class WPopupLevelRewind : WPopup
         // Timed and dragonfly levels with a non-zero goal gain 30 seconds.
         if ((WMetaData.GetCurrentLevelType() == LevelType.TIMED && WMain.Instance.currentLevel.timeToCompleteLevel != 0) || (WMetaData.GetCurrentLevelType() == LevelType.DRAGONFLY && WMain.Instance.currentLevel.dragonflyToCollect != 0))
         {
-            WHUD.instance.tempTimeInLevel += 30;
+            WHUD.instance.tempTimeInLevel += WGameSettings.RewindTimeInTimedLevel;
         }
 
         WRechainer.HandleSpecialBehaviour(WBallType.rewind_ball);
