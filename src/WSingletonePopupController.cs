@@ -97,7 +97,7 @@ public class WSingletonePopupController : MonoBehaviour
             if (_instance == null)
             {
                 // Lazy lookup assumes one controller exists in the scene; if none is found,
-                // DontDestroyOnLoad is called on null.
+                // reading its gameObject throws.
                 _instance = GameObject.FindObjectOfType<WSingletonePopupController>();
 
                 //Tell unity not to destroy this object when loading a new scene!
