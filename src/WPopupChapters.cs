@@ -78,7 +78,6 @@ public class WPopupChapters : WPopup
 
 	void SetChapters()
 	{
-		int chapterNumber;
 		int allLevelsScore = WPlayer.GetLevelScores ().Count;
 		// Chapters 1 up to this one get playable cards and the rest are locked. When every level
 		// has a score, this is the last chapter. Otherwise it is the chapter holding the next unplayed
@@ -88,48 +87,47 @@ public class WPopupChapters : WPopup
 		// Indexed by chapter number minus one, so chapter keys must run 1..Count with no gaps.
 		ChaptersObjects = new GameObject[chapters.Count];
 
-		GameObject obj = new GameObject();
+		GameObject chapterCard = new GameObject();
 
 		for (int i = 1; i <= lastChapterWithStarts; i++) {
-			chapterNumber = i;
 			Chapter chapter = chapters[i];
 			if(chapters[i].starsCollected == chapters[i].starsAvailable)
 			{
-				obj = Instantiate(chapterCompleted) ;
-				AddActionListener(chapterNumber, obj.GetComponent<WChapter>().chapterenterButton); 
-				obj.GetComponent<WChapter>().SetChapterNumber(i);	
+				chapterCard = Instantiate(chapterCompleted) ;
+				AddActionListener(i, chapterCard.GetComponent<WChapter>().chapterenterButton); 
+				chapterCard.GetComponent<WChapter>().SetChapterNumber(i);	
 			}
 			else{
-				obj = Instantiate(chapterInProgress);
+				chapterCard = Instantiate(chapterInProgress);
 				// Fill ratio for the progress bar, e.g. 12 of 30 stars gives 0.4. Equal counts
 				// take the completed branch, so this is never 1 here.
 				float tempScrollbarValue = (float)chapter.starsCollected/chapter.starsAvailable;
-				obj.GetComponent<WChapter>().SetChapterScroolbar(tempScrollbarValue);
-				obj.GetComponent<WChapter>().SetChapterProgress(chapter.starsCollected + "/" + chapter.starsAvailable);
-				AddActionListener(chapterNumber, obj.GetComponent<WChapter>().chapterenterButton); 
-				obj.GetComponent<WChapter>().SetChapterNumber(i);
+				chapterCard.GetComponent<WChapter>().SetChapterScroolbar(tempScrollbarValue);
+				chapterCard.GetComponent<WChapter>().SetChapterProgress(chapter.starsCollected + "/" + chapter.starsAvailable);
+				AddActionListener(i, chapterCard.GetComponent<WChapter>().chapterenterButton); 
+				chapterCard.GetComponent<WChapter>().SetChapterNumber(i);
 			}
-			obj.GetComponent<WChapter>().SetChapterLevels("LEVELS " + chapter.startLevel + "-" + chapter.endLevel);
+			chapterCard.GetComponent<WChapter>().SetChapterLevels("LEVELS " + chapter.startLevel + "-" + chapter.endLevel);
 			// chapterImages[0] is the locked image, so this array needs at least Count+1 entries.
-			obj.GetComponent<WChapter>().SetChapterImage(chapterImages[i]);
-            obj.GetComponent<WChapter>().SetChapterName(chapters[i].name);
-            obj.transform.SetParent (ChaptersScrollingPanel.transform);
-			obj.transform.localScale = new Vector3 (1f, 1f, 1f);
-			obj.transform.localPosition = new Vector3 (0f, 0f, 0f);
-			SetChapterSelectButton(obj.GetComponent<WChapter>(), i);
-			ChaptersObjects [i-1] = obj;
+			chapterCard.GetComponent<WChapter>().SetChapterImage(chapterImages[i]);
+            chapterCard.GetComponent<WChapter>().SetChapterName(chapters[i].name);
+            chapterCard.transform.SetParent (ChaptersScrollingPanel.transform);
+			chapterCard.transform.localScale = new Vector3 (1f, 1f, 1f);
+			chapterCard.transform.localPosition = new Vector3 (0f, 0f, 0f);
+			SetChapterSelectButton(chapterCard.GetComponent<WChapter>(), i);
+			ChaptersObjects [i-1] = chapterCard;
 		}
 
 		for (int i = lastChapterWithStarts + 1; i <= WPlayer.GetChapters().Count; i++) {
-			obj = Instantiate(chapterLocked);
-			obj.GetComponent<WChapter>().SetChapterImage(chapterImages[0]);
-            obj.GetComponent<WChapter>().SetChapterName(chapters[i].name);
-            obj.GetComponent<WChapter>().SetChapterNumber(i);
-            obj.transform.SetParent (ChaptersScrollingPanel.transform);
-			obj.transform.localScale = new Vector3 (1f, 1f, 1f);
-			obj.transform.localPosition = new Vector3 (0f, 0f, 0f);
-			SetChapterSelectButton(obj.GetComponent<WChapter>(), i);
-			ChaptersObjects [i-1] = obj;
+			chapterCard = Instantiate(chapterLocked);
+			chapterCard.GetComponent<WChapter>().SetChapterImage(chapterImages[0]);
+            chapterCard.GetComponent<WChapter>().SetChapterName(chapters[i].name);
+            chapterCard.GetComponent<WChapter>().SetChapterNumber(i);
+            chapterCard.transform.SetParent (ChaptersScrollingPanel.transform);
+			chapterCard.transform.localScale = new Vector3 (1f, 1f, 1f);
+			chapterCard.transform.localPosition = new Vector3 (0f, 0f, 0f);
+			SetChapterSelectButton(chapterCard.GetComponent<WChapter>(), i);
+			ChaptersObjects [i-1] = chapterCard;
 		}
 	}
 
