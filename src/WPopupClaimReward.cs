@@ -87,15 +87,15 @@ public class WPopupClaimReward : WPopup
         {
             // Level rewards then open the next level, capped at the last one, e.g. 40 scores out
             // of 40 levels reopens level 40.
-            int levelScore = WPlayer.GetLevelScores().Count;
+            int scoredLevels = WPlayer.GetLevelScores().Count;
             int nextLevel = 0;
-            if (levelScore < WMetaData.GetNumberOfAllLevels())
+            if (scoredLevels < WMetaData.GetNumberOfAllLevels())
             {
-                nextLevel = levelScore + 1;
+                nextLevel = scoredLevels + 1;
             }
             else
             {
-                nextLevel = levelScore;
+                nextLevel = scoredLevels;
             }
 
             WMetaData.currentLevel = nextLevel;
