@@ -134,14 +134,14 @@ public class WSceneController : MonoBehaviour
         }
 
 
-        if ((((float)currHeight) / ((float)currWidth) <= 1f) && (((float)Screen.height) / ((float)Screen.width) > 1f))
+        if ((((float)currHeight) / currWidth <= 1f) && (((float)Screen.height) / Screen.width > 1f))
         {
             currWidth = Screen.width;
             currHeight = Screen.height;
             state = ScreenOrientationState.PORTRAIT;
         }
 
-        if ((((float)currHeight) / ((float)currWidth) >= 1f) && (((float)Screen.height) / ((float)Screen.width) < 1f))
+        if ((((float)currHeight) / currWidth >= 1f) && (((float)Screen.height) / Screen.width < 1f))
         {
             currWidth = Screen.width;
             currHeight = Screen.height;

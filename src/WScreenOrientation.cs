@@ -20,7 +20,7 @@ public class WScreenOrientation : MonoBehaviour
 	public void SetOrientation()
 	{
 		// Width over height, so 1920x1080 gives about 1.78 (landscape) and below 1 is portrait.
-		float screenAR = (float)(Screen.width) / (float)(Screen.height);
+		float screenAR = (float)(Screen.width) / Screen.height;
 		if (screenAR > 1f)
 		{
 

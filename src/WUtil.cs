@@ -100,7 +100,7 @@ public class WUtil
 	
 	static float GetAspectRatio()
 	{
-		return ((float)Screen.width)/((float)Screen.height);
+		return ((float)Screen.width)/Screen.height;
 	}
 
 	/// <summary>
@@ -111,14 +111,14 @@ public class WUtil
 	{
 		if(WSceneController.Instance.GetState() == WSceneController.ScreenOrientationState.LANDSCAPE)
 		{
-			if((float)Screen.width / (float)Screen.height < WGameSettings.aspectRatioMin) 
+			if((float)Screen.width / Screen.height < WGameSettings.aspectRatioMin) 
 				return true;
 			else 
 				return false;
 		}
 		else
 		{
-			if((float)Screen.height / (float)Screen.width < WGameSettings.aspectRatioMin) 
+			if((float)Screen.height / Screen.width < WGameSettings.aspectRatioMin) 
 				return true;
 			else 
 				return false;
