@@ -96,14 +96,14 @@ public class WSceneMap:WScene {
             completedGardenUpgradesIndicator.SetActive(DateTime.Now > endDate);
         }
 
-        ((Text)completedGardenUpgradesIndicator.transform.GetChild(0).GetComponent<Text>()).text = 1.ToString();
+        completedGardenUpgradesIndicator.transform.GetChild(0).GetComponent<Text>().text = 1.ToString();
     }
     public void ShowNewChaptersFlag()
     {
         int showChapter= GetShowNewChaptersNumber();
 
         NewChaptersAvailable.SetActive(showChapter != 0);
-        ((Text)NewChaptersAvailable.transform.GetChild(0).GetComponent<Text>()).text =showChapter.ToString();
+        NewChaptersAvailable.transform.GetChild(0).GetComponent<Text>().text =showChapter.ToString();
     }
 
     public static void SetShowNewChaptersFlag(int number)
@@ -129,7 +129,7 @@ public class WSceneMap:WScene {
         int numOfCompletedQuests=GetCompletedQuestsNumber();
 
         CompletedQuestsIndicator.SetActive(numOfCompletedQuests != 0);
-        ((Text)CompletedQuestsIndicator.transform.GetChild(0).GetComponent<Text>()).text = numOfCompletedQuests.ToString();
+        CompletedQuestsIndicator.transform.GetChild(0).GetComponent<Text>().text = numOfCompletedQuests.ToString();
     }
 
     public static int GetCompletedQuestsNumber()
@@ -810,10 +810,10 @@ public class WSceneMap:WScene {
                 // end. Scanning from the second-to-last entry down finds the highest part start at
                 // or below the level. Example: with parts [0,20,40,60], level 25 matches index 1,
                 // giving part 2.
-                if (playedLevel >= WGameSettings.mapLevelParts[(int)i])
+                if (playedLevel >= WGameSettings.mapLevelParts[i])
                 {
-                    WDebug.Log("playedLevel >= WGameSettings.mapLevelParts[i] = "+playedLevel+" >= "+WGameSettings.mapLevelParts[(int)i]);
-                    mapPart = (int)Mathf.Round(i+1);
+                    WDebug.Log("playedLevel >= WGameSettings.mapLevelParts[i] = "+playedLevel+" >= "+WGameSettings.mapLevelParts[i]);
+                    mapPart = i+1;
                     WDebug.Log("mapPart = " + mapPart); break;
                 }
             }
@@ -836,14 +836,14 @@ public class WSceneMap:WScene {
         }
         lastMapPart = GetMapPart(WPlayer.GetLevelScores().Count);
         WMetaData.SetAllLevelsData(WMetaData.DeserializeLevelsDataFromJSON(currentMapPart));
-        GameObject mapAddons  = Instantiate(Resources.Load<GameObject>("MapParts/Addons/MapAddons"+currentMapPart)) as GameObject;
+        GameObject mapAddons  = Instantiate(Resources.Load<GameObject>("MapParts/Addons/MapAddons"+currentMapPart));
         mapAddons.transform.SetParent(backgroundRect.transform);
         mapAddons.transform.localScale = Vector3.one;
         mapAddons.transform.localPosition = Vector3.zero;
         mapAddons.transform.SetAsFirstSibling();
         mapAddons.transform.GetComponent<RectTransform>().localPosition = new Vector3(0, 0, 0);
 
-        GameObject mapBkg = Instantiate(Resources.Load<GameObject>("MapParts/Bkg/MapBkg"+currentMapPart)) as GameObject;
+        GameObject mapBkg = Instantiate(Resources.Load<GameObject>("MapParts/Bkg/MapBkg"+currentMapPart));
         mapBkg.transform.SetParent(backgroundRect.transform);
         mapBkg.transform.localScale = Vector3.one;
         mapBkg.transform.localPosition = Vector3.zero;
@@ -954,7 +954,7 @@ public class WSceneMap:WScene {
             int levelInt=entry.Key;
             if (levelInt == 1)
             {
-                ((Button)buttonsMap[1]).interactable = true;
+                buttonsMap[1].interactable = true;
             }
             // A pin is playable when the level before it is scored. Level 1 is always playable.
             if (levelsOfUser.ContainsKey(levelInt-1) || levelInt == 1)
@@ -1077,7 +1077,7 @@ public class WSceneMap:WScene {
                 if (buttonsMap.TryGetValue(lastLevelOfFriend, out lastLevelFriend) && !friendedLevelsThatAreAlreadyMade.Contains(lastLevelOfFriend))
                 {
                     friendedLevelsThatAreAlreadyMade.Add(lastLevelOfFriend);
-                    GameObject friendBoxNew = Instantiate(friendBox) as GameObject;
+                    GameObject friendBoxNew = Instantiate(friendBox);
 
                     friendBoxNew.transform.SetParent(backgroundRect.transform);
                     friendBoxNew.transform.GetChild(0).GetChild(0).GetComponent<Image>().sprite = friend.Value.profilePictureSprite;
