@@ -113,8 +113,7 @@ public class WSceneMap:WScene {
 
     public static int GetShowNewChaptersNumber()
     {
-        int show = PlayerPrefs.GetInt(SHOW_NEW_CHAPTERS_NUMBER);
-        return show;
+        return PlayerPrefs.GetInt(SHOW_NEW_CHAPTERS_NUMBER);
     }
 
     public static void IncrementShowNewChapters()
@@ -1034,16 +1033,16 @@ public class WSceneMap:WScene {
 		}
 
         // Switch buttons use a 7-character prefix, and the number after it is the map part each
-        // one loads. tempStr is declared inside the loop so each delegate captures its own value.
+        // one loads. mapPartText is declared inside the loop so each delegate captures its own value.
         buttons = GameObject.FindGameObjectsWithTag("SwitchButton").OrderBy(go => Convert.ToInt32(go.name.Substring(7, go.name.Length - 7))).ToArray();
         buttonsMapLoad = new Button[buttons.Length];
         for (int i = 0; i < buttonsMapLoad.Length; i++)
         {
-            string tempStr = buttons[i].name.Substring(7, buttons[i].name.Length - 7);
+            string mapPartText = buttons[i].name.Substring(7, buttons[i].name.Length - 7);
             buttonsMapLoad[i] = buttons[i].GetComponent<Button>();
             UnityAction buttonAction = delegate
             {
-                LoadMapPart(Convert.ToInt32(tempStr));
+                LoadMapPart(Convert.ToInt32(mapPartText));
                 isMapFresh = false;
             };
 			buttonsMapLoad[i].onClick.AddListener(buttonAction);
@@ -1111,11 +1110,11 @@ public class WSceneMap:WScene {
         }
         if (buttonsMap.TryGetValue(playersLevel, out currentPlayerLevel))
         {
-            GameObject temp = currentPlayerLevel.gameObject;
-            currentLevel = temp;
+            GameObject playerLevelObject = currentPlayerLevel.gameObject;
+            currentLevel = playerLevelObject;
 
-            float xCoord = temp.transform.localPosition.x - 4f;
-			float yCoord = temp.transform.localPosition.y + 115f;
+            float xCoord = playerLevelObject.transform.localPosition.x - 4f;
+			float yCoord = playerLevelObject.transform.localPosition.y + 115f;
 
             // The walking animation starts from the previous pin, so it is skipped on the first
             // level of a part, where that pin is not in buttonsMap. A blocker popup stops input
@@ -1292,8 +1291,7 @@ public class WSceneMap:WScene {
 
             if (animation)
             {
-                float t = 1f;
-                StartCoroutine(MoveBackground(microScrollRectDisplacement, t));
+                StartCoroutine(MoveBackground(microScrollRectDisplacement, 1f));
             }
             else
             {
