@@ -140,7 +140,7 @@ public class WAdController : MonoBehaviour
 
         // The comparison is strict. If the last ad was at 10:00:00, the check is false at 10:30:00
         // and true at 10:30:01.
-        if (time > 1800)
+        if (time > WGameSettings.adRewindTime)
         {
             return true;
         }
@@ -159,7 +159,7 @@ public class WAdController : MonoBehaviour
         System.TimeSpan diff = DateTime.Now - GetLastTimeRefillAdWatched();
         double time = diff.TotalSeconds;
 
-        if (time > 1800)
+        if (time > WGameSettings.adLifeTime)
         {
             return true;
         }

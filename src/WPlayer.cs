@@ -450,7 +450,7 @@ public static class WPlayer
     public static Dictionary<int, Chapter> DefaultChapters()
     {
         Dictionary<int, Chapter> returnChapters = new Dictionary<int, Chapter>();
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < WGameSettings.numberOfChapters; i++)
         {
             int chapterStart = WGameSettings.mapLevelParts[i] + 1;
             int chapterEnd = WGameSettings.mapLevelParts[i + 1];
@@ -799,7 +799,7 @@ public static class WPlayer
         foreach (string id in fbFriendID)
         {
             if (!bannedInvitableFriends.ContainsKey(id))
-                bannedInvitableFriends.Add(id, System.DateTime.Now.AddSeconds(60).ToString());
+                bannedInvitableFriends.Add(id, System.DateTime.Now.AddSeconds(WGameSettings.fbSecondsFriendBanned).ToString());
         }
     }
     public static void BannedSendLivesRemove(List<string> fbFriendID)
@@ -815,7 +815,7 @@ public static class WPlayer
         foreach (string id in fbFriendID)
         {
             if (!bannedFriendsSendLives.ContainsKey(id))
-                bannedFriendsSendLives.Add(id, System.DateTime.Now.AddSeconds(60).ToString());
+                bannedFriendsSendLives.Add(id, System.DateTime.Now.AddSeconds(WGameSettings.fbSecondsFriendBanned).ToString());
         }
     }
     public static void BannedAskForLivesRemove(List<string> fbFriendID)
@@ -831,7 +831,7 @@ public static class WPlayer
         foreach (string id in fbFriendID)
         {
             if (!bannedFriendsAskForLives.ContainsKey(id))
-                bannedFriendsAskForLives.Add(id, System.DateTime.Now.AddSeconds(60).ToString());
+                bannedFriendsAskForLives.Add(id, System.DateTime.Now.AddSeconds(WGameSettings.fbSecondsFriendBanned).ToString());
         }
     }
 
