@@ -366,18 +366,18 @@ public static class WPlayer
         int maxOfOldLevels = levelScoresPrimary.Count > levelScoresSecondary.Count ? levelScoresPrimary.Count : levelScoresSecondary.Count;
         for (int i = 1; i <= maxOfOldLevels; i++)
         {
-            LevelStats outDB = new LevelStats();
-            if (levelScoresPrimary.TryGetValue(i, out outDB))
+            LevelStats primaryStats = new LevelStats();
+            if (levelScoresPrimary.TryGetValue(i, out primaryStats))
             {
-                LevelStats outDevice = new LevelStats();
-                if (levelScoresSecondary.TryGetValue(i, out outDevice))
+                LevelStats secondaryStats = new LevelStats();
+                if (levelScoresSecondary.TryGetValue(i, out secondaryStats))
                 {
-                    LevelStats biggerScore = outDB.pointsCollected > outDevice.pointsCollected ? outDB : outDevice;
+                    LevelStats biggerScore = primaryStats.pointsCollected > secondaryStats.pointsCollected ? primaryStats : secondaryStats;
                     levelScoresMerged.Add(i, biggerScore);
                 }
                 else
                 {
-                    levelScoresMerged.Add(i, outDB);
+                    levelScoresMerged.Add(i, primaryStats);
                 }
             }
             else
