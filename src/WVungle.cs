@@ -8,8 +8,8 @@ public class WVungle : WAdController, WIAds
 {
     public void ShowAd()
     {
-        Dictionary<string, object> mrecFirstOptions = new Dictionary<string, object>();
-        Vungle.playAdWithOptions(mrecFirstOptions);
+        Dictionary<string, object> options = new Dictionary<string, object>();
+        Vungle.playAdWithOptions(options);
     }
 
     public void InitAdNetwork()
