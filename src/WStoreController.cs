@@ -262,20 +262,20 @@ public class WStoreController : MonoBehaviour, IStoreListener
 			}
 		});
 		//gives gifts that go with product
-		Dictionary<string, int> groups = ProductGifts[args.purchasedProduct.definition.id];
+		Dictionary<string, int> gifts = ProductGifts[args.purchasedProduct.definition.id];
 		// Each pair, including "gold", goes to GiftAdder, separately from the AddPlayerGold credit
 		// above.
-		foreach (KeyValuePair<string, int> g in groups)
+		foreach (KeyValuePair<string, int> gift in gifts)
 		{
-			GiftAdder.AddGift(g);
+			GiftAdder.AddGift(gift);
 		}
 	}
 	/// <summary>
 	/// Shows a failure popup for every reason, including user cancellation.
 	/// </summary>
-	public void OnPurchaseFailed(Product i, PurchaseFailureReason p)
+	public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason)
 	{
-		switch (p)
+		switch (failureReason)
 		{
 			case PurchaseFailureReason.PurchasingUnavailable:
 				WSingletonePopupController.Instance.ShowPopup(WSingletonePopupController.PopupType.PopupInfo, WLocalization.Get("purchase_fail_title"), WLocalization.Get("purchase_fail_error1"));
