@@ -122,8 +122,7 @@ public class WSaveLoad : MonoBehaviour
         }
 
         WDebug.Log("before save to device logActionDescription = " + logActionDescription);
-        Player tempUser = Player.GetCurrentLoadedUser();
-        SaveUserDataOnDevice(tempUser);
+        SaveUserDataOnDevice(Player.GetCurrentLoadedUser());
     }
 
     public void LoadPlayerDataFromStaticMethod()
@@ -217,7 +216,7 @@ public class WSaveLoad : MonoBehaviour
         }
         // Progress (lives, gold, boosters, scores, garden, save time) comes from the account.
         // Settings, quests, IDs and friend lists come from the device.
-        userFromDBWeb = MergeUserFromBinaryAndDB(userFromDBWeb, userFromDeviceWeb); 
+        userFromDBWeb = MergeUserFromDeviceAndDB(userFromDBWeb, userFromDeviceWeb); 
         Player.SetWPlayerClass(userFromDBWeb, userFromDeviceWeb, true);
         this.tempUserFromDeviceWebByFB = null;
         this.tempUserFromDeviceWeb = null;
@@ -252,10 +251,9 @@ public class WSaveLoad : MonoBehaviour
         }
     }
 
-    private Player MergeUserFromBinaryAndDB(Player userFromDb, Player userFromDevice)
+    private Player MergeUserFromDeviceAndDB(Player userFromDb, Player userFromDevice)
     {
-        Player player = new Player(userFromDb.fbID, userFromDevice.googleServiceID, userFromDevice.deviceID, userFromDb.lives, userFromDb.gold, userFromDb.potions, userFromDb.boosters, userFromDb.last5LivesTime, userFromDb.lastSaveTime, userFromDevice.infinityLivesEndTime, userFromDb.levelScores, userFromDevice.quests, userFromDb.garden, userFromDevice.isMusicOff, userFromDevice.isSoundOff, userFromDevice.starsCollected, userFromDevice.goldSpend, userFromDevice.goldPurchased, userFromDevice.listFBLivesFromFriends, userFromDevice.listFBAsksFromFriends, userFromDevice.bannedFriendsSendLives, userFromDevice.bannedInvitableFriends, userFromDevice.bannedFriendsAskForLives);
-        return player;
+        return new Player(userFromDb.fbID, userFromDevice.googleServiceID, userFromDevice.deviceID, userFromDb.lives, userFromDb.gold, userFromDb.potions, userFromDb.boosters, userFromDb.last5LivesTime, userFromDb.lastSaveTime, userFromDevice.infinityLivesEndTime, userFromDb.levelScores, userFromDevice.quests, userFromDb.garden, userFromDevice.isMusicOff, userFromDevice.isSoundOff, userFromDevice.starsCollected, userFromDevice.goldSpend, userFromDevice.goldPurchased, userFromDevice.listFBLivesFromFriends, userFromDevice.listFBAsksFromFriends, userFromDevice.bannedFriendsSendLives, userFromDevice.bannedInvitableFriends, userFromDevice.bannedFriendsAskForLives);
     }
 
     /// <summary>
