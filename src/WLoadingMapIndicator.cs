@@ -28,7 +28,7 @@ public class WLoadingMapIndicator : MonoBehaviour, IPointerDownHandler, IPointer
         pd = new PointerEventData(EventSystem.current);
 
         button = GetComponent<Button>();
-        button.interactable = false; ;
+        button.interactable = false;
         buttonImage = GetComponent<Image>();
 
         Transform loadingMapProgressTransform = transform.Find("Progress");
