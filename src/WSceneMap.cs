@@ -96,14 +96,14 @@ public class WSceneMap:WScene {
             completedGardenUpgradesIndicator.SetActive(DateTime.Now > endDate);
         }
 
-        ((Text)completedGardenUpgradesIndicator.transform.GetChild(0).GetComponent<Text>()).text = 1.ToString();
+        completedGardenUpgradesIndicator.transform.GetChild(0).GetComponent<Text>().text = 1.ToString();
     }
     public void ShowNewChaptersFlag()
     {
         int showChapter= GetShowNewChaptersNumber();
 
         NewChaptersAvailable.SetActive(showChapter != 0);
-        ((Text)NewChaptersAvailable.transform.GetChild(0).GetComponent<Text>()).text =showChapter.ToString();
+        NewChaptersAvailable.transform.GetChild(0).GetComponent<Text>().text =showChapter.ToString();
     }
 
     public static void SetShowNewChaptersFlag(int number)
@@ -113,8 +113,7 @@ public class WSceneMap:WScene {
 
     public static int GetShowNewChaptersNumber()
     {
-        int show = PlayerPrefs.GetInt(SHOW_NEW_CHAPTERS_NUMBER);
-        return show;
+        return PlayerPrefs.GetInt(SHOW_NEW_CHAPTERS_NUMBER);
     }
 
     public static void IncrementShowNewChapters()
@@ -129,7 +128,7 @@ public class WSceneMap:WScene {
         int numOfCompletedQuests=GetCompletedQuestsNumber();
 
         CompletedQuestsIndicator.SetActive(numOfCompletedQuests != 0);
-        ((Text)CompletedQuestsIndicator.transform.GetChild(0).GetComponent<Text>()).text = numOfCompletedQuests.ToString();
+        CompletedQuestsIndicator.transform.GetChild(0).GetComponent<Text>().text = numOfCompletedQuests.ToString();
     }
 
     public static int GetCompletedQuestsNumber()
@@ -810,10 +809,10 @@ public class WSceneMap:WScene {
                 // end. Scanning from the second-to-last entry down finds the highest part start at
                 // or below the level. Example: with parts [0,20,40,60], level 25 matches index 1,
                 // giving part 2.
-                if (playedLevel >= WGameSettings.mapLevelParts[(int)i])
+                if (playedLevel >= WGameSettings.mapLevelParts[i])
                 {
-                    WDebug.Log("playedLevel >= WGameSettings.mapLevelParts[i] = "+playedLevel+" >= "+WGameSettings.mapLevelParts[(int)i]);
-                    mapPart = (int)Mathf.Round(i+1);
+                    WDebug.Log("playedLevel >= WGameSettings.mapLevelParts[i] = "+playedLevel+" >= "+WGameSettings.mapLevelParts[i]);
+                    mapPart = i+1;
                     WDebug.Log("mapPart = " + mapPart); break;
                 }
             }
@@ -836,14 +835,14 @@ public class WSceneMap:WScene {
         }
         lastMapPart = GetMapPart(WPlayer.GetLevelScores().Count);
         WMetaData.SetAllLevelsData(WMetaData.DeserializeLevelsDataFromJSON(currentMapPart));
-        GameObject mapAddons  = Instantiate(Resources.Load<GameObject>("MapParts/Addons/MapAddons"+currentMapPart)) as GameObject;
+        GameObject mapAddons  = Instantiate(Resources.Load<GameObject>("MapParts/Addons/MapAddons"+currentMapPart));
         mapAddons.transform.SetParent(backgroundRect.transform);
         mapAddons.transform.localScale = Vector3.one;
         mapAddons.transform.localPosition = Vector3.zero;
         mapAddons.transform.SetAsFirstSibling();
         mapAddons.transform.GetComponent<RectTransform>().localPosition = new Vector3(0, 0, 0);
 
-        GameObject mapBkg = Instantiate(Resources.Load<GameObject>("MapParts/Bkg/MapBkg"+currentMapPart)) as GameObject;
+        GameObject mapBkg = Instantiate(Resources.Load<GameObject>("MapParts/Bkg/MapBkg"+currentMapPart));
         mapBkg.transform.SetParent(backgroundRect.transform);
         mapBkg.transform.localScale = Vector3.one;
         mapBkg.transform.localPosition = Vector3.zero;
@@ -954,7 +953,7 @@ public class WSceneMap:WScene {
             int levelInt=entry.Key;
             if (levelInt == 1)
             {
-                ((Button)buttonsMap[1]).interactable = true;
+                buttonsMap[1].interactable = true;
             }
             // A pin is playable when the level before it is scored. Level 1 is always playable.
             if (levelsOfUser.ContainsKey(levelInt-1) || levelInt == 1)
@@ -1034,16 +1033,16 @@ public class WSceneMap:WScene {
 		}
 
         // Switch buttons use a 7-character prefix, and the number after it is the map part each
-        // one loads. tempStr is declared inside the loop so each delegate captures its own value.
+        // one loads. mapPartText is declared inside the loop so each delegate captures its own value.
         buttons = GameObject.FindGameObjectsWithTag("SwitchButton").OrderBy(go => Convert.ToInt32(go.name.Substring(7, go.name.Length - 7))).ToArray();
         buttonsMapLoad = new Button[buttons.Length];
         for (int i = 0; i < buttonsMapLoad.Length; i++)
         {
-            string tempStr = buttons[i].name.Substring(7, buttons[i].name.Length - 7);
+            string mapPartText = buttons[i].name.Substring(7, buttons[i].name.Length - 7);
             buttonsMapLoad[i] = buttons[i].GetComponent<Button>();
             UnityAction buttonAction = delegate
             {
-                LoadMapPart(Convert.ToInt32(tempStr));
+                LoadMapPart(Convert.ToInt32(mapPartText));
                 isMapFresh = false;
             };
 			buttonsMapLoad[i].onClick.AddListener(buttonAction);
@@ -1077,7 +1076,7 @@ public class WSceneMap:WScene {
                 if (buttonsMap.TryGetValue(lastLevelOfFriend, out lastLevelFriend) && !friendedLevelsThatAreAlreadyMade.Contains(lastLevelOfFriend))
                 {
                     friendedLevelsThatAreAlreadyMade.Add(lastLevelOfFriend);
-                    GameObject friendBoxNew = Instantiate(friendBox) as GameObject;
+                    GameObject friendBoxNew = Instantiate(friendBox);
 
                     friendBoxNew.transform.SetParent(backgroundRect.transform);
                     friendBoxNew.transform.GetChild(0).GetChild(0).GetComponent<Image>().sprite = friend.Value.profilePictureSprite;
@@ -1111,11 +1110,11 @@ public class WSceneMap:WScene {
         }
         if (buttonsMap.TryGetValue(playersLevel, out currentPlayerLevel))
         {
-            GameObject temp = currentPlayerLevel.gameObject;
-            currentLevel = temp;
+            GameObject playerLevelObject = currentPlayerLevel.gameObject;
+            currentLevel = playerLevelObject;
 
-            float xCoord = temp.transform.localPosition.x - 4f;
-			float yCoord = temp.transform.localPosition.y + 115f;
+            float xCoord = playerLevelObject.transform.localPosition.x - 4f;
+			float yCoord = playerLevelObject.transform.localPosition.y + 115f;
 
             // The walking animation starts from the previous pin, so it is skipped on the first
             // level of a part, where that pin is not in buttonsMap. A blocker popup stops input
@@ -1292,8 +1291,7 @@ public class WSceneMap:WScene {
 
             if (animation)
             {
-                float t = 1f;
-                StartCoroutine(MoveBackground(microScrollRectDisplacement, t));
+                StartCoroutine(MoveBackground(microScrollRectDisplacement, 1f));
             }
             else
             {
