@@ -329,7 +329,7 @@ public class WGardenElement : MonoBehaviour
 		WSceneGarden.backDisabled = true;
 		WSceneGarden.Instance.buyGold.interactable = false;
 
-		GameObject fx = GameObject.Instantiate(WSceneGarden.upgrdFX, element.transform) as GameObject;
+		GameObject fx = GameObject.Instantiate(WSceneGarden.upgrdFX, element.transform);
 		fx.transform.localScale = new Vector3(1f, 1f, 1f);
 
 		yield return new WaitForSeconds (0.7f);
@@ -398,7 +398,7 @@ public class WGardenElement : MonoBehaviour
 		
 		if(WSceneGarden.upgrades.ContainsKey(gardenElement.currentOption))
 		{
-			currentOption = Instantiate(WSceneGarden.upgrades[gardenElement.currentOption]) as GameObject;
+			currentOption = Instantiate(WSceneGarden.upgrades[gardenElement.currentOption]);
 			currentOption.transform.SetParent(element.transform);
 			currentOption.transform.localScale = new Vector3 (1f, 1f, 1f);
 			currentOption.transform.localPosition = new Vector3 (0f, 0f,0f);

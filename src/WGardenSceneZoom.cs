@@ -40,11 +40,11 @@ public class WGardenSceneZoom : MonoBehaviour {
 		{
 			// The minimum fits the content to the canvas, e.g. a canvas of 1080 over content of
 			// 2160 gives 0.5.
-			minScale = canvas.rect.width / (float)content.rect.width;
+			minScale = canvas.rect.width / content.rect.width;
 			maxScale = 1.5f;
 		}else
 		{
-			minScale = (float)canvas.rect.height / (float)content.rect.height;
+			minScale = canvas.rect.height / content.rect.height;
 			maxScale = 1f;
 		}
 
@@ -58,11 +58,11 @@ public class WGardenSceneZoom : MonoBehaviour {
 		// Recomputed every frame so an orientation change takes effect at once.
 		if(WSceneController.Instance.GetState() == WSceneController.ScreenOrientationState.LANDSCAPE)
 		{
-			minScale = canvas.rect.width / (float)content.rect.width;
+			minScale = canvas.rect.width / content.rect.width;
 			maxScale = 1.5f;
 		}else
 		{
-			minScale = (float)canvas.rect.height / (float)content.rect.height;
+			minScale = canvas.rect.height / content.rect.height;
 			maxScale = 1f;
 		}
 

@@ -352,7 +352,7 @@ public class WSceneGarden : MonoBehaviour
     /// </summary>
     public IEnumerator UpgradePinFlyover()
     {
-        GameObject pin = (GameObject)GameObject.Instantiate(rewardPinFly);
+        GameObject pin = GameObject.Instantiate(rewardPinFly);
 
         pin.transform.position = flyingPinStartPosition;
 
