@@ -75,7 +75,7 @@ public class WGarden{
 	/// </summary>
 	public static Garden GetDefaultGarden(){
 		WDebug.Log("GetDefaultGarden");
-		Dictionary<string, GardenElement> garden = new Dictionary<string, GardenElement> ();
+		Dictionary<string, GardenElement> gardenElements = new Dictionary<string, GardenElement> ();
 		List<UpgradeElement> portalUpgrades = new List<UpgradeElement> ();
 		// Constructor arguments as used throughout: name, a potion amount, another amount,
 		// duration, condition, state and the sprite keys. The portal has five levels while the
@@ -241,19 +241,18 @@ public class WGarden{
 
 		// The keys must match the names in elementUpgradeOrder, because GetNextUpgradeElements
 		// looks elements up by those names. Dictionary.Add throws on a duplicate key.
-		garden.Add ("portal", portal);
-		garden.Add ("rock", rock);
-		garden.Add ("baloon", baloon);
-		garden.Add ("mushroom", mushroom);
-		garden.Add ("tree", tree);
-		garden.Add ("path", path);
-		garden.Add ("lamp", lamp);
-		garden.Add ("fountain", fountain);
-		garden.Add ("flower", flower);
-		garden.Add ("house", house);
+		gardenElements.Add ("portal", portal);
+		gardenElements.Add ("rock", rock);
+		gardenElements.Add ("baloon", baloon);
+		gardenElements.Add ("mushroom", mushroom);
+		gardenElements.Add ("tree", tree);
+		gardenElements.Add ("path", path);
+		gardenElements.Add ("lamp", lamp);
+		gardenElements.Add ("fountain", fountain);
+		gardenElements.Add ("flower", flower);
+		gardenElements.Add ("house", house);
 
-		Garden g = new Garden (gardenVersion, garden);
-		return g;
+		return new Garden (gardenVersion, gardenElements);
 	}
 
 	public enum ElementCondition{
