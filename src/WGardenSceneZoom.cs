@@ -20,7 +20,7 @@ public class WGardenSceneZoom : MonoBehaviour {
 	public float orthoZoomSpeed = 0.5f;
 	private float MaxToClamp = 10f;
 	private float ROTSpeed = 10f;
-	private float ROTSpeed2 = 0.1f;
+	private float wheelZoomSpeed = 0.1f;
 	private float scale = 0;
 	private float minScale = 0.61f;
 	private float maxScale = 1.0f;
@@ -103,8 +103,8 @@ public class WGardenSceneZoom : MonoBehaviour {
 		// scrolling stops at the cap until reversed. A wheel value of 0.1 scales by 0.01.
 		ZoomAmount = Mathf.Clamp(ZoomAmount, -MaxToClamp, MaxToClamp);
 
-		var BSpeed = Mathf.Min(Mathf.Abs(Input.GetAxis("Mouse ScrollWheel")), MaxToClamp - Mathf.Abs(ZoomAmount));
-		scale = BSpeed * ROTSpeed2 * Mathf.Sign(Input.GetAxis("Mouse ScrollWheel"));
+		var wheelStep = Mathf.Min(Mathf.Abs(Input.GetAxis("Mouse ScrollWheel")), MaxToClamp - Mathf.Abs(ZoomAmount));
+		scale = wheelStep * wheelZoomSpeed * Mathf.Sign(Input.GetAxis("Mouse ScrollWheel"));
 
 		if(scale != 0)
 		{
