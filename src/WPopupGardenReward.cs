@@ -56,16 +56,16 @@ public class WPopupGardenReward : WPopup {
     {
         for (int i = 0; i < rewards.Count; i++)
         {
-            Sprite reward = GetRewardSprite(rewards[i]);
+            Sprite rewardSprite = GetRewardSprite(rewards[i]);
 
-            GameObject obj = Instantiate(rewardPrefab);
-            obj.transform.SetParent(rootRewards.transform);
-            obj.transform.localScale = new Vector3(1f, 1f, 1f);
-            obj.transform.localPosition = new Vector3(0f, 0f, 0f);
+            GameObject rewardItem = Instantiate(rewardPrefab);
+            rewardItem.transform.SetParent(rootRewards.transform);
+            rewardItem.transform.localScale = new Vector3(1f, 1f, 1f);
+            rewardItem.transform.localPosition = new Vector3(0f, 0f, 0f);
 
-            obj.transform.GetChild(0).GetComponent<Image>().sprite = reward; //Set Reward image
-            obj.transform.GetChild(1).GetComponent<Text>().text = GetRewardAmount(rewards[i], count[i]); //Set reward amount
-            obj.transform.GetChild(2).GetComponent<Text>().text = GetRewardName(rewards[i]); //Set reward name 
+            rewardItem.transform.GetChild(0).GetComponent<Image>().sprite = rewardSprite; //Set Reward image
+            rewardItem.transform.GetChild(1).GetComponent<Text>().text = GetRewardAmount(rewards[i], count[i]); //Set reward amount
+            rewardItem.transform.GetChild(2).GetComponent<Text>().text = GetRewardName(rewards[i]); //Set reward name 
         }
 
     }
@@ -176,10 +176,10 @@ public class WPopupGardenReward : WPopup {
             {
                 // The last character of the key is the booster slot, e.g. "Booster2" gives 2. A
                 // non-digit there throws.
-                char boosterType = reward[reward.Length - 1];
-                int boosterTpy = Convert.ToInt32(boosterType.ToString());
-                WPlayer.UpdatePlayerBoosters(boosterTpy, amount, WPlayer.GetLevelScores().Count);
-                WDebug.Log("Boosters Type " + boosterTpy + " Added: " + amount);
+                char boosterDigit = reward[reward.Length - 1];
+                int boosterType = Convert.ToInt32(boosterDigit.ToString());
+                WPlayer.UpdatePlayerBoosters(boosterType, amount, WPlayer.GetLevelScores().Count);
+                WDebug.Log("Boosters Type " + boosterType + " Added: " + amount);
             }
             else if(reward.Equals("Lives"))
             {
