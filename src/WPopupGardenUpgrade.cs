@@ -137,8 +137,8 @@ public class WPopupGardenUpgrade : WPopup
             // so the counter is not advanced.
             if (WSceneGarden.upgrades.TryGetValue(choice, out desiredObject)) // dobavaljanje deste objekta iz kolnkicje u zvisnosti od prosbelmene ksojom se operise
             {
-                GameObject tmp = Instantiate(desiredObject);
-                AddActionListener(tmp, choice, choiceObject.transform.GetChild(3).GetComponent<Button>(), objectRDBR); // dodavanje on clicka listenera
+                GameObject preview = Instantiate(desiredObject);
+                AddActionListener(preview, choice, choiceObject.transform.GetChild(3).GetComponent<Button>(), objectRDBR); // dodavanje on clicka listenera
                 objectRDBR++;
                 choiceObject.transform.SetParent(this.optionsRoot.transform); // podesavanje parenta za nov kreriani elemntu
                 Image img = choiceObject.transform.GetChild(2).GetComponent<Image>(); // dobaljnanje komponenete image
@@ -149,23 +149,23 @@ public class WPopupGardenUpgrade : WPopup
                 // 0.5.
                 if (img.sprite.rect.width > img.sprite.rect.height)
                 {
-                    var tmpScale = 130 / img.rectTransform.rect.width;
-                    img.rectTransform.transform.localScale = new Vector3(tmpScale, tmpScale);
+                    var scale = 130 / img.rectTransform.rect.width;
+                    img.rectTransform.transform.localScale = new Vector3(scale, scale);
                 }
                 else
                 {
-                    var tmpScale = 130 / img.rectTransform.rect.height;
-                    img.rectTransform.transform.localScale = new Vector3(tmpScale, tmpScale);
+                    var scale = 130 / img.rectTransform.rect.height;
+                    img.rectTransform.transform.localScale = new Vector3(scale, scale);
                 }
                 choiceObject.transform.localScale = new Vector3(1, 1, 1);
                 choiceObject.transform.localPosition = new Vector3(0, 0, 0);
                 // The preview is parented under the garden element and kept hidden until its
                 // option is clicked.
-                tmp.transform.SetParent(selectedElement.element.transform); // dodavanje novog objekta u dete ementa
-                tmp.transform.localScale = new Vector3(1, 1, 1);
-                tmp.transform.localPosition = new Vector3(0, 0, 0);
-                tmp.SetActive(false);
-                choices.Add(tmp); // dodavanje neke pozadine u listu za pracenje, bice obrisane po unistenju popupa
+                preview.transform.SetParent(selectedElement.element.transform); // dodavanje novog objekta u dete ementa
+                preview.transform.localScale = new Vector3(1, 1, 1);
+                preview.transform.localPosition = new Vector3(0, 0, 0);
+                preview.SetActive(false);
+                choices.Add(preview); // dodavanje neke pozadine u listu za pracenje, bice obrisane po unistenju popupa
                 ponudjeneOpcije.Add(choiceObject.transform.GetChild(0).gameObject);
             }
             else
@@ -175,14 +175,11 @@ public class WPopupGardenUpgrade : WPopup
             }
         }
     }
-    private void AddActionListener(GameObject choice, string name, Button button, int rdBroj) //metoda za inicijalziaciju sakcii za buttone unutar ponude
+    private void AddActionListener(GameObject choice, string choiceName, Button button, int rdBroj) //metoda za inicijalziaciju sakcii za buttone unutar ponude
     {
-        // Copies into locals so each delegate keeps its own choice and name.
-        var temp = choice;
-        var tempName = name;
         button.onClick.AddListener(delegate
         {
-            SetActiveOption(temp, tempName, rdBroj);
+            SetActiveOption(choice, choiceName, rdBroj);
         });
     }
     private void SetActiveOption(GameObject choice, string choiceName, int rdbr) // method for settign active choise on garden element
