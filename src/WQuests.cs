@@ -123,12 +123,12 @@ public class WQuests : MonoBehaviour
         List<Quest>  questList = new List<Quest>();
         // Players with fewer than 21 scored levels also get three SPECIAL training quests. The
         // first of these has a target of 21 levels, with progress starting at 20.
-        int numbOfQuest = 21;
+        int trainingLevelCount = 21;
 
 
-        if (WPlayer.GetLevelScores().Count < numbOfQuest)
+        if (WPlayer.GetLevelScores().Count < trainingLevelCount)
         {
-            questList.Add(new Quest(WLocalization.Get("quest_training1"), null, null, numbOfQuest, 20, 100, RewardType.POTIONS, QuestType.LEVELS, DateTime.Now.AddSeconds(1), false, WBallType.any, WBallType.any, QuestCondition.SPECIAL));
+            questList.Add(new Quest(WLocalization.Get("quest_training1"), null, null, trainingLevelCount, 20, 100, RewardType.POTIONS, QuestType.LEVELS, DateTime.Now.AddSeconds(1), false, WBallType.any, WBallType.any, QuestCondition.SPECIAL));
             questList.Add(new Quest(WLocalization.Get("quest_training2"), null, null, 1, 0, 300, RewardType.POTIONS, QuestType.GARDEN, DateTime.Now.AddSeconds(2), false, WBallType.any, WBallType.any, QuestCondition.SPECIAL));
             questList.Add(new Quest(WLocalization.Get("quest_training3"), null, null, 20, 0, 100, RewardType.POTIONS, QuestType.DESTROYEDWITH, DateTime.Now.AddSeconds(3), false, WBallType.firechakra_ball, WBallType.any, QuestCondition.SPECIAL));
         }
@@ -249,19 +249,17 @@ public class WQuests : MonoBehaviour
     /// </summary>
     private Quest ResetQuest(Quest quest)
     {
-        Quest questReset = quest;
+        quest.title = string.Empty;
 
-        questReset.title = string.Empty;
+        quest.isActive = false;
 
-        questReset.isActive = false;
+        quest.isCompleted = false;
 
-        questReset.isCompleted = false;
+        quest.completedCount = 0;
 
-        questReset.completedCount = 0;
+        quest.startTime = DateTime.MinValue;
 
-        questReset.startTime = DateTime.MinValue;
-
-        return questReset;
+        return quest;
     }
 
     public void UpdateQuestProgress()
@@ -531,8 +529,7 @@ public class WQuests : MonoBehaviour
 
     public Quest CompleteQuest (Quest quest)
     {
-        Quest questSwaped =  SwapQuests(quest);
-        return questSwaped; 
+        return SwapQuests(quest);
     }
 
     public void CheckIfCompletedQuests (LevelStatsForQuest stats, bool levelCompleted)
