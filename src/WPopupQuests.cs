@@ -44,10 +44,10 @@ public class WPopupQuests : WPopup
     // Update is called once per frame
     void Update()
     {
-        WSceneController.ScreenOrientationState __screenState = WSceneController.Instance.GetState();
-        if (currState != __screenState)
+        WSceneController.ScreenOrientationState screenState = WSceneController.Instance.GetState();
+        if (currState != screenState)
         {
-            currState = __screenState;
+            currState = screenState;
             OnChangeState(currState);
         }
     }
@@ -111,18 +111,18 @@ public class WPopupQuests : WPopup
         {
             if (questsFields[i].transform.GetComponent<WQuestPrefab>().quest.isCompleted)
             {
-                int questBelongsToCharacter = 0;
+                int playerQuestIndex = 0;
                 // Finds the quest's index in WPlayer.quests by reference; it stays 0 if no match
                 // is found.
                 for (int j = 0; j < 3; j++)
                 {
                     if (questsFields[i].transform.GetComponent<WQuestPrefab>().quest == WPlayer.quests[j])
                     {
-                        questBelongsToCharacter = j;
+                        playerQuestIndex = j;
                         break;
                     }
                 }
-                questsFields[i].transform.GetComponent<WQuestPrefab>().PlayCollectingAnim(CheckCompleted, questBelongsToCharacter);
+                questsFields[i].transform.GetComponent<WQuestPrefab>().PlayCollectingAnim(CheckCompleted, playerQuestIndex);
                 break;
             }
         }

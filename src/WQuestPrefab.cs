@@ -135,8 +135,7 @@ public class WQuestPrefab : MonoBehaviour
         newQuest.SetActive(questActivated);
         // A requiredCount of zero makes this a float division giving NaN or Infinity, not an
         // exception.
-        float size = (float)quest.completedCount / (float)quest.requiredCount;
-        scrollBar.size = size;
+        scrollBar.size = (float)quest.completedCount / quest.requiredCount;
 
         // The bar is hidden at zero progress but never shown again here, so a reused card keeps it
         // hidden.
