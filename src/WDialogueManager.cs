@@ -220,18 +220,18 @@ public class WDialogueManager : MonoBehaviour
         character1.transform.GetChild(2)
                   .localPosition = new Vector3(0f, 0f, 0f);
 
-        Vector3 tmpC1 = character1.transform.GetChild(2)
+        Vector3 portraitScale1 = character1.transform.GetChild(2)
                                   .GetComponent<RectTransform>()
                                   .localScale;
 
         // The two portraits face each other by mirroring X; Viola's sprite is drawn facing the
         // other way, so her sign is inverted on both sides.
-        if (character1Name == "Viola") tmpC1.x = -1;
-        else tmpC1.x = 1;
+        if (character1Name == "Viola") portraitScale1.x = -1;
+        else portraitScale1.x = 1;
 
         character1.transform.GetChild(2)
                   .GetComponent<RectTransform>()
-                  .localScale = tmpC1;
+                  .localScale = portraitScale1;
 
         character1NameText.GetComponent<Text>()
                           .text = character1Name;
@@ -247,16 +247,16 @@ public class WDialogueManager : MonoBehaviour
         character2.transform.GetChild(2)
                   .localPosition = new Vector3(0f, 0f, 0f);
 
-        Vector3 tmpC2 = character2.transform.GetChild(2)
+        Vector3 portraitScale2 = character2.transform.GetChild(2)
                                   .GetComponent<RectTransform>()
                                   .localScale;
 
-        if (character2Name == "Viola") tmpC2.x = 1;
-        else tmpC2.x = -1;
+        if (character2Name == "Viola") portraitScale2.x = 1;
+        else portraitScale2.x = -1;
 
         character2.transform.GetChild(2)
                   .GetComponent<RectTransform>()
-                  .localScale = tmpC2;
+                  .localScale = portraitScale2;
 
         character2NameText.GetComponent<Text>()
                           .text = character2Name;
@@ -457,7 +457,7 @@ public class WDialogueManager : MonoBehaviour
     public void DisplayNextSequence()
     {
         // The string form is needed here: StopCoroutine by name only stops coroutines started by
-        // the same name, so the timer must also be started with the string at line 450 or a manual
+        // the same name, so the timer must also be started with the string below or a manual
         // skip would leave the old 4.5 s timer running and jump two lines ahead.
         StopCoroutine("timerCoroutine");
 
@@ -478,12 +478,12 @@ public class WDialogueManager : MonoBehaviour
             StartCoroutine("timerCoroutine");
         }
 
-        DialogueData d = sentences.Dequeue();
+        DialogueData line = sentences.Dequeue();
 
-        StartCoroutine(SetActiveCharacter(d.character));
+        StartCoroutine(SetActiveCharacter(line.character));
 
         dialogueText.GetComponent<Text>()
-                    .text = WLocalization.Get(d.sentence);
+                    .text = WLocalization.Get(line.sentence);
     }
 
     /// <summary>
@@ -637,50 +637,50 @@ public class WDialogueManager : MonoBehaviour
             character2NameBackground.gameObject.SetActive(true);
             
             TextAsset jsonFile;
-            DialogueDataArray getdata;
+            DialogueDataArray dialogue;
             
             switch (type)
             {
                 case DialogueType.StartMapDialogue:
                     jsonFile = Resources.Load<TextAsset>("Dialogues/dialogue_start_" + index);
-                    getdata = JsonConvert.DeserializeObject<DialogueDataArray>(jsonFile.ToString());
+                    dialogue = JsonConvert.DeserializeObject<DialogueDataArray>(jsonFile.ToString());
                     break;
                 case DialogueType.EndMapDialogue:
                     jsonFile = Resources.Load<TextAsset>("Dialogues/dialogue_end_" + index);
-                    getdata = JsonConvert.DeserializeObject<DialogueDataArray>(jsonFile.ToString());
+                    dialogue = JsonConvert.DeserializeObject<DialogueDataArray>(jsonFile.ToString());
                     break;
                 case DialogueType.GardenDialogue:
                     
                     jsonFile = Resources.Load<TextAsset>("Dialogues/dialogue_garden_" + index);
-                    getdata = JsonConvert.DeserializeObject<DialogueDataArray>(jsonFile.ToString());
+                    dialogue = JsonConvert.DeserializeObject<DialogueDataArray>(jsonFile.ToString());
                     
                     break;
                 default:
                     
                     jsonFile = Resources.Load<TextAsset>("Dialogues/dialogue_start_" + index);
-                    getdata = JsonConvert.DeserializeObject<DialogueDataArray>(jsonFile.ToString());
+                    dialogue = JsonConvert.DeserializeObject<DialogueDataArray>(jsonFile.ToString());
                     
                     break;
             }
 
-            int c = 0;
+            int entryIndex = 0;
 
             // The speaker of the first entry becomes character 1 and of the second entry character
             // 2; later entries do not change the names. With one entry, character2Name stays empty
             // and every line matches neither speaker unless its character is also empty.
-            foreach (DialogueData data in getdata.data)
+            foreach (DialogueData data in dialogue.data)
             {
-                if (c == 0)
+                if (entryIndex == 0)
                 {
                     character1Name = data.character;
                 }
 
-                if (c == 1)
+                if (entryIndex == 1)
                 {
                     character2Name = data.character;
                 }
 
-                c++;
+                entryIndex++;
                 sentences.Enqueue(data);
             }
         }
@@ -712,7 +712,7 @@ public class WDialogueManager : MonoBehaviour
 
     private bool CheckData(int index, DialogueType type)
     {
-        bool flag = true;
+        bool found = true;
         string path;
 
         switch (type)
@@ -736,14 +736,14 @@ public class WDialogueManager : MonoBehaviour
         try
         {
             TextAsset jsonFile = Resources.Load<TextAsset>("Dialogues/dialogue_" + path + "_" + index);
-            flag = jsonFile != null;
+            found = jsonFile != null;
         }
         catch
         {
-            flag = false;
+            found = false;
         }
 
-        return flag;
+        return found;
     }
 
     /// <summary>
