@@ -18,10 +18,7 @@ public class Quest {
 	public WBallType ballSecondary;
 	public WQuests.QuestCondition condition;
 
-	// Read from the calls: the first training quest passes 21 then 20 ("a target of 21 levels, with
-	// progress starting at 20"), so the counts are required then completed, and 100..500 is the
-	// reward; the false after the start time is isActive, since a quest activates once its start
-	// time has passed. The two null arguments carry nothing that the code reads.
+	// The description and the image are not stored; every caller passes null for them.
 	public Quest(string title, object description, object image, int requiredCount, int completedCount, int rewardAmount, WQuests.RewardType rewardType, WQuests.QuestType questType, DateTime startTime, bool isActive, WBallType ballPrimary, WBallType ballSecondary, WQuests.QuestCondition condition) {
 		this.title = title;
 		this.requiredCount = requiredCount;

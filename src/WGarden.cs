@@ -77,9 +77,9 @@ public class WGarden{
 		WDebug.Log("GetDefaultGarden");
 		Dictionary<string, GardenElement> gardenElements = new Dictionary<string, GardenElement> ();
 		List<UpgradeElement> portalUpgrades = new List<UpgradeElement> ();
-		// Constructor arguments as used throughout: name, a potion amount, another amount,
-		// duration, condition, state and the sprite keys. The portal has five levels while the
-		// other elements have three.
+		// Constructor arguments: name, price in potions, gold price to finish at once, duration,
+		// condition, state and the option keys. The portal has five levels while the other
+		// elements have three.
 		UpgradeElement portalLvl1 = new UpgradeElement("portalLvl1", 900, 10, new TimeSpan (0, 0, 5), UpgradeCondition.POTIONS, State.UNLOCKED,new List<string>{
 			"portal_lvl1_1", "portal_lvl1_2"
 		});
