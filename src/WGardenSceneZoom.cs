@@ -20,7 +20,7 @@ public class WGardenSceneZoom : MonoBehaviour {
 	public float orthoZoomSpeed = 0.5f;
 	private float MaxToClamp = 10f;
 	private float ROTSpeed = 10f;
-	private float ROTSpeed2 = 0.1f;
+	private float wheelZoomSpeed = 0.1f;
 	private float scale = 0;
 	private float minScale = 0.61f;
 	private float maxScale = 1.0f;
@@ -40,11 +40,11 @@ public class WGardenSceneZoom : MonoBehaviour {
 		{
 			// The minimum fits the content to the canvas, e.g. a canvas of 1080 over content of
 			// 2160 gives 0.5.
-			minScale = canvas.rect.width / (float)content.rect.width;
+			minScale = canvas.rect.width / content.rect.width;
 			maxScale = 1.5f;
 		}else
 		{
-			minScale = (float)canvas.rect.height / (float)content.rect.height;
+			minScale = canvas.rect.height / content.rect.height;
 			maxScale = 1f;
 		}
 
@@ -58,11 +58,11 @@ public class WGardenSceneZoom : MonoBehaviour {
 		// Recomputed every frame so an orientation change takes effect at once.
 		if(WSceneController.Instance.GetState() == WSceneController.ScreenOrientationState.LANDSCAPE)
 		{
-			minScale = canvas.rect.width / (float)content.rect.width;
+			minScale = canvas.rect.width / content.rect.width;
 			maxScale = 1.5f;
 		}else
 		{
-			minScale = (float)canvas.rect.height / (float)content.rect.height;
+			minScale = canvas.rect.height / content.rect.height;
 			maxScale = 1f;
 		}
 
@@ -103,8 +103,8 @@ public class WGardenSceneZoom : MonoBehaviour {
 		// scrolling stops at the cap until reversed. A wheel value of 0.1 scales by 0.01.
 		ZoomAmount = Mathf.Clamp(ZoomAmount, -MaxToClamp, MaxToClamp);
 
-		var BSpeed = Mathf.Min(Mathf.Abs(Input.GetAxis("Mouse ScrollWheel")), MaxToClamp - Mathf.Abs(ZoomAmount));
-		scale = BSpeed * ROTSpeed2 * Mathf.Sign(Input.GetAxis("Mouse ScrollWheel"));
+		var wheelStep = Mathf.Min(Mathf.Abs(Input.GetAxis("Mouse ScrollWheel")), MaxToClamp - Mathf.Abs(ZoomAmount));
+		scale = wheelStep * wheelZoomSpeed * Mathf.Sign(Input.GetAxis("Mouse ScrollWheel"));
 
 		if(scale != 0)
 		{
