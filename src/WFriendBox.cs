@@ -40,12 +40,12 @@ public class WFriendBox : MonoBehaviour
     {
         // Visible means the row's y plus its parent's local y is within ±220. This is a hard-coded
         // viewport band.
-        if (((RectTransform) transform.parent.GetComponent<RectTransform>()).localPosition.y + ((RectTransform) GetComponent<RectTransform>()).localPosition.y >
+        if (transform.parent.GetComponent<RectTransform>().localPosition.y + GetComponent<RectTransform>().localPosition.y >
             220)
         {
             isVisible = false;
         }
-        else if (((RectTransform)transform.parent.GetComponent<RectTransform>()).localPosition.y + ((RectTransform)GetComponent<RectTransform>()).localPosition.y <
+        else if (transform.parent.GetComponent<RectTransform>().localPosition.y + GetComponent<RectTransform>().localPosition.y <
             -220)
         {
             isVisible = false;

@@ -677,7 +677,7 @@ public class WSingletoneFacebook : MonoBehaviour
 						// marked DontDestroyOnLoad.
 						GameObject singleton = new GameObject();
 						singleton.name = "(singleton) " + typeof(WSingletoneFacebook).ToString();
-						_instance = (WSingletoneFacebook)singleton.AddComponent<WSingletoneFacebook>();
+						_instance = singleton.AddComponent<WSingletoneFacebook>();
 						_instance.Initialize();
 						DontDestroyOnLoad(singleton);
 						WDebug.Log("[Singleton] An instance of " + typeof(WSingletoneFacebook) +
