@@ -52,49 +52,49 @@ public class WDeepLinksController
 
             if (JSONdata != null)
             {
-                string temp;
-                object obj;
-                if (JSONdata.TryGetValue("deeplinkid", out obj))
+                string valueText;
+                object value;
+                if (JSONdata.TryGetValue(deepLinkIDConstStr, out value))
                 {
-                    temp = obj.ToString();
+                    valueText = value.ToString();
                     DeserializeDeepLinkParametersFromJSON(JSONdata);
                 }
                 else
-                    if (JSONdata.TryGetValue("url", out obj))
+                    if (JSONdata.TryGetValue("url", out value))
                     {
-                        temp = obj.ToString();
-                        if (temp.Contains("?"))
+                        valueText = value.ToString();
+                        if (valueText.Contains("?"))
                         {
-                            DeserializeDeepLinkParametersFromURL(temp);
+                            DeserializeDeepLinkParametersFromURL(valueText);
                         }
                     }
                     else
-                        if (JSONdata.TryGetValue("target_url", out obj))
+                        if (JSONdata.TryGetValue("target_url", out value))
                         {
-                            temp = obj.ToString();
-                            if (temp.Contains("?"))
+                            valueText = value.ToString();
+                            if (valueText.Contains("?"))
                             {
-                                DeserializeDeepLinkParametersFromURL(temp);
+                                DeserializeDeepLinkParametersFromURL(valueText);
                             }
                         }
                         else
-                            if (JSONdata.TryGetValue("userdata", out obj))
+                            if (JSONdata.TryGetValue("userdata", out value))
                             {
-                                temp = obj.ToString();
-                                DeserializeDeepLinkParametersFromJSON((Dictionary<string, object>)obj);
+                                valueText = value.ToString();
+                                DeserializeDeepLinkParametersFromJSON((Dictionary<string, object>)value);
                             }
                             else
-                                if (JSONdata.TryGetValue("data", out obj))
+                                if (JSONdata.TryGetValue("data", out value))
                                 {
-                                    temp = obj.ToString();
-                                    DeserializeDeepLinkParametersFromJSON((Dictionary<string, object>)obj);
+                                    valueText = value.ToString();
+                                    DeserializeDeepLinkParametersFromJSON((Dictionary<string, object>)value);
                                 }
                                 else
-                                    if (JSONdata.TryGetValue("l", out obj))
+                                    if (JSONdata.TryGetValue("l", out value))
                                     {
-                                        temp = obj.ToString();
-                                        WDebug.Log("DeepLink7:" + temp);
-                                        DeserializeDeepLinkParametersFromURL(temp);
+                                        valueText = value.ToString();
+                                        WDebug.Log("DeepLink7:" + valueText);
+                                        DeserializeDeepLinkParametersFromURL(valueText);
                                     }
             }
             else
@@ -113,13 +113,13 @@ public class WDeepLinksController
 
     private static void DeserializeDeepLinkParametersFromJSON(Dictionary<string, object> dataJSONloc)
     {
-        object obj, obj2;
-        if (!dataJSONloc.TryGetValue(deepLinkIDConstStr, out obj) || !dataJSONloc.TryGetValue(deepLinkTypeConstStr, out obj2)) { return; }
+        object idValue, typeValue;
+        if (!dataJSONloc.TryGetValue(deepLinkIDConstStr, out idValue) || !dataJSONloc.TryGetValue(deepLinkTypeConstStr, out typeValue)) { return; }
 
-        object obj3;
+        object reachValue;
 
-        string deepLinkId = obj.ToString();
-        deepLinksType = obj2.ToString();
+        string deepLinkId = idValue.ToString();
+        deepLinksType = typeValue.ToString();
 
         if (deepLinkId == null || deepLinkId == string.Empty || deepLinksType == null || deepLinksType == string.Empty) { return; }
 
@@ -127,9 +127,9 @@ public class WDeepLinksController
 
         if (deepLinksType == rewardConstStr)
         {
-            if (!dataJSONloc.TryGetValue(deepLinkReachHowManyConstStr, out obj3)) { return; }
+            if (!dataJSONloc.TryGetValue(deepLinkReachHowManyConstStr, out reachValue)) { return; }
 
-            string deepLinkReachHowMany = obj3.ToString();
+            string deepLinkReachHowMany = reachValue.ToString();
             if (deepLinkReachHowMany == null || deepLinkReachHowMany == string.Empty) { return; }
         }
         else
@@ -200,13 +200,13 @@ public class WDeepLinksController
 
         if (jsonFlag)
         {
-            object obj, obj2;
+            object typeValue, amountValue;
             Dictionary<string, object> JSONdata = dataJSON;
 
-            if (!JSONdata.TryGetValue(rewardTypeConstStr, out obj) || !JSONdata.TryGetValue(rewardAmountConstStr, out obj2)) { return; }
+            if (!JSONdata.TryGetValue(rewardTypeConstStr, out typeValue) || !JSONdata.TryGetValue(rewardAmountConstStr, out amountValue)) { return; }
             
-            rewType = obj.ToString();
-            rewAmount = obj2.ToString();
+            rewType = typeValue.ToString();
+            rewAmount = amountValue.ToString();
         }
         else
         {
@@ -228,12 +228,12 @@ public class WDeepLinksController
     {
         if (jsonFlag)
         {
-            object obj;
+            object linkPartValue;
             Dictionary<string, object> JSONdata = dataJSON;
 
-            if (!JSONdata.TryGetValue(linkPartTypeConstStr, out obj)) { return; }
+            if (!JSONdata.TryGetValue(linkPartTypeConstStr, out linkPartValue)) { return; }
 
-            LinkPart = obj.ToString();
+            LinkPart = linkPartValue.ToString();
 
             if (LinkPart == null || LinkPart == string.Empty) { return; }
         }
