@@ -147,10 +147,10 @@ public class WDeepLinksController
         WDebug.Log("DeepLink dataPart: " + dataPart);
 
         dataURL = dataPart.Split(new char[] { '&', '/', '\\' })
-            .Select<string, string[]>((string part) => part.Split(new char[] { '=' }))
-            .Where<string[]>((string[] part) => part.Length == 2)
-            .GroupBy((string[] sp) => sp[0])
-            .ToDictionary((IGrouping<string, string[]> g) => g.Key, (IGrouping<string, string[]> g) => g.First()[1]);
+            .Select(part => part.Split(new char[] { '=' }))
+            .Where(part => part.Length == 2)
+            .GroupBy(sp => sp[0])
+            .ToDictionary(g => g.Key, g => g.First()[1]);
 
         string deepLinkId;
         if (!dataURL.TryGetValue(deepLinkIDConstStr, out deepLinkId) || !dataURL.TryGetValue(deepLinkTypeConstStr, out deepLinksType)) { return; }
