@@ -134,9 +134,9 @@ public class WDBWebService : MonoBehaviour
 		dicTemp.Add("firstLevel", startLevel);
 		dicTemp.Add("lastLevel", endLevel);
 		dicTemp.Add("friendsList", WPlayer.GetFBFriendsUsingAppList());
-		List<string> temp = WPlayer.GetFBFriendsUsingAppList();
+		List<string> friendIds = WPlayer.GetFBFriendsUsingAppList();
 		WDebug.Log("GetFBFriendsUsingAppList");
-		foreach(string friend in temp)
+		foreach(string friend in friendIds)
 		{
 			WDebug.Log("friend = " + friend);
 		}
@@ -379,35 +379,34 @@ public class WDBWebService : MonoBehaviour
 
 	public List<Dictionary<string, string>> DynamoDictionaryFormat<T>(Dictionary<string, T> data)
 	{
-		List<Dictionary<string, string>> bIData = new List<Dictionary<string, string>>();
+		List<Dictionary<string, string>> entries = new List<Dictionary<string, string>>();
 		foreach (KeyValuePair<string, T> kvp in data)
 		{
-			Dictionary<string, string> bim = new Dictionary<string, string>();
-			bim.Add("Key", kvp.Key.ToString());
-			bim.Add("Value", kvp.Value.ToString());
-			bIData.Add(bim);
+			Dictionary<string, string> entry = new Dictionary<string, string>();
+			entry.Add("Key", kvp.Key);
+			entry.Add("Value", kvp.Value.ToString());
+			entries.Add(entry);
 		}
-		return bIData;
+		return entries;
 	}
 
 	public List<Dictionary<string, List<string>>> DynamoDictionaryFormatList(Dictionary<string, List<string>> data)
 	{
-		List<Dictionary<string, List<string>>> bIData = new List<Dictionary<string, List<string>>>();
+		List<Dictionary<string, List<string>>> entries = new List<Dictionary<string, List<string>>>();
 		foreach (KeyValuePair<string, List<string>> kvp in data)
 		{
-			Dictionary<string, List<string>> bim = new Dictionary<string, List<string>>();
-			bim.Add("Key", new List<string>() { kvp.Key});
-			bim.Add("Value", kvp.Value);
-			bIData.Add(bim);
+			Dictionary<string, List<string>> entry = new Dictionary<string, List<string>>();
+			entry.Add("Key", new List<string>() { kvp.Key});
+			entry.Add("Value", kvp.Value);
+			entries.Add(entry);
 		}
-		return bIData;
+		return entries;
 	}
 
 	byte[] UtilGetDataFromJson(Dictionary<string, object> data)
 	{
 		string json = Cylevex.MiniJSON.Json.Serialize(data);
-		byte[] bData = System.Text.Encoding.ASCII.GetBytes(json);
-		return bData;
+		return System.Text.Encoding.ASCII.GetBytes(json);
 	}
 	public static byte[] UtilStringToAscii(string s)
 	{
@@ -471,11 +470,11 @@ public class WDBWebService : MonoBehaviour
 			try
 			{
 				var jresult = Newtonsoft.Json.JsonConvert.DeserializeObject(data);
-				Dictionary<string, object> returndata = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, object>>(jresult.ToString());
-				if (returndata.ContainsKey("Request"))
+				Dictionary<string, object> responseData = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, object>>(jresult.ToString());
+				if (responseData.ContainsKey("Request"))
 				{
-					result = Convert.ToBoolean(returndata["Request"]);
-					returnData = returndata;
+					result = Convert.ToBoolean(responseData["Request"]);
+					returnData = responseData;
 				}
 			}
 			catch (Exception e)
