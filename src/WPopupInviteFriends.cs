@@ -34,10 +34,10 @@ public class WPopupInviteFriends : WPopup
     /// </summary>
     private void Update()
     {
-        WSceneController.ScreenOrientationState tmp = WSceneController.Instance.GetState();
-        if (currState != tmp)
+        WSceneController.ScreenOrientationState screenState = WSceneController.Instance.GetState();
+        if (currState != screenState)
         {
-            currState = tmp;
+            currState = screenState;
             OnChangeState();
         }
 
@@ -91,19 +91,19 @@ public class WPopupInviteFriends : WPopup
         clicked = true;
         checkedFriends = 0;
         friendsCount = 0;
-        UnityEngine.Events.UnityAction unityAction = () =>
+        UnityEngine.Events.UnityAction closeAction = () =>
         {
             animator.Play("InviteFriendsPopup_out");
         };
         // OnShow runs again on a popup already open, so the listeners of the last show go first.
         closePopupButton.onClick.RemoveAllListeners();
-        closePopupButton.onClick.AddListener(unityAction);
-        UnityEngine.Events.UnityAction unityAction2 = () =>
+        closePopupButton.onClick.AddListener(closeAction);
+        UnityEngine.Events.UnityAction inviteAction = () =>
         {
             InviteFriends();
         };
         inviteButton.onClick.RemoveAllListeners();
-        inviteButton.onClick.AddListener(unityAction2);
+        inviteButton.onClick.AddListener(inviteAction);
         WDebug.Log("OnSHow invite friends popup");
         StartCoroutine(FillList2()); // start of couroutine for filling list as scroolView which should contain all user friends
     }
@@ -127,8 +127,8 @@ public class WPopupInviteFriends : WPopup
     // method for hiding all friends which are shown previously due to filtering
     private void HideAllFields()
     {
-        var tmp = allFriensRootList.transform.childCount;
-        for (var i = 0; i < tmp; i++)
+        var count = allFriensRootList.transform.childCount;
+        for (var i = 0; i < count; i++)
         {
             allFriensRootList.transform.GetChild(i).gameObject.SetActive(false);
         }

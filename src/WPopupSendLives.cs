@@ -63,10 +63,10 @@ public class WPopupSendLives : WPopup
     // Update is called once per frame
     void Update()
     {
-        WSceneController.ScreenOrientationState __screenState = WSceneController.Instance.GetState();
-        if (currState != __screenState)
+        WSceneController.ScreenOrientationState screenState = WSceneController.Instance.GetState();
+        if (currState != screenState)
         {
-            currState = __screenState;
+            currState = screenState;
             OnChangeState();
         }
 
@@ -138,17 +138,17 @@ public class WPopupSendLives : WPopup
             default:
                 break;
         }
-        UnityEngine.Events.UnityAction action = () =>
+        UnityEngine.Events.UnityAction closeAction = () =>
         {
             ClosePopup();
         };
-        closePopupButton.onClick.AddListener(action);
+        closePopupButton.onClick.AddListener(closeAction);
 
-        UnityEngine.Events.UnityAction action2 = () =>
+        UnityEngine.Events.UnityAction sendAction = () =>
         {
             SendLives();
         };
-        sendButton.onClick.AddListener(action2);
+        sendButton.onClick.AddListener(sendAction);
 
         WDebug.Log("OnSHow send lives popup");
         StartCoroutine(FillList2());
@@ -261,8 +261,7 @@ public class WPopupSendLives : WPopup
         int max = 50;
         List<WFBUser> orderedList = new List<WFBUser>();
 
-        var loFriends = WPlayer.listFBFriendsUsingApp;
-        foreach (var item in loFriends)
+        foreach (var item in WPlayer.listFBFriendsUsingApp)
         {
             switch (state)
             {
