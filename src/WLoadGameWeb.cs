@@ -7,10 +7,10 @@ public class WLoadGameWeb : MonoBehaviour, ILoadGame
     float yieldTime = 0.2f;
     public IEnumerator StartInit()
     {
-        yield return StartCoroutine(StartCoroutine());
+        yield return StartCoroutine(LoadGameCoroutine());
     }
 
-    IEnumerator StartCoroutine()
+    IEnumerator LoadGameCoroutine()
     {
         WDebug.Log("StartCoroutine load");
 
