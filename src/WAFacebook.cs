@@ -346,10 +346,10 @@ public abstract class WAFacebook : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The success callback d gets data only when the dialog result has a "request" key; cancel,
+	/// The success callback gets data only when the dialog result has a "request" key; cancel,
 	/// error, a null dictionary or any other result record nothing.
 	/// </summary>
-	public void appRequestCallback(IAppRequestResult result, myAppRequestDelegate d, object data)
+	public void appRequestCallback(IAppRequestResult result, myAppRequestDelegate callback, object data)
 	{
 		if (result.Error != null) {
 			WDebug.LogError(result.Error);
@@ -374,9 +374,9 @@ public abstract class WAFacebook : MonoBehaviour {
 			              "request",
 			              out rawObject)) {
 				
-				d(data);
+				callback(data);
 				
-				WDebug.Log("Request sent: " + d);
+				WDebug.Log("Request sent: " + callback);
 			} else {
 				WDebug.Log("Request something else " + result.RawResult);
 				
@@ -692,10 +692,10 @@ public abstract class WAFacebook : MonoBehaviour {
 
 	private void DeleteOneRequest(string requestID)
 	{
-		FB.API("/" + requestID, HttpMethod.DELETE, TestDebug);
+		FB.API("/" + requestID, HttpMethod.DELETE, DeleteOneRequestCallback);
 	}
 
-	private void TestDebug(IGraphResult result)
+	private void DeleteOneRequestCallback(IGraphResult result)
 	{
 		if (result.Error != null) {
 			WDebug.LogWarning("Delete REQ ERROR " + result.Error);
