@@ -233,10 +233,9 @@ public class WSingletoneFacebook : MonoBehaviour
 			{
 				var fbImageData = ((Dictionary<string, object>)tempImgHeader["data"]);
 				WPlayer.myFBUser.imageUrl = fbImageData["url"].ToString();
-				IEnumerator co = GetUserImage();
 				// Started without waiting, so the sprite may still be the old one when this
 				// coroutine ends.
-				StartCoroutine(co);
+				StartCoroutine(GetUserImage());
 			}
 			else
 			{
@@ -356,21 +355,21 @@ public class WSingletoneFacebook : MonoBehaviour
     /// Starting creation of object of type WFBUser for facebook 
     /// friends who play the game (FB data is received from FB Api)
     /// </summary>
-    /// <param name="fbCylevexFriendsForDB"></param>
-    private void LoadFacebookFriendsData( List<object>  fbCylevexFriendsForDB)
+    /// <param name="friends"></param>
+    private void LoadFacebookFriendsData( List<object>  friends)
     {
-        StartCoroutine(GetFacebookFriendData(fbCylevexFriendsForDB));   
+        StartCoroutine(GetFacebookFriendData(friends));   
     }
 
     /// <summary>
     /// Starting creation of object of type WFBUser for facebook 
     /// friends who !play the game (FB data is received from FB Api)
     /// </summary>
-    /// <param name="fbCylevexFriendsForDB"></param>
-    private void LoadFacebookInvitableFriendsData(List<object> fbCylevexFriendsForDB)
+    /// <param name="invitableFriends"></param>
+    private void LoadFacebookInvitableFriendsData(List<object> invitableFriends)
     {
 		
-        StartCoroutine(GetFacebookInvitableFriendsData(fbCylevexFriendsForDB));
+        StartCoroutine(GetFacebookInvitableFriendsData(invitableFriends));
     }
 
     /// <summary>
@@ -410,8 +409,7 @@ public class WSingletoneFacebook : MonoBehaviour
             // parallel.
             WFBUser newFBFriend = new WFBUser(fbID, fbName, fbPicture, false, WAFacebook.GetRandomAvatarImage(), null, 0);
 
-            IEnumerator co = GetUserImage(newFBFriend);
-            StartCoroutine(co);
+            StartCoroutine(GetUserImage(newFBFriend));
             // Dictionary.Add throws on a repeated id, so calling this twice without clearing
             // listFBFriendsUsingApp fails.
             WPlayer.listFBFriendsUsingApp.Add(fbID, newFBFriend);
@@ -469,8 +467,7 @@ public class WSingletoneFacebook : MonoBehaviour
 				continue;
 			}
 			WFBUser fbuser = friends [i];
-			IEnumerator userImgCorout = GetUserImage (fbuser);
-			yield return StartCoroutine (userImgCorout);
+			yield return StartCoroutine (GetUserImage (fbuser));
 		}
 	}
 
@@ -485,8 +482,7 @@ public class WSingletoneFacebook : MonoBehaviour
 		{	
 			yield break;
 		}
-		IEnumerator userImgCorout = GetUserImage (friend);
-		yield return StartCoroutine (userImgCorout);
+		yield return StartCoroutine (GetUserImage (friend));
 	}
 
     /// <summary>
