@@ -125,8 +125,8 @@ public class WFacebookMobile : WAFacebook {
 	public string GetRandomFriendName()
 	{
 		string nameFromPool = WGameSettings.fbFakeFriendsNames[UnityEngine.Random.Range(0, WGameSettings.fbFakeFriendsNames.Length)];
-		foreach (var keyAtIndex in WPlayer.listFBFriendsUsingApp) {
-			if (keyAtIndex.Value.fbName == nameFromPool) {
+		foreach (var friend in WPlayer.listFBFriendsUsingApp) {
+			if (friend.Value.fbName == nameFromPool) {
 				return GetRandomFriendName();
 			}
 		}
