@@ -251,11 +251,11 @@ public class WSingletoneFacebook : MonoBehaviour
 		object objFriends = 0;
 		if (WAFacebook.facebookData.TryGetValue("friends", out objFriends))
 		{
-			var tmpDict1 = ((Dictionary<string, object>)WAFacebook.facebookData["friends"]);
+			var friendsPage = ((Dictionary<string, object>)WAFacebook.facebookData["friends"]);
 			objFriends = 0;
-			if (tmpDict1.TryGetValue("data", out objFriends))
+			if (friendsPage.TryGetValue("data", out objFriends))
 			{
-				var friends = ((List<object>)tmpDict1 ["data"]);
+				var friends = ((List<object>)friendsPage ["data"]);
 
 				// Counts only friends who play, and is set before their entries are parsed.
 				WAFacebook.numberOfFbFriends = friends.Count;
@@ -268,12 +268,12 @@ public class WSingletoneFacebook : MonoBehaviour
 		object objInvFriends = 0;
 		if (WAFacebook.facebookData.TryGetValue("invitable_friends", out objInvFriends))
 		{
-			var tmpDict1 = ((Dictionary<string, object>)WAFacebook.facebookData["invitable_friends"]);
+			var invitableFriendsPage = ((Dictionary<string, object>)WAFacebook.facebookData["invitable_friends"]);
 			objInvFriends = 0;
 
-			if (tmpDict1.TryGetValue("data", out objInvFriends))
+			if (invitableFriendsPage.TryGetValue("data", out objInvFriends))
 			{
-				var friends = ((List<object>)tmpDict1 ["data"]);
+				var friends = ((List<object>)invitableFriendsPage ["data"]);
 				LoadFacebookInvitableFriendsData(friends);
 				WDebug.Log ("invitable friends - true - " + friends.Count);
 			}
@@ -320,18 +320,18 @@ public class WSingletoneFacebook : MonoBehaviour
           "}}";
 
 
-        var tmpDict = JsonConvert.DeserializeObject<Dictionary<string, object>>(facbookDataPage1);
+        var sampleData = JsonConvert.DeserializeObject<Dictionary<string, object>>(facbookDataPage1);
 		object objInvFriends = 0;
 		// The key is checked in the live facebookData, but the list is read from the sample;
 		// without a live "invitable_friends" the sample is never loaded.
 		if (WAFacebook.facebookData.TryGetValue("invitable_friends", out objInvFriends))
 		{
-			var tmpDict1 = ((Dictionary<string, object>)tmpDict ["invitable_friends"]);
+			var invitableFriendsPage = ((Dictionary<string, object>)sampleData ["invitable_friends"]);
 			objInvFriends = 0;
 
-			if (tmpDict1.TryGetValue("data", out objInvFriends))
+			if (invitableFriendsPage.TryGetValue("data", out objInvFriends))
 			{
-				var friends = ((List<object>)tmpDict1 ["data"]);
+				var friends = ((List<object>)invitableFriendsPage ["data"]);
 				LoadFacebookInvitableFriendsData(friends);
 				WDebug.Log ("invitable friends - true - " + friends.Count);
 			}
